@@ -1,0 +1,149 @@
+using Peltator.Geo.GeoImport;
+using System;
+using System.Collections;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+
+namespace Peltator.Geo.GeoImport
+{
+public class ListViewColumnSorter : IComparer
+	{
+		private int sortColumn;
+
+		private SortOrder sortOrder;
+
+		private Regex integerPattern;
+
+		private Regex decimalPattern;
+
+		public int SortColumn
+		{
+			get
+			{
+				return this.sortColumn;
+			}
+			set
+			{
+				this.sortColumn = value;
+			}
+		}
+
+		public SortOrder Order
+		{
+			get
+			{
+				return this.sortOrder;
+			}
+			set
+			{
+				this.sortOrder = value;
+			}
+		}
+
+		public ListViewColumnSorter()
+		{
+			this.sortColumn = 0;
+			this.sortOrder = SortOrder.None;
+			// Despite its name this pattern also accepts one fractional part, so "1.5" counts as
+			// integer and then fails Convert.ToInt64.
+			this.integerPattern = new Regex("^[-+]?[0-9]+(\\.[0-9]+)?$");
+			this.decimalPattern = new Regex("^[-+]?([0-9]+)?(\\.[0-9]+)$");
+		}
+
+		public int Compare(object x, object y)
+		{
+			ListViewItem listViewItem = (ListViewItem)x;
+			ListViewItem listViewItem2 = (ListViewItem)y;
+			bool checkBoxes = listViewItem.ListView.CheckBoxes;
+			int num;
+			// With check boxes, column 0 is sorted by the checked state as text, so unchecked
+			// items come before checked ones in ascending order.
+			if (checkBoxes && this.sortColumn == 0)
+			{
+				num = this.CompareValues(listViewItem.Checked.ToString(), listViewItem2.Checked.ToString());
+			}
+			else
+			{
+				num = this.CompareValues(listViewItem.SubItems[this.sortColumn].Text, listViewItem2.SubItems[this.sortColumn].Text);
+			}
+			// Ties are broken by the columns to the right, one after another, until two values
+			// differ or the columns run out.
+			if (num == 0)
+			{
+				num = this.CompareFollowingColumns(this.sortColumn, listViewItem, listViewItem2);
+			}
+			if (this.sortOrder == SortOrder.Ascending)
+			{
+				return num;
+			}
+			if (this.sortOrder == SortOrder.Descending)
+			{
+				return -num;
+			}
+			// With SortOrder.None every pair compares equal, so the list keeps no defined order.
+			return 0;
+		}
+
+		private int CompareValues(string first, string second)
+		{
+			Type type = typeof(string);
+			// Both values must look numeric for a numeric comparison; otherwise the comparison is
+			// case-insensitive text.
+			if (this.TryGetNumericType(first, second, out type))
+			{
+				if (type == typeof(int))
+				{
+					return this.CompareNumbers<long>(Convert.ToInt64(first), Convert.ToInt64(second));
+				}
+				return this.CompareNumbers<double>(Convert.ToDouble(first), Convert.ToDouble(second));
+			}
+			else
+			{
+				return string.Compare(first, second, true);
+			}
+		}
+
+		private int CompareNumbers<T>(T numA, T numB) where T : IComparable<T>
+		{
+			return numA.CompareTo(numB);
+		}
+
+		private bool TryGetNumericType(string first, string second, out Type numericType)
+		{
+			// Separators are swapped only on these local copies; CompareValues still converts the
+			// unchanged text with the current culture.
+			first = first.Replace(Resources8.SeparatorSearch, Resources8.SeparatorReplace);
+			second = second.Replace(Resources8.SeparatorSearch, Resources8.SeparatorReplace);
+			if (this.integerPattern.IsMatch(first) && this.integerPattern.IsMatch(second))
+			{
+				numericType = typeof(int);
+				return true;
+			}
+			if ((!this.integerPattern.IsMatch(first) && !this.decimalPattern.IsMatch(first)) || (!this.integerPattern.IsMatch(second) && !this.decimalPattern.IsMatch(second)))
+			{
+				numericType = typeof(string);
+				return false;
+			}
+			numericType = typeof(double);
+			return true;
+		}
+
+		private int CompareFollowingColumns(int column, ListViewItem first, ListViewItem second)
+		{
+			int num = column + 1;
+			// Recursion stops after the last column; items without enough subitems cause an
+			// out-of-range error.
+			if (num >= first.ListView.Columns.Count)
+			{
+				return 0;
+			}
+			int num2 = this.CompareValues(first.SubItems[num].Text, second.SubItems[num].Text);
+			if (num2 == 0)
+			{
+				return this.CompareFollowingColumns(num, first, second);
+			}
+			return num2;
+		}
+	}
+}
