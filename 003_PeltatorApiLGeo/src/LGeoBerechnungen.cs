@@ -486,10 +486,12 @@ namespace Peltator.Api.LGeo
             LGeoGradBerechnungen.KoordinatePlusOffset(coordinates[segmentEnd].X, coordinates[segmentEnd].Y, currAngle + polyOffsetAngle, offset, out p2.X, out p2.Y);
 
             GpcWrapper.Vertex vertex2d;
+            polygonLine.Add(new GpcWrapper.Vertex { X = coordinates[segmentStart].X, Y = coordinates[segmentStart].Y });
             vertex2d.X = coordinates[segmentEnd].X;
             vertex2d.Y = coordinates[segmentEnd].Y;
             polygonLine.Add(vertex2d);
 
+            offsetLine.Add(new GpcWrapper.Vertex { X = p1.X, Y = p1.Y });
             vertex2d.X = p2.X;
             vertex2d.Y = p2.Y;
             offsetLine.Add(vertex2d);

@@ -4,8 +4,8 @@ namespace Peltator.Api.LGeo
 {
     public class LGeoMultiPoint : ILGeoObject, IEnumerable
     {
-        private LGeoCoordinateVector m_Coordinates;
-        private LGeoAttributeMap m_Attributes;
+        private LGeoCoordinateVector m_Coordinates = new LGeoCoordinateVector();
+        private LGeoAttributeMap m_Attributes = new LGeoAttributeMap();
 
         public LGeoMultiPoint()
         {

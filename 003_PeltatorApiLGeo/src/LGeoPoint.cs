@@ -7,7 +7,7 @@ namespace Peltator.Api.LGeo
     {
         private double m_X;
         private double m_Y;
-        private LGeoAttributeMap m_Attributes;
+        private LGeoAttributeMap m_Attributes = new LGeoAttributeMap();
 
         public LGeoPoint() 
         { 
@@ -23,9 +23,6 @@ namespace Peltator.Api.LGeo
             m_Attributes = point.Attributes;
         }
 
-        /// <summary>
-        /// Attributes stay null with this constructor and with the default one.
-        /// </summary>
         public LGeoPoint(double newX, double newY)
         {
             m_X = newX;

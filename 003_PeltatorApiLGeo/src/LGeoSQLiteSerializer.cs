@@ -288,11 +288,11 @@ namespace Peltator.Api.LGeo
 		private static void SerializeMultiLine(SQLiteConnection con, LGeoMultiLine multiLine)
 		{
 			// Shape type 4. The multi-line row itself gets no GeoData; each line is stored as its
-			// own type 1 row pointing back here through RefObjectID, and the multi-line's own
-			// attributes are not written here.
+			// own type 1 row pointing back here through RefObjectID.
 			int newObjectId=InsertObject(con, 4, multiLine.Lines.BoundBox.MinX, multiLine.Lines.BoundBox.MaxX, multiLine.Lines.BoundBox.MinY, multiLine.Lines.BoundBox.MaxY);
 			foreach (LGeoLine l in multiLine)
 				SerializeLine(con, l, newObjectId);
+			SerializeAttributes(con, newObjectId, multiLine.Attributes);
 		}
 
 		private static void SerializePolygon(SQLiteConnection con, LGeoPolygon polygon, int refObjectId, int newId)
@@ -375,7 +375,7 @@ namespace Peltator.Api.LGeo
 			foreach (LGeoAttribute attr in attributes)
 			{
 				cmd2.Parameters["@AttrId"].Value=attrId;
-				cmd2.Parameters["@ObjectId"].Value=nobjectId;       
+				cmd2.Parameters["@ObjectID"].Value=nobjectId;       
 				cmd2.Parameters["@Key"].Value=attr.Key;
 				// The enum is stored as its integer; DeSerializeAttributes maps 0 string, 1
 				// double, 2 int32, 3 int64, 4 bool, 5 date/time, so that order must stay fixed.
@@ -459,7 +459,7 @@ namespace Peltator.Api.LGeo
 				// The first child is written through the long overload so the map id lands in
 				// refObjectId; later children pass the map id explicitly as the fourth argument.
 				if(curObjId == -1)
-					curObjId = SerializeMultiPolygon(con, tp.Polygon, objId);
+					curObjId = SerializeMultiPolygon(con, tp.Polygon, (long)objId);
 				else
 					curObjId = SerializeMultiPolygon(con, tp.Polygon, curObjId, objId);
 				InsertTreatmentZone(con, curObjId, tp.TreatmentZone.Code, tp.TreatmentZone.IsoColor, tp.TreatmentZone.Value, tp.TreatmentZone.UnitName, tp.TreatmentZone.Designator);
@@ -485,8 +485,8 @@ namespace Peltator.Api.LGeo
 
 			foreach (LGeoTreatmentZone zone in zones)
 			{
-				cmd2.Parameters["@ZoneId"].Value = index;
-				cmd2.Parameters["@ObjectId"].Value = objectId;
+				cmd2.Parameters["@ZoneID"].Value = index;
+				cmd2.Parameters["@ObjectID"].Value = objectId;
 				cmd2.Parameters["@ZoneCode"].Value = zone.Code;
 				cmd2.Parameters["@Designator"].Value = zone.Designator;
 				cmd2.Parameters["@IsoColor"].Value = zone.IsoColor;
@@ -597,7 +597,7 @@ namespace Peltator.Api.LGeo
 		{
 			LGeoPolygon polygon;
 			// Only members that have a GeoData row are joined; hole rings sort first because
-			// IsHole is ordered descending. IsHole is not copied onto the new polygon.
+			// IsHole is ordered descending.
 			SQLiteCommand cmd = new SQLiteCommand(string.Format("Select * from Objects inner join GeoData on objects.objectId= Geodata.ObjectId where RefObjectId = {0} order by IsHole DESC", Convert.ToInt32(reader["ObjectId"])), con);
 			SQLiteDataReader sqlite_reader = cmd.ExecuteReader();
 			while (sqlite_reader.Read())
@@ -609,6 +609,7 @@ namespace Peltator.Api.LGeo
 				sqlite_reader.GetBytes(sqlite_reader.GetOrdinal("Points"),0,bytes,0,numCoords);
 				LGeoCoordinateVector coords = DeSerializeBLOB(bytes);
 				polygon.Coordinates.AddRange(coords);
+				polygon.IsHole = (bool)CheckForDBNull(sqlite_reader.GetValue(sqlite_reader.GetOrdinal("IsHole")));
 				DeSerializeAttributes(con, sqlite_reader.GetInt32(sqlite_reader.GetOrdinal("ObjectId")), polygon.Attributes);
 
 				multiPolygon.Polygons.Add(polygon);
@@ -630,10 +631,18 @@ namespace Peltator.Api.LGeo
 			// and columns before rows; the argument order has to match InitGrid's signature.
 			if(!(grid.InitGrid(reader.GetDouble(reader.GetOrdinal("MinY")), reader.GetDouble(reader.GetOrdinal("MinX")), tgReader.GetDouble(tgReader.GetOrdinal("CellNorthSize")), tgReader.GetDouble(tgReader.GetOrdinal("CellEastSize")), tgReader.GetInt32(tgReader.GetOrdinal("NumColums")), tgReader.GetInt32(tgReader.GetOrdinal("NumRows")))))
 				return -1;			
+			grid.SetZones((byte[])tgReader["Cells"]);
 			tgReader.Close();
-			// The grid's current zones are written back into TreatmentZones under this ObjectID
-			// while reading.
-			SerializeTreatmentZones(con, reader.GetInt32(reader.GetOrdinal("ObjectId")), grid.TreatmentZones);	
+			SQLiteCommand zoneCmd = new SQLiteCommand("Select * from TreatmentZones where ObjectId = @ObjectId order by ZoneID", con);
+			zoneCmd.Parameters.AddWithValue("@ObjectId", reader.GetInt32(reader.GetOrdinal("ObjectId")));
+			SQLiteDataReader zoneReader = zoneCmd.ExecuteReader();
+			while(zoneReader.Read())
+			{
+				LGeoTreatmentZone zone = new LGeoTreatmentZone();
+				DeSerializeTreatmentzone(con, zoneReader, zone);
+				grid.TreatmentZones.Add(zone);
+			}
+			zoneReader.Close();
 			DeSerializeAttributes(con, reader.GetInt32(reader.GetOrdinal("ObjectId")), grid.Attributes);
 			return 0;
 		}
@@ -742,7 +751,7 @@ namespace Peltator.Api.LGeo
 			// The insert reuses the command that ran the Max query; parameters are added to it
 			// only here, so each call adds them once on a fresh command.
 			CreateObjectInsert(ref cmd);
-			cmd.Parameters["@ObjectId"].Value=index;
+			cmd.Parameters["@ObjectID"].Value=index;
 			cmd.Parameters["@ShapeType"].Value=shapeType;
 			cmd.Parameters["@MinX"].Value=xMin;
 			cmd.Parameters["@MaxX"].Value=xMax;
@@ -781,18 +790,18 @@ namespace Peltator.Api.LGeo
 			cmd2.Connection=con;
 
 			cmd2.Parameters["@GeoDataId"].Value = index;
-			cmd2.Parameters["@ObjectId"].Value = objectId;
+			cmd2.Parameters["@ObjectID"].Value = objectId;
 			cmd2.Parameters["@NumPoints"].Value = numPoints;    
 
 			//Performance getweakt: filde = "0" sei gar nicht möglich
 			if(isHole)
 			{
 				// True is bound as 1, false as the bool itself.
-				cmd2.Parameters["@isHole"].Value = 1;
+				cmd2.Parameters["@IsHole"].Value = 1;
 			}
 			else
 			{
-				cmd2.Parameters["@isHole"].Value = isHole;
+				cmd2.Parameters["@IsHole"].Value = isHole;
 			}
 
 			cmd2.Parameters["@Points"].Value = data;
@@ -819,8 +828,8 @@ namespace Peltator.Api.LGeo
 			SQLiteCommand cmd2 = CreateTreatmentZoneInsert();
 
 			cmd2.Connection = con;
-			cmd2.Parameters["@ZoneId"].Value = index;
-			cmd2.Parameters["@ObjectId"].Value = objectId;
+			cmd2.Parameters["@ZoneID"].Value = index;
+			cmd2.Parameters["@ObjectID"].Value = objectId;
 			cmd2.Parameters["@ZoneCode"].Value = zoneCode;
 			cmd2.Parameters["@IsoColor"].Value = isoColor;
 			cmd2.Parameters["@Value"].Value = value;
@@ -851,7 +860,7 @@ namespace Peltator.Api.LGeo
 			cmd2.Parameters.Add("@ObjectID",System.Data.DbType.Int32);
 			cmd2.Parameters.Add("@IsHole",System.Data.DbType.Boolean);
 			// This default is overwritten by InsertGeoData before every execute.
-			cmd2.Parameters["@isHole"].Value="0"; //FALSE nicht möglich. OPtimierung
+			cmd2.Parameters["@IsHole"].Value="0"; //FALSE nicht möglich. OPtimierung
 			cmd2.Parameters.Add("@NumPoints",System.Data.DbType.Int32);
 			cmd2.Parameters.Add("@Points",System.Data.DbType.Binary);
 			return cmd2;

@@ -20,7 +20,7 @@ namespace Peltator.Api.LGeo
             int u = testGrid.NumRows;
             LGeoBoundbox e = testGrid.BoundBox;
             double i = testGrid.CellHeight;
-            LGeoTreatmentCell[] a = testGrid.Cells;
+            byte[] a = testGrid.Cells;
             double o = testGrid.CellWidth;
             testGrid.GetTyp();
 
