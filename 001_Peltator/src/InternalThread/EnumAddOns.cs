@@ -71,6 +71,18 @@ namespace InternalThread
             // zero.
             return attribs.Length > 0 ? attribs[0].NumericValue : 0;
         }
+
+        internal static bool GetBooleanValue(this Enum value)
+        {
+            Type type = value.GetType();
+            FieldInfo fieldInfo = type.GetField(value.ToString());
+
+            BooleanValueAttribute[] attribs
+               = (BooleanValueAttribute[])fieldInfo.GetCustomAttributes(
+                                 typeof(BooleanValueAttribute), false);
+            // An unmarked member yields false.
+            return attribs.Length > 0 && attribs[0].BooleanValue;
+        }
         /*=========================================================================*/
         /// Whether enum is between starting and ending values
         /// 

@@ -1,5 +1,6 @@
 using Peltator.Api.Math;
 using Peltator.Geo.GeoImport;
+using NamedLabels;
 
 namespace GeoImportData
 {

@@ -6,7 +6,7 @@ using System.Globalization;
 
 using navGuideDesktopV2.FolderClassHelper;
 using navGuideDesktopV2.Forms;
-using navGuideDesktopV2.GUIClassHelper;
+using GUIClassHelper;
 using navGuideDesktopV2.HelpClasses;
 using navGuideDesktopEx.Properties;
 using MultiLang;

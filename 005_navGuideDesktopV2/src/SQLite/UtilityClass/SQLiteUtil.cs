@@ -46,15 +46,15 @@ namespace SQLite.UtilityClass
         /// </summary>
         public SQLiteUtil(string dbFile)
         {
-			this.CreateSQLiteConnection(dbFile, new SQLiteUtil.ConnectionClass()); 
+			this.CreateSQLiteConnection(dbFile, new ConnectionClass()); 
         }
 
-        public SQLiteUtil(string dbFile, SQLiteUtil.ConnectionClass connectionProperty)
+        public SQLiteUtil(string dbFile, ConnectionClass connectionProperty)
         {
 			this.CreateSQLiteConnection(dbFile, connectionProperty); 
 		}
 		
-		private void CreateSQLiteConnection(string dbFile, SQLiteUtil.ConnectionClass connectionProperty)
+		private void CreateSQLiteConnection(string dbFile, ConnectionClass connectionProperty)
 		{
 			SQLiteConnectionStringBuilder lConnStringBuilder = new SQLiteConnectionStringBuilder();
             lConnStringBuilder.Add("Data Source", dbFile);

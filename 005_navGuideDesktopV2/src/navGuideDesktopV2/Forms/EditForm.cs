@@ -1213,7 +1213,7 @@ namespace navGuideDesktopV2.Forms
 
 		private Boolean NameAlreadyExists(string fieldName)
 		{
-			string[] fieldNames = CurrentFieldList.FieldNames;
+			var fieldNames = CurrentFieldList.FieldNames;
 			foreach (string strName in fieldNames)
 			{
 				// Case-insensitive, matching the comparison in btnOK_Click. Renaming "Acker" to

@@ -1,7 +1,7 @@
 using Peltator.Api.Math;
-using Peltator.Api.Xml;
 using Peltator.Api.UI.InternalThread;
 using NavGuideDaten;
+using Peltator.Geo.GeoImport;
 using System;
 using System.Data;
 using System.Data.SQLite;
@@ -75,9 +75,9 @@ namespace navGuideDesktopV2.HelpClasses
         public static void RunDefrag(Form parentForm)
         {
             //Abfangen wenn eine andere Dialogbox offen ist
-            if (USBInfo.m_IsFileDialogOpen || !USBInfo.IsLastSelectedDeviceConnected()) return;
+            if (USBInfo.m_IsFileDialogOpen) return;
 
-            string iioPath = USBInfo.GetLastIIOFile();
+            string iioPath = USBInfo.IsLastSelectedDeviceConnected() ? USBInfo.GetLastIIOFile() : string.Empty;
 
             if (iioPath.Length == 0)
             {
@@ -148,7 +148,7 @@ namespace navGuideDesktopV2.HelpClasses
                 picMap.Image.Dispose();
                 picMap.Image = null;
             }
-            smUtil = new NavGuideDaten.SharpMapUtil(picMap);
+            smUtil = new SharpMapUtil(picMap);
         }
 
         /// <summary>

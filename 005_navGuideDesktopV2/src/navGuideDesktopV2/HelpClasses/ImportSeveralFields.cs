@@ -173,17 +173,17 @@ namespace navGuideDesktopV2.HelpClasses
                 {
                     switch (attribute.DataType)
                     {
-                        case Peltator.Api.LGeo.LGeoDatatypeEnum.ValueString:
+                        case Peltator.Api.LGeo.LGeoDatatypeEnum.lgeoString:
                             return attribute.ValueString;
-                        case Peltator.Api.LGeo.LGeoDatatypeEnum.ValueDouble:
+                        case Peltator.Api.LGeo.LGeoDatatypeEnum.lgeoDouble:
                             return attribute.ValueDouble.ToString();
-                        case Peltator.Api.LGeo.LGeoDatatypeEnum.ValueInt32:
+                        case Peltator.Api.LGeo.LGeoDatatypeEnum.lgeoInt32:
                             return attribute.ValueInt32.ToString();
-                        case Peltator.Api.LGeo.LGeoDatatypeEnum.ValueInt64:
+                        case Peltator.Api.LGeo.LGeoDatatypeEnum.lgeoInt64:
                             return attribute.ValueInt64.ToString();
-                        case Peltator.Api.LGeo.LGeoDatatypeEnum.ValueBool:
+                        case Peltator.Api.LGeo.LGeoDatatypeEnum.lgeoBool:
                             return attribute.ValueBool.ToString();
-                        case Peltator.Api.LGeo.LGeoDatatypeEnum.ValueDateTime:
+                        case Peltator.Api.LGeo.LGeoDatatypeEnum.lgeoDateTime:
                             return attribute.DateTime.ToString();
                     }
                 }

@@ -4,9 +4,9 @@ using System.Linq;
 using System.Text;
 using SharpMap.Geometries;
 using Peltator.Api.Math;
-using Peltator.Api.Database;
 using Peltator.Api.Files.DBase;
 using Peltator.Api.Files.Shapefiles;
+using InternalThread;
 using Peltator.Api.LGeo;
 using NavGuideDaten;
 using FieldNAV_Desktop.Projektion;
@@ -1007,7 +1007,7 @@ namespace navGuideDesktopV2.HelpClasses
             {
                 if (GeoBerechnungen.GeoGetPolygonOrientation(geoPointArray, geoPointArray.Length, tempBoundBox, out orientation))
                 {
-                    if (orientation == GeoBerechnungen.PolygonOrientation.Clockwise)
+                    if (orientation == GeoBerechnungen.PolygonOrientation.clockwise)
                         points.Reverse();
                 }
             }
@@ -1121,7 +1121,7 @@ namespace navGuideDesktopV2.HelpClasses
 
                             switch (dbfReader.Fields[j].DataType)
                             {
-                                case DBaseDataType.Numeric:
+                                case DBaseDataType.Numerical:
                                     if (dbfReader.Fields[j].Decimal == 0)
                                     {
                                         int sInt = dbfReader.ReadFieldAsInt(j);
@@ -1199,7 +1199,7 @@ namespace navGuideDesktopV2.HelpClasses
                             {
                                 if (GeoBerechnungen.GeoGetPolygonOrientation(polyGeoPoint, numPoints, tempBoundBox, out orientation))
                                 {
-                                    lgeoPolygon.IsHole = (orientation == GeoBerechnungen.PolygonOrientation.Clockwise);           
+                                    lgeoPolygon.IsHole = (orientation == GeoBerechnungen.PolygonOrientation.clockwise);           
                                 }
                             }
 
@@ -1620,7 +1620,7 @@ namespace navGuideDesktopV2.HelpClasses
 
                             switch (dbfReader.Fields[j].DataType)
                             {
-                                case DBaseDataType.Numeric:
+                                case DBaseDataType.Numerical:
                                     if (dbfReader.Fields[j].Decimal == 0)
                                     {
                                         int sInt = dbfReader.ReadFieldAsInt(j);
@@ -1707,7 +1707,7 @@ namespace navGuideDesktopV2.HelpClasses
                             {
                                 if (GeoBerechnungen.GeoGetPolygonOrientation(polyGeoPoint, numPoints, tempBoundBox, out orientation))
                                 {
-                                    lgeoPolygon.IsHole = (orientation == GeoBerechnungen.PolygonOrientation.Clockwise);
+                                    lgeoPolygon.IsHole = (orientation == GeoBerechnungen.PolygonOrientation.clockwise);
                                 }
                             }
 

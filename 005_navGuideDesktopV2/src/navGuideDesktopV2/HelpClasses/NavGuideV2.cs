@@ -392,7 +392,7 @@ namespace navGuideDesktopV2.HelpClasses {
                 GeoBerechnungen.PolygonOrientation orientation;
                 // If the orientation cannot be determined, the ring is treated as clockwise.
                 if (GeoBerechnungen.GeoGetPolygonOrientation(geoPoints.ToArray(), geoPoints.Count, polygonBB, out orientation))
-                    dirOrientedCounterClockwise = orientation == GeoBerechnungen.PolygonOrientation.ecounterClockwise;
+                    dirOrientedCounterClockwise = orientation == GeoBerechnungen.PolygonOrientation.counterclock;
                 
                 // After this step, outer parts run against the computed counter-clockwise sense
                 // and holes run with it. The loop below relies on this to tell holes from outer

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
 using System.Drawing.Imaging;
+using InternalThread;
+using Peltator.Geo.GeoImport;
 
 
 namespace navGuideDesktopV2.HelpClasses
@@ -27,7 +29,7 @@ namespace navGuideDesktopV2.HelpClasses
             ImageTIFF = 4
         }
 
-        static public void SaveImageFromPicturebox(NavGuideDaten.SharpMapUtil smUtil)
+        static public void SaveImageFromPicturebox(SharpMapUtil smUtil)
         {
             // setting default values for the image
             SaveFileDialog d = new SaveFileDialog();
@@ -95,7 +97,7 @@ namespace navGuideDesktopV2.HelpClasses
             // empty enum this would throw.
             return str.Substring(0, str.Length - 1);
         }
-        public static bool WriteImage(NavGuideDaten.SharpMapUtil smUtil, string filename, long lQuality, MimeType mimeType, bool ZoomToExtents)
+        public static bool WriteImage(SharpMapUtil smUtil, string filename, long lQuality, MimeType mimeType, bool ZoomToExtents)
         {
             // quality can be between 0 and 100, 100 is best quality
             if (lQuality < 0 || lQuality > 100)

@@ -27,9 +27,8 @@ namespace navGuideDesktopV2.HelpClasses
             m_LastFile = file;
             if ((m_LastFile != null) && m_LastFile.Exists)
             {
-                // The first two characters are taken as the drive name, e.g. "E:" from
-                // "E:\\nav1.iio"; a UNC path would yield "\\\\" and find no logical disk.
-                m_LastDeviceID = GetVolumeSerialNumber(file.FullName.Substring(0, 2));
+                m_LastDeviceID = GetVolumeSerialNumber(GetDrive(file.FullName));
+                SaveIIOFilePath(file.FullName);
             }
             else
             {
@@ -64,12 +63,23 @@ namespace navGuideDesktopV2.HelpClasses
             }
             // ... oder keine passende Datei gespeichert wurde => gibt die letzte verwendete Datei keinen Sinn
             // ... wenn die IIO-Datei vorgehalten wird, dann auch immer den letzten verwendeten USB-Stick vorhalten (für den Vergleich)
-            return string.Compare(m_LastDeviceID, GetVolumeSerialNumber(m_LastFile.FullName.Substring(0, 2))) == 0;
+            return string.Compare(m_LastDeviceID, GetVolumeSerialNumber(GetDrive(m_LastFile.FullName))) == 0;
         }
 
         public static string GetLastIIOFile()
         {
             return m_LastFile != null ? m_LastFile.FullName : string.Empty;
+        }
+
+        /// <summary>
+        /// Laufwerk der Datei: der längste Laufwerksname, mit dem der Pfad beginnt
+        /// ("E:" unter Windows, unter Mono der Einhängepunkt, z.B. "/media/stick").
+        /// </summary>
+        private static string GetDrive(string pathFile)
+        {
+            string drive = DriveInfo.GetDrives().Select(d => d.Name.TrimEnd('\\'))
+                .Where(n => pathFile.StartsWith(n.TrimEnd('/') + Path.DirectorySeparatorChar)).OrderBy(n => n.Length).LastOrDefault();
+            return drive ?? pathFile.Substring(0, 2);
         }
 
         private static string GetVolumeSerialNumber(string drive)
@@ -165,7 +175,7 @@ namespace navGuideDesktopV2.HelpClasses
             if (pathFileName != null && pathFileName.Length > 0 && File.Exists(pathFileName))
             {
                 m_LastFile = new FileInfo(pathFileName);
-                m_LastDeviceID = GetVolumeSerialNumber(pathFileName.Substring(0, 2));
+                m_LastDeviceID = GetVolumeSerialNumber(GetDrive(pathFileName));
             }
 
             // Saved to settings only if the file exists, so an empty result never overwrites the

@@ -15,7 +15,6 @@ using Peltator.Api.UI.InternalThread;
 
 using Calromex.FSIF;
 
-using navGuideDesktopEx.LanguagePack;
 
 using navGuideDesktopV2;
 using navGuideDesktopV2.Enums;
@@ -421,7 +420,7 @@ namespace navGuideDesktopV2.HelpClasses
             string fsifPath = Directory.GetParent(iioPathFile).FullName;
             // Only the file name without its extension is kept. It is the base name shared by the
             // container's .iio, .data and .stat files on disk.
-            string fsifFile = iioPathFile.Substring(iioPathFile.LastIndexOf(@"\") + 1);
+            string fsifFile = Path.GetFileName(iioPathFile);
             fsifFile = fsifFile.Substring(0, fsifFile.LastIndexOf('.'));
 
             if (File.Exists(iioPathFile) == false)
@@ -463,7 +462,7 @@ namespace navGuideDesktopV2.HelpClasses
             // special characters in it change what matches. Because the match is not anchored,
             // other files whose names contain the base name are deleted too.
             Regex regEx = new Regex(fsifFile + @"\..{3,4}", RegexOptions.IgnoreCase);
-            var files = Directory.GetFiles(fsifPath).Where(f => regEx.Matches(f.Substring(f.LastIndexOf(@"\") + 1)).Count > 0);
+            var files = Directory.GetFiles(fsifPath).Where(f => regEx.Matches(Path.GetFileName(f)).Count > 0);
             try
             {
                 // Stops at the first file that cannot be deleted and returns false, even when some
@@ -498,7 +497,7 @@ namespace navGuideDesktopV2.HelpClasses
                     // exception is caught below and returns false.
                     if (extension.Contains(fileName.Substring(fileName.LastIndexOf('.'))))
                     {
-                        string name = fileName.Substring(fileName.LastIndexOf(@"\") + 1);
+                        string name = Path.GetFileName(fileName);
 
                         File.Copy(fileName, Path.Combine(destFolder, name), true);
                     }

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Microsoft.Reporting.WinForms;
 using navGuideDesktopEx;
 using NavGuideDaten;
+using Peltator.Geo.GeoImport;
 using navGuideDesktopV2.HelpClasses;
 
 namespace navGuideDesktopV2.Reports

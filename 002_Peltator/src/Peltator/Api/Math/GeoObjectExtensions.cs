@@ -1,4 +1,3 @@
-using Peltator.Math;
 using System;
 using System.Collections;
 using System.Collections.Generic;

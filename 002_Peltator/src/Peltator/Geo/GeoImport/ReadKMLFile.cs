@@ -6,11 +6,7 @@ using System.Xml.Linq;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using System.Globalization;
-using LGeo_CSharp.CoordinateSystems;
-using LGeo_CSharp.CoordinateSystems.Transformations;
-using LGeo_CSharp.GeometricShapes;
 using log4net;
-using Peltator.Api.Geometries;
 using Peltator.Api.LGeo;
 using Peltator.Api.UI.InternalThread;
 

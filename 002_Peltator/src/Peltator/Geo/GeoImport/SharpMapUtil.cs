@@ -347,6 +347,41 @@ namespace Peltator.Geo.GeoImport
         }
 
         /// <summary>
+        /// Adds a geometry as its own layer in the given colour: areas filled with it (an opaque
+        /// colour at half transparency) and outlined, lines and points drawn in it.
+        /// </summary>
+        public void AddGeometryLayer(string Name, SharpMap.Geometries.Geometry geometry, Color color)
+        {
+            Color opaque = Color.FromArgb(255, color);
+            VectorLayer vectorLayer = new VectorLayer(Name);
+            vectorLayer.DataSource = new GeometryProvider(geometry);
+            vectorLayer.Style.Fill = new SolidBrush(color.A == 255 ? Color.FromArgb(127, color) : color);
+            vectorLayer.Style.Outline = new Pen(opaque, 2);
+            vectorLayer.Style.Line = new Pen(opaque, 2);
+            vectorLayer.Style.EnableOutline = true;
+            Bitmap bmp = new Bitmap(8, 8);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.FillEllipse(new SolidBrush(opaque), new Rectangle(0, 0, 8, 8));
+            }
+            vectorLayer.Style.Symbol = bmp;
+            this.m_Map.Layers.Add(vectorLayer);
+        }
+
+        /// <summary>
+        /// Shows the box with the same 5% margin as AddVektorLayer.
+        /// </summary>
+        public void ZoomToBox(SharpMap.Geometries.BoundingBox box)
+        {
+            m_Map.ZoomToBox(box);
+            if (m_Map.Zoom < m_Map.MinimumZoom)
+            {
+                m_Map.Zoom = m_Map.MinimumZoom;
+            }
+            m_Map.Zoom *= 1.05;
+        }
+
+        /// <summary>
         /// 地图更新
         /// </summary>
         public void UpdateMap()
@@ -360,6 +395,43 @@ namespace Peltator.Geo.GeoImport
             }
             catch
             {
+            }
+        }
+
+        /// <summary>
+        /// 生成指定大小的地图图片
+        /// </summary>
+        /// <param name="width">图片宽度</param>
+        /// <param name="height">图片高度</param>
+        /// <param name="zoomToExtents">是否显示全部图层</param>
+        /// <param name="transparent">背景是否透明</param>
+        /// <returns>地图图片</returns>
+        public Image GetMap(int width, int height, bool zoomToExtents, bool transparent)
+        {
+            // Size, view and background are put back afterwards, so the picture box keeps its
+            // map and the pixel/world conversions stay right.
+            Size oldSize = m_Map.Size;
+            SharpMap.Geometries.Point oldCenter = m_Map.Center;
+            double oldZoom = m_Map.Zoom;
+            Color oldBackColor = m_Map.BackColor;
+            try
+            {
+                m_Map.Size = new Size(width, height);
+                m_Map.BackColor = transparent ? Color.Transparent : Color.White;
+                if (zoomToExtents)
+                {
+                    // Same 5% margin as FullScreen.
+                    m_Map.ZoomToExtents();
+                    m_Map.Zoom *= 1.05;
+                }
+                return m_Map.GetMap();
+            }
+            finally
+            {
+                m_Map.Size = oldSize;
+                m_Map.Center = oldCenter;
+                m_Map.Zoom = oldZoom;
+                m_Map.BackColor = oldBackColor;
             }
         }
 

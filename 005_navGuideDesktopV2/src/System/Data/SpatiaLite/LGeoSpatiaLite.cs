@@ -513,7 +513,7 @@ namespace System.Data.SpatiaLite
                 Array.Copy(BitConverter.GetBytes(count), 0, wkb, index, 4);
                 index += 4;
 
-                foreach (var c in P.Coordinates)
+                foreach (LGeoCoordinate c in P.Coordinates)
                 {
                     // X
                     Array.Copy(BitConverter.GetBytes(c.X), 0, wkb, index, 8);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 using Peltator.Api.Math;
-using Peltator.Api.Base;
 
 namespace Peltator.Api.Files.Shapefiles
 {

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Calromex.FSIF;
+using navGuideDesktopV2.Enums;
+using navGuideDesktopV2.HelpClasses;
+using Xunit;
+
+namespace navGuide.Tests
+{
+    [Collection("WinForms")]
+    public class StoreTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "StoreTests" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Iio;
+
+        public StoreTests()
+        {
+            Directory.CreateDirectory(m_Dir);
+            m_Iio = Path.Combine(m_Dir, "nav1.iio");
+            new FSIFFilesystem(Path.Combine(m_Dir, "nav1"), FSIFFilesystem.StartFlags.FS_RW).Close();
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Dir, true);
+        }
+
+        private string HostFile(string name, int size)
+        {
+            string file = Path.Combine(m_Dir, name);
+            File.WriteAllBytes(file, Enumerable.Range(0, size).Select(i => (byte)(i * 7)).ToArray());
+            return file;
+        }
+
+        [Fact]
+        public void V1StoreListsEachFieldOnce()
+        {
+            Assert.True(navGuideDesktopFSIFReader.CreateField(m_Iio, "Wiese", NavGuideVersion.Version1));
+            Assert.True(navGuideDesktopFSIFReader.CreateField(m_Iio, "Acker", NavGuideVersion.Version1));
+
+            List<string> names;
+            NavGuideVersion version;
+            bool utf8;
+            Assert.True(navGuideDesktopFSIFReader.GetFieldsFromFSIF(m_Iio, out names, out version, out utf8));
+            Assert.Equal(new[] { "Acker", "Wiese" }, names);
+            Assert.Equal(NavGuideVersion.Version1, version);
+            Assert.False(utf8);
+        }
+
+        [Fact]
+        public void Utf8StoreKeepsUtf8NamesInTheContainerAndListsThemDecoded()
+        {
+            // as FieldList.CreateNewField names a field in a store marked UTF-8
+            Assert.True(navGuideDesktopFSIFReader.CopyFileToFSIF("ngstore_utf8.info", HostFile("info", 0), m_Iio));
+            Assert.True(navGuideDesktopFSIFReader.CreateField(m_Iio, GlobalMethods.EncodedANSIToUTF8("Grünland"), NavGuideVersion.Version1));
+
+            List<string> names;
+            NavGuideVersion version;
+            bool utf8;
+            Assert.True(navGuideDesktopFSIFReader.GetFieldsFromFSIF(m_Iio, out names, out version, out utf8));
+            Assert.True(utf8);
+            Assert.Equal(new[] { "Grünland" }, names);
+            // the terminal reads the name as UTF-8
+            string index = Encoding.GetEncoding(1252).GetString(File.ReadAllBytes(m_Iio));
+            Assert.Contains(Encoding.GetEncoding(1252).GetString(Encoding.UTF8.GetBytes("Grünland.pnh")), index);
+        }
+
+        [Fact]
+        public void DefragKeepsEveryFileAndLeavesNoGaps()
+        {
+            Assert.True(navGuideDesktopFSIFReader.CreateField(m_Iio, "Acker", NavGuideVersion.Version1));
+            Assert.True(navGuideDesktopFSIFReader.CopyFileToFSIF("Acker.bound.pnh", HostFile("bound", 3000), m_Iio));
+            Assert.True(navGuideDesktopFSIFReader.CopyFileToFSIF("Wiese.pnh", HostFile("wiese", 150000), m_Iio));
+            navGuideDesktopFSIFReader.DeleteFile(m_Iio, "Wiese", ".*");
+            string[] files = navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*");
+            Dictionary<string, byte[]> contents = files.ToDictionary(f => f, f => { byte[] c; navGuideDesktopFSIFReader.GetFileContent(m_Iio, f, out c); return c; });
+            Assert.True(navGuideDesktopFSIFReader.FragmentationDegree(m_Iio) < 50);
+
+            Assert.True(navGuideDesktopFSIFReader.DefragFSIF(m_Iio));
+
+            Assert.Equal(100, navGuideDesktopFSIFReader.FragmentationDegree(m_Iio));
+            Assert.Equal(files, navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*"));
+            foreach (string file in files)
+            {
+                byte[] content;
+                Assert.True(navGuideDesktopFSIFReader.GetFileContent(m_Iio, file, out content));
+                Assert.Equal(contents[file], content);
+            }
+        }
+
+        [Fact]
+        public void DefragWithoutStoreWarns()
+        {
+            USBInfo.SetNGStoreFile(null);
+            string shown = null;
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                    if (box != null)
+                    {
+                        shown = box.Text;
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                GlobalMethods.RunDefrag(null);
+            }
+            Assert.Equal("LD Agro Map", shown);
+        }
+
+        [Fact]
+        public void StoreIsRememberedWithTheVolumeSerialOfItsDrive()
+        {
+            try
+            {
+                // Datei -> Datei auswählen
+                USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
+                Assert.Equal(m_Iio, navGuideDesktopV2.Properties.Settings.Default.IIOFile);
+                Assert.NotEmpty((string)typeof(USBInfo).GetField("m_LastDeviceID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+                Assert.Equal(m_Iio, USBInfo.GetNGStoreFromUSB());
+                // Datei -> Stick suchen: no removable drive here holds navigationguideV2\Data\nav1.iio
+                USBInfo.SetNGStoreFile(null);
+                Assert.Equal(string.Empty, USBInfo.GetNGStoreFromUSB());
+            }
+            finally
+            {
+                USBInfo.SetNGStoreFile(null);
+                navGuideDesktopV2.Properties.Settings.Default.IIOFile = string.Empty;
+                navGuideDesktopV2.Properties.Settings.Default.Save();
+            }
+        }
+    }
+}
