@@ -129,7 +129,7 @@ namespace navGuide.Tests
         /// <summary>
         /// Builds a dBase III file: fields as "NAME,TYPE,LENGTH,DECIMALS", records as field texts.
         /// </summary>
-        private static byte[] Dbf(string[] fields, params string[][] records)
+        internal static byte[] Dbf(string[] fields, params string[][] records)
         {
             int recordLength = 1 + fields.Sum(f => int.Parse(f.Split(',')[2]));
             int headerLength = 32 + 32 * fields.Length + 1;

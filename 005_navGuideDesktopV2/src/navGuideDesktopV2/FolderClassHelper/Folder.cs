@@ -47,14 +47,15 @@ namespace navGuideDesktopV2.FolderClassHelper
         }
 
         /// <summary>
-        /// Zeigt die Datei an: unter Windows markiert im Explorer, sonst mit dem Standardprogramm des Desktops
+        /// Zeigt die Datei an: unter Windows markiert im Explorer, sonst mit dem Standardprogramm des
+        /// Desktops (xdg-open aus Debians xdg-utils)
         /// </summary>
         public static void SelectFile(string file)
         {
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
                 NGDUtil.SelectFile(file);
             else
-                Process.Start(new ProcessStartInfo(file) { UseShellExecute = true });
+                Process.Start("xdg-open", string.Format("\"{0}\"", file));
         }
     }
 }

@@ -108,7 +108,7 @@ namespace navGuideDesktopV2.HelpClasses
 
                     // A failed import stops the remaining polygons; an exception, by contrast, is
                     // only logged and the loop moves on.
-                    if (!ImportField(currentFieldList, schlagName, tmpMap))
+                    if (!ImportField(currentFieldList, (currentFieldList.UTF8) ? GlobalMethods.EncodedANSIToUTF8(schlagName) : schlagName, tmpMap))
                     {
                         break;
                     }

@@ -1194,12 +1194,12 @@ namespace navGuideDesktopV2.HelpClasses
 
                             lgeoPolygon.IsHole = false;
                             // Orientation is taken from the source coordinates before
-                            // reprojection, and a clockwise ring is marked as a hole.
+                            // reprojection; holes of a shapefile run counter-clockwise.
                             if (GlobalMethods.ValidatePolygon(ref polyGeoPoint))
                             {
                                 if (GeoBerechnungen.GeoGetPolygonOrientation(polyGeoPoint, numPoints, tempBoundBox, out orientation))
                                 {
-                                    lgeoPolygon.IsHole = (orientation == GeoBerechnungen.PolygonOrientation.clockwise);           
+                                    lgeoPolygon.IsHole = (orientation == GeoBerechnungen.PolygonOrientation.counterclock);           
                                 }
                             }
 
@@ -1290,12 +1290,12 @@ namespace navGuideDesktopV2.HelpClasses
                     numPoints += poly.Coordinates.Count;
 
                     // The array is resized to nPoly, so a treatment polygon with several rings
-                    // keeps only the last ring's record. Its points, however, are appended to the
-                    // same zone array.
+                    // keeps one record; its points are appended to the same zone array, and the
+                    // record counts them all (the l points of the rings before and this ring's).
                     Array.Resize(ref pnxRecordStruct, nPoly);
 
                     pnxRecordStruct[nPoly - 1] = new IndexRecordStruct();
-                    pnxRecordStruct[nPoly - 1].Anzahl = (uint)poly.Coordinates.Count;
+                    pnxRecordStruct[nPoly - 1].Anzahl = (uint)(l + poly.Coordinates.Count);
                     // Coordinates are stored as degrees times 1e7, truncated toward zero into an
                     // int. Example: 13.4050123 becomes 134050123. The int range of about ±214.7
                     // degrees covers every valid longitude and latitude.
@@ -1707,7 +1707,7 @@ namespace navGuideDesktopV2.HelpClasses
                             {
                                 if (GeoBerechnungen.GeoGetPolygonOrientation(polyGeoPoint, numPoints, tempBoundBox, out orientation))
                                 {
-                                    lgeoPolygon.IsHole = (orientation == GeoBerechnungen.PolygonOrientation.clockwise);
+                                    lgeoPolygon.IsHole = (orientation == GeoBerechnungen.PolygonOrientation.counterclock);
                                 }
                             }
 

@@ -194,8 +194,9 @@ namespace navGuideDesktopV2.HelpClasses {
                     // group's Value, so it counts rows, not distinct values. Example: temporary
                     // values 5, 5, 10 give ZoneId 2 for the 5-zone and ZoneId 3 for the 10-zone.
                     // Ids rise with Value, and the real map id replaces the MapId of 1 used in the
-                    // temporary table.
-                    cmd.CommandText = "INSERT INTO PrescriptionZones SELECT (SELECT COUNT(0) FROM " + tempTableName + " PV1 WHERE PV1.Value <= PV2.Value) As ZoneId, " + applicationMapId + " AS MapId, Value, ColorRGBA, GUNION(AreaGeom) AS AreaGeom FROM " + tempTableName + " PV2 GROUP BY Value ORDER BY VALUE";
+                    // temporary table. GUNION gives a POLYGON where a zone is one piece; the
+                    // column holds MULTIPOLYGONs.
+                    cmd.CommandText = "INSERT INTO PrescriptionZones SELECT (SELECT COUNT(0) FROM " + tempTableName + " PV1 WHERE PV1.Value <= PV2.Value) As ZoneId, " + applicationMapId + " AS MapId, Value, ColorRGBA, CastToMultiPolygon(GUNION(AreaGeom)) AS AreaGeom FROM " + tempTableName + " PV2 GROUP BY Value ORDER BY VALUE";
                     int cnt = cmd.ExecuteNonQuery();
                 }
 
@@ -1484,7 +1485,8 @@ namespace navGuideDesktopV2.HelpClasses {
                             if (g.GetType() == typeof(MultiPolygon) && ((MultiPolygon)g).Polygons != null) {
                                 fieldPolies = (MultiPolygon)g;
                             }
-                            if (dr[3] != null && !DBNull.Value.Equals(dr[3])) {
+                            // Without a ReferenceTime the point is the 999.999 "not set" point.
+                            if (!DBNull.Value.Equals(dr[2]) && dr[3] != null && !DBNull.Value.Equals(dr[3])) {
                                 g = GeometryFromWKT.Parse((System.String)dr[3]);
                                 if (g.GetType() == typeof(Point)) {
                                     gpsCalibRefPoint = (Point)g;

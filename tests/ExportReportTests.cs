@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Calromex.FSIF;
+using Microsoft.Reporting.WinForms;
+using navGuideDesktopV2;
+using navGuideDesktopV2.Enums;
+using navGuideDesktopV2.Forms;
+using navGuideDesktopV2.HelpClasses;
+using navGuideDesktopV2.Reports;
+using navGuideDesktopV2.Struct;
+using Peltator.Api.Files.Shapefiles;
+using Peltator.Api.LGeo;
+using Peltator.Api.Math;
+using Peltator.Geo.GeoImport;
+using Xunit;
+using FieldInfo = navGuideDesktopV2.Struct.FieldInfo;
+
+namespace navGuide.Tests
+{
+    [Collection("WinForms")]
+    public class ExportReportTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ExportReportTests" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Iio;
+
+        public ExportReportTests()
+        {
+            Directory.CreateDirectory(m_Dir);
+            m_Iio = Path.Combine(m_Dir, "nav1.iio");
+            new FSIFFilesystem(Path.Combine(m_Dir, "nav1"), FSIFFilesystem.StartFlags.FS_RW).Close();
+        }
+
+        public void Dispose()
+        {
+            USBInfo.SetNGStoreFile(null);
+            Directory.Delete(m_Dir, true);
+        }
+
+        private static T Get<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// A shapefile with one text column NAME: one object per point list (a polygon ring or a point).
+        /// </summary>
+        private string WriteShapefile(string name, ShapeType shapeType, double[][] objects, string[] names)
+        {
+            string file = Path.Combine(m_Dir, name);
+            using (ShapefileWriter writer = new ShapefileWriter())
+            {
+                writer.Create(file, shapeType);
+                foreach (double[] coordinates in objects)
+                {
+                    writer.CreateObject();
+                    for (int i = 0; i < coordinates.Length; i += 2)
+                        writer.AddPoint(coordinates[i], coordinates[i + 1]);
+                    writer.FinishObject();
+                }
+                writer.Finish();
+            }
+            using (BinaryWriter dbf = new BinaryWriter(File.Create(file + ".dbf")))
+            {
+                dbf.Write(new byte[] { 3, 120, 1, 1 });
+                dbf.Write(names.Length);
+                dbf.Write((ushort)65);
+                dbf.Write((ushort)21);
+                dbf.Write(new byte[20]);
+                dbf.Write(Encoding.ASCII.GetBytes("NAME\0\0\0\0\0\0\0C\0\0\0\0"));
+                dbf.Write(new byte[] { 20, 0 });
+                dbf.Write(new byte[14]);
+                dbf.Write((byte)0x0D);
+                foreach (string n in names)
+                    dbf.Write(Encoding.Default.GetBytes(" " + n).Concat(Enumerable.Repeat((byte)' ', 21)).Take(21).ToArray());
+                dbf.Write((byte)0x1A);
+            }
+            return file + ".shp";
+        }
+
+        private static double[] Square(double x, double y)
+        {
+            return new double[] { x, y, x, y + 0.01, x + 0.01, y + 0.01, x + 0.01, y, x, y };
+        }
+
+        private static GeoPoint[] ReadPoints(string shapeFile, ShapeType shapeType)
+        {
+            List<GeoPoint> points = new List<GeoPoint>();
+            using (ShapefileReader reader = new ShapefileReader())
+            {
+                Assert.True(reader.Open(shapeFile));
+                Assert.Equal(shapeType, reader.GetShapeType());
+                for (bool more = reader.MoveToFirstObject(); more; more = reader.MoveToNextObject())
+                {
+                    reader.ReadObjectHeader();
+                    if (shapeType == ShapeType.Point)
+                    {
+                        points.Add(reader.ReadPoint());
+                        continue;
+                    }
+                    GeoPoint[] part = new GeoPoint[reader.GetObjectPointsInPart(0)];
+                    reader.ReadPointsOfPart(0, part, part.Length);
+                    points.AddRange(part);
+                }
+            }
+            return points.ToArray();
+        }
+
+        /// <summary>
+        /// Clicks the dialog's button and returns the text of the message box it shows (null if none).
+        /// </summary>
+        private static string ClickAndReadMessage(Form form, string buttonName)
+        {
+            string shown = null;
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                    if (box != null)
+                    {
+                        shown = Get<string>(box, "msgbox_text");
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                ((Button)form.Controls.Find(buttonName, true)[0]).PerformClick();
+            }
+            return shown;
+        }
+
+        private static void Set(Form form, string name, string text)
+        {
+            Control control = form.Controls.Find(name, true)[0];
+            if (control is CheckBox)
+                ((CheckBox)control).Checked = true;
+            else
+                control.Text = text;
+        }
+
+        [Fact]
+        public void FormExportOffersTheFieldsObjectsAndItsChoiceExportsThemWithTheirCoordinates()
+        {
+            Assert.True(NavGuideV1.CreateField(m_Iio, "Acker"));
+            Assert.True(NavGuideV1.ImportBoundary(m_Iio, "Acker", WriteShapefile("grenze", ShapeType.Polygon, new[] { Square(13.1, 52.2) }, new[] { "Acker" })));
+            Assert.True(NavGuideV1.ImportObstacle(m_Iio, "Acker", WriteShapefile("steine", ShapeType.Point, new[] { new[] { 13.102, 52.203 }, new[] { 13.105, 52.207 } }, new[] { "a", "b" })));
+            Assert.True(NavGuideV1.ImportContourABLine(m_Iio, "Acker", new GeoPoint(13.101, 52.201), new GeoPoint(13.109, 52.208)));
+            FieldInfo fieldInfo = NavGuideV1.GetFieldInfo(m_Iio, "Acker");
+
+            string folder = Path.Combine(m_Dir, "export");
+            Directory.CreateDirectory(folder);
+            using (FormExport frm = new FormExport { NavGuideObjects = fieldInfo.AvailableFieldInfo, HasGpsRefPoint = fieldInfo.GpsCalibRefPoint != null })
+            {
+                frm.Show();
+                Assert.Equal(new[] { true, true, true, false }, new[] { "chkBounderies", "chkBarrier", "chkContour", "chkRefPoint" }.Select(n => frm.Controls.Find(n, true)[0].Enabled));
+                Set(frm, "txtFolder", folder);
+                Set(frm, "chkBarrier", null);
+                Set(frm, "txtBarrier", "hindernisse");
+                Set(frm, "chkContour", null);
+                Set(frm, "txtContour", "kontur");
+                Assert.Null(ClickAndReadMessage(frm, "btnExport"));
+                Assert.Equal(folder, navGuideDesktopV2.Properties.Settings.Default.ExportPath);
+                ExportFieldObjects.ExportData(fieldInfo, frm.ExportObjects);
+            }
+
+            GeoPoint[] obstacles = ReadPoints(Path.Combine(folder, "hindernisse.shp"), ShapeType.Point);
+            Assert.Equal(new[] { 13.102, 52.203, 13.105, 52.207 }, obstacles.SelectMany(p => new[] { Math.Round(p.X, 6), Math.Round(p.Y, 6) }));
+            GeoPoint[] contour = ReadPoints(Path.Combine(folder, "kontur.shp"), ShapeType.PolyLine);
+            Assert.Equal(new[] { 13.101, 52.201, 13.109, 52.208 }, contour.SelectMany(p => new[] { Math.Round(p.X, 6), Math.Round(p.Y, 6) }));
+            Assert.False(File.Exists(Path.Combine(folder, "grenze.shp")));
+        }
+
+        [Theory]
+        [InlineData("nofolder", "chkBounderies", "grenze", "Ordner existiert nicht!")]
+        [InlineData("", null, "grenze", "Mindestens ein Objekt muss für den Export markiert sein!")]
+        [InlineData("", "chkBounderies", "gre:nze", "Dateiname für Feldgrenze wurde nicht angegeben oder enthält nicht erlaubte Zeichen!")]
+        public void FormExportRefusesAndStaysOpen(string subFolder, string checkBox, string name, string message)
+        {
+            using (FormExport frm = new FormExport { NavGuideObjects = NavGuideObjectTypes.Boundary })
+            {
+                frm.Show();
+                Set(frm, "txtFolder", Path.Combine(m_Dir, subFolder));
+                if (checkBox != null)
+                    Set(frm, checkBox, null);
+                Set(frm, "txtBounderies", name);
+                Assert.Equal(message, ClickAndReadMessage(frm, "btnExport"));
+                Assert.True(frm.Visible);
+                Assert.Null(frm.ExportObjects);
+            }
+        }
+
+        [Fact]
+        public void ReportSetsEveryParameterOfTheRdlcAndChangeRewritesNameAndComment()
+        {
+            ListView infoList = new ListView();
+            infoList.Items.Add(new ListViewItem(new[] { "Feldname:", "Acker" }));
+            infoList.Items.Add(new ListViewItem(new[] { "Feldgrenze", "1,00 ha" }));
+            infoList.Items.Add(new ListViewItem(new[] { "1", "80 kg/ha" }, "color00FF00"));
+            SharpMapUtil smUtil = new SharpMapUtil(new PictureBox { Size = new System.Drawing.Size(200, 150) });
+            smUtil.AddGeometryLayer("Boundary", new SharpMap.Geometries.Point(13.1, 52.2), System.Drawing.Color.Red);
+
+            string imageFile;
+            using (FormReportFieldInfo frm = new FormReportFieldInfo { FieldInfo = infoList, smUtil = smUtil })
+            {
+                frm.Show();
+                Dictionary<string, string> parameters = Get<List<ReportParameter>>(frm, "paramList").ToDictionary(p => p.Name, p => p.Values[0]);
+                XDocument report = XDocument.Load(typeof(FormExport).Assembly.GetManifestResourceStream("navGuideDesktopV2.Reports.Report2.rdlc"));
+                Assert.Equal(report.Descendants().Where(e => e.Name.LocalName == "ReportParameter").Select(e => (string)e.Attribute("Name")).OrderBy(n => n), parameters.Keys.OrderBy(n => n));
+                Assert.Equal("Feld: Acker", parameters["FieldName"]);
+                Assert.Equal(new[] { "false", "false", "false", "true" }, new[] { "HideColumn", "HideStatistic", "HideAppMapLeft", "HideAppMapRight" }.Select(n => parameters[n]));
+                imageFile = new Uri(parameters["ImageFile"]).LocalPath;
+                Assert.True(File.Exists(imageFile));
+
+                Set(frm, "txtFieldName", "Wiese");
+                Set(frm, "txtComment", "gekalkt");
+                ((Button)frm.Controls.Find("btnChange", true)[0]).PerformClick();
+                List<ReportParameter> changed = Get<List<ReportParameter>>(frm, "paramList");
+                Assert.Equal("Feld: Wiese", changed.First(p => p.Name == "FieldName").Values[0]);
+                Assert.Equal("Bemerkung: gekalkt", changed.First(p => p.Name == "Comment").Values[0]);
+                frm.Close();
+            }
+            Assert.False(File.Exists(imageFile));
+        }
+
+        [Fact]
+        public void SeveralFieldsAreNamedByTheChosenColumnAndATakenNameGetsACounter()
+        {
+            Assert.True(NavGuideV1.CreateField(m_Iio, "Acker"));
+            string shapeFile = WriteShapefile("felder", ShapeType.Polygon, new[] { Square(13.1, 52.2), Square(13.2, 52.2), Square(13.3, 52.2) }, new[] { "Acker", "Wiese", "acker" });
+            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(shapeFile);
+            USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                typeof(ImportSeveralFields).GetMethod("StartImport", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { treatMap, 0, fieldList });
+                Assert.Equal(new[] { "Acker", "Acker[1]", "Wiese", "acker[2]" }, fieldList.FieldNames);
+                fieldList.Close();
+            }
+            Assert.Equal(13.3, NavGuideV1.GetFieldInfo(m_Iio, "acker[2]").FieldObjectsBoundBox.Min.X, 6);
+            Assert.Equal(NavGuideObjectTypes.None, NavGuideV1.GetFieldInfo(m_Iio, "Acker").AvailableFieldInfo & NavGuideObjectTypes.Boundary);
+        }
+
+        [Fact]
+        public void InAUtf8StoreTheBoundaryGoesToTheFieldOfTheSameName()
+        {
+            File.WriteAllBytes(Path.Combine(m_Dir, "info"), new byte[0]);
+            Assert.True(navGuideDesktopFSIFReader.CopyFileToFSIF("ngstore_utf8.info", Path.Combine(m_Dir, "info"), m_Iio));
+            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(WriteShapefile("felder", ShapeType.Polygon, new[] { Square(13.1, 52.2) }, new[] { "Grünland" }));
+            USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                typeof(ImportSeveralFields).GetMethod("StartImport", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { treatMap, 0, fieldList });
+                fieldList.Close();
+                fieldList = new FieldList(parent);
+                Assert.Equal(new[] { "Grünland" }, fieldList.FieldNames);
+                Assert.Equal(NavGuideObjectTypes.Boundary, fieldList.GetFieldDetails("Grünland").AvailableFieldInfo & NavGuideObjectTypes.Boundary);
+                fieldList.Close();
+            }
+        }
+
+        [Fact]
+        public void CancelInThePolygonChoiceLeavesNothingToImport()
+        {
+            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(WriteShapefile("felder", ShapeType.Polygon, new[] { Square(13.1, 52.2) }, new[] { "Acker" }));
+            using (FormMehrfachAuswahlDialog frm = new FormMehrfachAuswahlDialog { treatMap = treatMap })
+            {
+                frm.Shown += (s, e) => ((Button)frm.Controls.Find("btnCancel", true)[0]).PerformClick();
+                Assert.Equal(DialogResult.Cancel, frm.ShowDialog());
+                Assert.Null(frm.treatMap);
+            }
+        }
+    }
+}

@@ -1,0 +1,292 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using Calromex.FSIF;
+using navGuideDesktopV2;
+using navGuideDesktopV2.Enums;
+using navGuideDesktopV2.Forms;
+using navGuideDesktopV2.HelpClasses;
+using navGuideDesktopV2.Struct;
+using Peltator.Api.Files.Shapefiles;
+using Peltator.Api.Math;
+using Xunit;
+using FieldInfo = navGuideDesktopV2.Struct.FieldInfo;
+
+namespace navGuide.Tests
+{
+    /// <summary>
+    /// Fields of a NavGuide V1 store in the data view: new, rename, delete, boundary and obstacles,
+    /// the field's details, the status bar.
+    /// </summary>
+    [Collection("WinForms")]
+    public class FieldTests : IDisposable
+    {
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "FieldTests" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Iio;
+        private readonly List<string> m_Messages = new List<string>();
+
+        public FieldTests()
+        {
+            Directory.CreateDirectory(m_Dir);
+            m_Iio = Path.Combine(m_Dir, "nav1.iio");
+            new FSIFFilesystem(Path.Combine(m_Dir, "nav1"), FSIFFilesystem.StartFlags.FS_RW).Close();
+            // Datei -> Datei auswählen
+            USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
+        }
+
+        public void Dispose()
+        {
+            USBInfo.SetNGStoreFile(null);
+            navGuideDesktopV2.Properties.Settings.Default.IIOFile = string.Empty;
+            navGuideDesktopV2.Properties.Settings.Default.CoordinateSystem = string.Empty;
+            navGuideDesktopV2.Properties.Settings.Default.Save();
+            Directory.Delete(m_Dir, true);
+        }
+
+        private static GeoPoint[] Square(double x, double y, double size, bool clockwise)
+        {
+            GeoPoint[] ring = { new GeoPoint(x, y), new GeoPoint(x + size, y), new GeoPoint(x + size, y + size), new GeoPoint(x, y + size), new GeoPoint(x, y) };
+            if (clockwise)
+                Array.Reverse(ring);
+            return ring;
+        }
+
+        /// <summary>
+        /// Polygon: one object of all parts; Point: one object per part. The .dbf holds one ID per object.
+        /// </summary>
+        private string WriteShape(string name, ShapeType shapeType, params GeoPoint[][] parts)
+        {
+            string file = Path.Combine(m_Dir, name);
+            using (ShapefileWriter writer = new ShapefileWriter())
+            {
+                writer.Create(file, shapeType);
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    if (shapeType == ShapeType.Point || i == 0)
+                        writer.CreateObject();
+                    else
+                        writer.StartNewPart();
+                    foreach (GeoPoint p in parts[i])
+                        writer.AddPoint(p.X, p.Y);
+                    if (shapeType == ShapeType.Point || i == parts.Length - 1)
+                        writer.FinishObject();
+                }
+                writer.Finish();
+            }
+            typeof(ExportFieldObjects).GetMethod("WriteDBase", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { file + ".dbf", shapeType == ShapeType.Point ? parts.Length : 1 });
+            return file + ".shp";
+        }
+
+        /// <summary>
+        /// Runs action; each modal dialog it opens (not the wait dialog) gets the next answer.
+        /// Message box texts are collected in m_Messages.
+        /// </summary>
+        private void Answering(Action action, params Action<Form>[] answers)
+        {
+            Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
+            Form answered = null;
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && f.ControlBox);
+                    if (dialog == null || dialog == answered || queue.Count == 0)
+                        return;
+                    answered = dialog;
+                    if (dialog.GetType().Name == "MessageBoxForm")
+                        m_Messages.Add((string)dialog.GetType().GetField("msgbox_text", Private).GetValue(dialog));
+                    // outside the tick: an answer that opens a message box needs the timer again
+                    dialog.BeginInvoke(queue.Dequeue(), dialog);
+                };
+                timer.Start();
+                action();
+            }
+            Assert.Empty(queue);
+        }
+
+        private static T Get<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, Private).GetValue(form);
+        }
+
+        private static void Click(Form form, string button)
+        {
+            object item = form.Controls.Find(button, true).Cast<object>().FirstOrDefault() ?? Get<ToolStripButton>(form, button);
+            if (item is Button)
+                ((Button)item).PerformClick();
+            else
+                ((ToolStripButton)item).PerformClick();
+        }
+
+        private static Action<Form> Type(string text, string button)
+        {
+            return dialog =>
+            {
+                dialog.Controls.OfType<TextBox>().Concat(dialog.Controls.Find("txtFieldName", true).OfType<TextBox>()).First().Text = text;
+                if (button == null)
+                    ((Button)dialog.AcceptButton).PerformClick();
+                else
+                    Click(dialog, button);
+            };
+        }
+
+        private static readonly Action<Form> Yes = dialog => dialog.DialogResult = DialogResult.Yes;
+        private static readonly Action<Form> Ok = dialog => dialog.DialogResult = DialogResult.OK;
+
+        [Fact]
+        public void NewRenameAndDeleteInTheDataView()
+        {
+            using (DataTransferForm frm = new DataTransferForm())
+            {
+                frm.Show();
+                ListBox lstFields = Get<ListBox>(frm, "lstFields");
+                Answering(() => Click(frm, "btnNew"), Type("Acker", null));
+                Answering(() => Click(frm, "btnNew"), Type("Wiese", null));
+                Assert.Equal(new[] { "Acker", "Wiese" }, lstFields.Items.Cast<string>());
+
+                // Edit -> OK: a name that exists ignoring case is refused, then the rename is done
+                lstFields.SelectedItem = "Acker";
+                Answering(() => Click(frm, "btnEdit"), Type("WIESE", "btnOK"), Ok, Type("Weide", "btnOK"));
+                Assert.Equal(new[] { "Can not be renamed because already exists!" }, m_Messages);
+                Assert.Equal(new[] { "Weide", "Wiese" }, lstFields.Items.Cast<string>().OrderBy(n => n));
+                Assert.Equal("Weide", lstFields.SelectedItem);
+                Assert.Equal(new[] { "Weide.pnh", "Weide.pnr", "Wiese.pnh", "Wiese.pnr" }, navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*").OrderBy(n => n));
+
+                lstFields.SelectedItems.Add("Wiese");
+                Answering(() => Click(frm, "btnDelete"), Yes);
+                Assert.Empty(lstFields.Items);
+                Assert.Empty(navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*"));
+                frm.Close();
+            }
+        }
+
+        [Fact]
+        public void BoundaryWithHoleAndObstaclesGiveTheFieldDetails()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                // as EditForm's "Einlesen aus Shape-Datei" and "Hindernisse Import" hand them on
+                GeoPoint[] outer = Square(13.0, 52.0, 0.01, true);
+                GeoPoint[] hole = Square(13.003, 52.003, 0.003, false);
+                string message;
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape("grenze", ShapeType.Polygon, outer, hole), out message));
+                Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker",
+                    WriteShape("hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }, new[] { new GeoPoint(13.008, 52.009) }), out message));
+
+                FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
+
+                Assert.False(fieldInfo.Corrupted);
+                Assert.Equal("V1.30", fieldInfo.Version);
+                Assert.Equal(NavGuideObjectTypes.Boundary | NavGuideObjectTypes.Obstacle, fieldInfo.AvailableFieldInfo);
+                Assert.Equal(2, ((SharpMap.Geometries.MultiPoint)fieldInfo.FieldObjects[NavGuideObjectTypes.Obstacle].NavGuideGeometries[0].FieldGeometry).Points.Count);
+                Assert.Equal(new[] { 13.0, 52.0, 13.01, 52.01 }, new[] { fieldInfo.FieldObjectsBoundBox.Min.X, fieldInfo.FieldObjectsBoundBox.Min.Y, fieldInfo.FieldObjectsBoundBox.Max.X, fieldInfo.FieldObjectsBoundBox.Max.Y }.Select(v => Math.Round(v, 7)));
+                double area = GeoBerechnungen.GradFlaecheBerechnen(outer, 5) - GeoBerechnungen.GradFlaecheBerechnen(hole, 5);
+                NavGuideObject boundary = fieldInfo.FieldObjects[NavGuideObjectTypes.Boundary];
+                // 1e-7 degrees in the store: a few square metres
+                Assert.InRange(boundary.AreaSizeGross, area - 10, area + 10);
+                Assert.InRange(boundary.AreaSizeNet, area - 10, area + 10);
+                fieldList.Close();
+            }
+        }
+
+        [Fact]
+        public void ManualBoundaryInUtmIsShownInTheViewWithThePointerInTheStatusBar()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                // "Manuelle Dateneingabe": a 100 m square around 9° E 48° N in WGS 84 / UTM zone 32N
+                using (GatheringOfDataForm frm = new GatheringOfDataForm())
+                {
+                    frm.Show();
+                    ComboBox cbo = (ComboBox)frm.Controls.Find("cboCoordinateSystem", true).Single();
+                    cbo.SelectedItem = cbo.Items.Cast<KeyValuePair<long, string>>().Single(i => i.Key == 32632);
+                    DataGridView dgvPoints = (DataGridView)frm.Controls.Find("dgvPoints", true).Single();
+                    foreach (GeoPoint p in Square(499950, 5316250, 100, false).Take(4))
+                        dgvPoints.Rows.Add(p.X.ToString(), p.Y.ToString());
+                    Click(frm, "btnOK");
+                    Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", frm.CoordinateSystem, frm.Points));
+                }
+                FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
+                Assert.Equal(9.0, fieldInfo.FieldObjectsBoundBox.GetCentroid().X, 5);
+                Assert.Equal(48.0, fieldInfo.FieldObjectsBoundBox.GetCentroid().Y, 5);
+                Assert.InRange(fieldInfo.FieldObjects[NavGuideObjectTypes.Boundary].AreaSizeNet, 9900, 10100);
+                fieldList.Close();
+            }
+
+            using (MainForm main = new MainForm())
+            {
+                main.Show();
+                DataTransferForm frm = (DataTransferForm)main.MdiChildren.Single();
+                Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
+                ListView lvwInfo = Get<ListView>(frm, "lvwInfo");
+                Assert.Equal(new[] { "Feldname:|Acker", "Version|V1.30", "Feldgrenze|1.00 ha" }, lvwInfo.Items.Cast<ListViewItem>().Select(i => i.Text + "|" + i.SubItems[1].Text));
+                CheckBox chkBoundary = (CheckBox)frm.Controls.Find("chkBoundary", true).Single();
+                Assert.True(chkBoundary.Enabled && chkBoundary.Checked);
+                Action clickBoundary = () => typeof(CheckBox).GetMethod("OnClick", Private).Invoke(chkBoundary, new object[] { EventArgs.Empty });
+                clickBoundary();
+                Assert.False(chkBoundary.Checked || Get<FieldList>(frm, "m_FieldList").CanNavGuideObjectTypeDraw("Acker", NavGuideObjectTypes.Boundary));
+                clickBoundary();
+
+                // the pointer in the middle of the map is the middle of the field
+                PictureBox picMap = Get<PictureBox>(frm, "picMap");
+                Action pointToCentre = () => typeof(Control).GetMethod("OnMouseMove", Private).Invoke(picMap, new object[] { new MouseEventArgs(MouseButtons.None, 0, picMap.Width / 2, picMap.Height / 2, 0) });
+                ToolStripItem status = main.Controls.OfType<StatusStrip>().Single().Items[1];
+                pointToCentre();
+                Match wgs84 = Regex.Match(status.Text, @"^WGS84: LAT=(4\d\.\d{8}) LON=(\d\.\d{8})$");
+                Assert.True(wgs84.Success, status.Text);
+                Assert.Equal(48.0, double.Parse(wgs84.Groups[1].Value), 4);
+                Assert.Equal(9.0, double.Parse(wgs84.Groups[2].Value), 4);
+                // Extras -> Optionen: WGS 84 / UTM zone 32N
+                navGuideDesktopV2.Properties.Settings.Default.CoordinateSystem = "32632";
+                MainForm.SetProjection();
+                pointToCentre();
+                Match utm = Regex.Match(status.Text, @"^X=(\d+\.\d{8}) Y=(\d+\.\d{8}) ┈ \[WGS84: LAT=4\d\.\d{8} LON=\d\.\d{8}\]$");
+                Assert.True(utm.Success, status.Text);
+                Assert.InRange(double.Parse(utm.Groups[1].Value), 499990, 500010);
+                Assert.InRange(double.Parse(utm.Groups[2].Value), 5316290, 5316310);
+                typeof(Control).GetMethod("OnMouseLeave", Private).Invoke(picMap, new object[] { EventArgs.Empty });
+                Assert.Equal(string.Empty, status.Text);
+                main.Close();
+            }
+        }
+
+        [Fact]
+        public void FieldWithADamagedPnrIsCorrupted()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(m_Iio, fieldList.Version, "Acker", "4326", Square(13.0, 52.0, 0.01, false).ToList()));
+                // the field's own .pnh/.pnr with a zone of 5 points, its .pnr cut short
+                foreach (string ext in new[] { ".pnh", ".pnr" })
+                {
+                    byte[] content;
+                    Assert.True(navGuideDesktopFSIFReader.GetFileContent(m_Iio, "Acker.bound" + ext, out content));
+                    string file = Path.Combine(m_Dir, "Acker" + ext);
+                    File.WriteAllBytes(file, content.Take(ext == ".pnr" ? 30 : content.Length).ToArray());
+                    Assert.True(navGuideDesktopFSIFReader.CopyFileToFSIF("Acker" + ext, file, m_Iio));
+                }
+                navGuideDesktopFSIFReader.DeleteFile(m_Iio, "Acker", ".bound.*");
+
+                FieldInfo fieldInfo = null;
+                Answering(() => fieldInfo = fieldList.GetFieldDetails("Acker"), Ok);
+
+                Assert.Equal(new[] { "Die Daten konnten nicht gelesen werden, wahrscheinlich ist die Datei korrupt!" }, m_Messages);
+                Assert.True(fieldInfo.Corrupted);
+                Assert.Equal(NavGuideObjectTypes.None, fieldInfo.AvailableFieldInfo);
+                fieldList.Close();
+            }
+        }
+    }
+}

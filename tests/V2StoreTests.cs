@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Calromex.FSIF;
+using navGuideDesktopV2;
+using navGuideDesktopV2.Enums;
+using navGuideDesktopV2.Forms;
+using navGuideDesktopV2.HelpClasses;
+using navGuideDesktopV2.Reports;
+using navGuideDesktopV2.Struct;
+using Peltator.Api.Files.Shapefiles;
+using Peltator.Api.Math;
+using Xunit;
+using FieldInfo = navGuideDesktopV2.Struct.FieldInfo;
+
+namespace navGuide.Tests
+{
+    /// <summary>
+    /// Fields of a NavGuide V2 store (a container holding ~info.txt; one SpatiaLite .gdb and one .ini per field).
+    /// </summary>
+    [Collection("WinForms")]
+    public class V2StoreTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "V2StoreTests" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Iio;
+
+        public V2StoreTests()
+        {
+            // a FieldList left by an earlier test deletes the temp folder when it is finalized
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Directory.CreateDirectory(m_Dir);
+            m_Iio = Path.Combine(m_Dir, "nav2.iio");
+            new FSIFFilesystem(Path.Combine(m_Dir, "nav2"), FSIFFilesystem.StartFlags.FS_RW).Close();
+            string info = Path.Combine(m_Dir, "~info.txt");
+            File.WriteAllText(info, "[Store]\r\nStoreVersion=2\r\n", Encoding.ASCII);
+            navGuideDesktopFSIFReader.CopyFileToFSIF("~info.txt", info, m_Iio);
+            USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
+        }
+
+        public void Dispose()
+        {
+            USBInfo.SetNGStoreFile(null);
+            navGuideDesktopV2.Properties.Settings.Default.IIOFile = string.Empty;
+            navGuideDesktopV2.Properties.Settings.Default.Save();
+            Directory.Delete(m_Dir, true);
+        }
+
+        private static GeoPoint[] Square(double x, double y, double size, bool clockwise)
+        {
+            GeoPoint[] ring = { new GeoPoint(x, y), new GeoPoint(x + size, y), new GeoPoint(x + size, y + size), new GeoPoint(x, y + size), new GeoPoint(x, y) };
+            if (clockwise)
+                Array.Reverse(ring);
+            return ring;
+        }
+
+        private string WriteShape(string name, ShapeType shapeType, params GeoPoint[][] parts)
+        {
+            string file = Path.Combine(m_Dir, name);
+            using (ShapefileWriter writer = new ShapefileWriter())
+            {
+                writer.Create(file, shapeType);
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    if (shapeType == ShapeType.Point || i == 0)
+                        writer.CreateObject();
+                    else
+                        writer.StartNewPart();
+                    foreach (GeoPoint p in parts[i])
+                        writer.AddPoint(p.X, p.Y);
+                    if (shapeType == ShapeType.Point || i == parts.Length - 1)
+                        writer.FinishObject();
+                }
+                writer.Finish();
+            }
+            typeof(ExportFieldObjects).GetMethod("WriteDBase", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { file + ".dbf", shapeType == ShapeType.Point ? parts.Length : 1 });
+            return file + ".shp";
+        }
+
+        [Fact]
+        public void NewRenameAndDeleteFields()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.Equal(NavGuideVersion.Version2, fieldList.Version);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                Assert.True(fieldList.CreateNewField("Wiese"));
+                Assert.Equal(new[] { "Acker.gdb", "Acker.ini", "Wiese.gdb", "Wiese.ini", "~info.txt" }, navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*").OrderBy(n => n, StringComparer.Ordinal));
+                FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
+                Assert.Equal("2.0", fieldInfo.Version);
+                Assert.Equal(NavGuideObjectTypes.None, fieldInfo.AvailableFieldInfo);
+                Assert.True(fieldList.RenameField("Acker", "Weide"));
+                fieldList.DeleteFields(new List<string> { "Wiese" });
+                Assert.Equal(new[] { "Weide.gdb", "Weide.ini", "~info.txt" }, navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*").OrderBy(n => n, StringComparer.Ordinal));
+                List<string> fieldNames;
+                NavGuideVersion version;
+                bool utf8;
+                Assert.True(navGuideDesktopFSIFReader.GetFieldsFromFSIF(m_Iio, out fieldNames, out version, out utf8));
+                Assert.Equal(new[] { "Weide" }, fieldNames);
+                fieldList.Close();
+            }
+        }
+
+        [Fact]
+        public void BoundaryWithHoleAndObstaclesGiveTheFieldDetails()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                GeoPoint[] outer = Square(13.0, 52.0, 0.01, true);
+                GeoPoint[] hole = Square(13.003, 52.003, 0.003, false);
+                string message;
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape("grenze", ShapeType.Polygon, outer, hole), out message), message);
+                Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker",
+                    WriteShape("hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }, new[] { new GeoPoint(13.008, 52.009) }), out message));
+
+                FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
+
+                Assert.False(fieldInfo.Corrupted);
+                Assert.Equal(NavGuideObjectTypes.Boundary | NavGuideObjectTypes.Obstacle, fieldInfo.AvailableFieldInfo);
+                Assert.Equal(2, ((SharpMap.Geometries.MultiPoint)fieldInfo.FieldObjects[NavGuideObjectTypes.Obstacle].NavGuideGeometries[0].FieldGeometry).Points.Count);
+                SharpMap.Geometries.MultiPolygon boundaryGeom = (SharpMap.Geometries.MultiPolygon)fieldInfo.FieldObjects[NavGuideObjectTypes.Boundary].NavGuideGeometries[0].FieldGeometry;
+                Assert.Equal(1, boundaryGeom.Polygons.Count);
+                Assert.Equal(1, boundaryGeom.Polygons[0].InteriorRings.Count);
+                Assert.Equal(new[] { 13.0, 52.0, 13.01, 52.01 }, new[] { fieldInfo.FieldObjectsBoundBox.Min.X, fieldInfo.FieldObjectsBoundBox.Min.Y, fieldInfo.FieldObjectsBoundBox.Max.X, fieldInfo.FieldObjectsBoundBox.Max.Y }.Select(v => Math.Round(v, 7)));
+                double area = GeoBerechnungen.GradFlaecheBerechnen(outer, 5) - GeoBerechnungen.GradFlaecheBerechnen(hole, 5);
+                NavGuideObject boundary = fieldInfo.FieldObjects[NavGuideObjectTypes.Boundary];
+                Assert.InRange(boundary.AreaSizeNet, area - 10, area + 10);
+                Assert.Null(fieldInfo.GpsCalibRefPoint);
+                fieldList.Close();
+            }
+        }
+
+        private static T Get<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        [Fact]
+        public void ManualBoundaryAndAbLineAreShownInTheDataView()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", Square(13.0, 52.0, 0.01, false).Take(4).ToList()));
+                Assert.True(navGuideDesktopFSIFReader.ImportContourABLine(fieldList.NGStoreFile, fieldList.Version, "Acker", new GeoPoint(13.001, 52.001), new GeoPoint(13.009, 52.002)));
+                fieldList.Close();
+            }
+            using (DataTransferForm frm = new DataTransferForm())
+            {
+                frm.Show();
+                Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
+                FieldInfo fieldInfo = Get<FieldList>(frm, "m_FieldList").GetFieldDetails("Acker");
+                Assert.Equal(NavGuideObjectTypes.Boundary | NavGuideObjectTypes.Contour, fieldInfo.AvailableFieldInfo);
+                List<NavGuideGeometryObject> line = fieldInfo.FieldObjects[NavGuideObjectTypes.Contour].NavGuideGeometries;
+                Assert.Equal(NavGuideContour.ABLine, line[0].Attributes["Type"]);
+                Assert.Equal(new[] { 13.001, 52.001, 13.009, 52.002 }, ((SharpMap.Geometries.LineString)line[0].FieldGeometry).Vertices.SelectMany(p => new[] { p.X, p.Y }));
+                Assert.Equal(NavGuideContour.IncreaseLine, line[1].Attributes["Type"]);
+                double area = GeoBerechnungen.GradFlaecheBerechnen(Square(13.0, 52.0, 0.01, false), 5);
+                Assert.Equal(new[] { "Feldname:|Acker", "Version|2.0", string.Format("Feldgrenze|{0:0.00} ha", area / 10000) }, Get<ListView>(frm, "lvwInfo").Items.Cast<ListViewItem>().Select(i => i.Text + "|" + i.SubItems[1].Text));
+                frm.Close();
+            }
+        }
+
+        [Fact]
+        public void ApplicationMapWithAHoledZoneReadsBackItsZonesAndIsDeleted()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                // zone 1: a clockwise square with a counter-clockwise hole; zone 2: a square beside it
+                string shp = Path.Combine(m_Dir, "karte.shp");
+                using (ShapefileWriter writer = new ShapefileWriter())
+                {
+                    writer.Create(Path.Combine(m_Dir, "karte"), ShapeType.Polygon);
+                    foreach (GeoPoint[][] zone in new[] { new[] { Square(13.0, 52.0, 0.01, true), Square(13.003, 52.003, 0.003, false) }, new[] { Square(13.01, 52.0, 0.01, true) } })
+                    {
+                        writer.CreateObject();
+                        for (int i = 0; i < zone.Length; i++)
+                        {
+                            if (i > 0)
+                                writer.StartNewPart();
+                            foreach (GeoPoint p in zone[i])
+                                writer.AddPoint(p.X, p.Y);
+                        }
+                        writer.FinishObject();
+                    }
+                    writer.Finish();
+                }
+                File.WriteAllBytes(Path.Combine(m_Dir, "karte.dbf"), PeltatorTests.Dbf(new[] { "WERT,N,5,0" }, new[] { "  120" }, new[] { "   80" }));
+                string message;
+                Assert.True(navGuideDesktopFSIFReader.ImportApplicationMap(fieldList.NGStoreFile, fieldList.Version, "Acker", shp, ApplicationMapType.AgroNet, out message));
+
+                FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
+                List<NavGuideGeometryObject> zones = fieldInfo.FieldObjects[NavGuideObjectTypes.ApplicationMap].NavGuideGeometries;
+                Assert.Equal(new[] { 80.0, 120.0 }, zones.Select(z => Convert.ToDouble(z.Attributes["Value"])));
+                SharpMap.Geometries.Polygon holed = ((SharpMap.Geometries.MultiPolygon)zones[1].FieldGeometry).Polygons.Single();
+                Assert.Equal(new[] { 13.0, 52.0, 13.01, 52.01 }, new[] { holed.GetBoundingBox().Min.X, holed.GetBoundingBox().Min.Y, holed.GetBoundingBox().Max.X, holed.GetBoundingBox().Max.Y }.Select(v => Math.Round(v, 7)));
+                Assert.Equal(1, holed.InteriorRings.Count);
+                // the highest rate is full red blended with 12 % white
+                Assert.Equal(System.Drawing.Color.FromArgb(254, 142, 86).ToArgb(), zones[1].ObjectColor.ToArgb());
+
+                fieldList.RefreshFieldDetail("Acker");
+                fieldList.GetFieldDetails("Acker");
+                Assert.True(fieldList.DeleteFieldSection("Acker", NavGuideObjectTypes.ApplicationMap));
+                fieldList.RefreshFieldDetail("Acker");
+                Assert.Equal(NavGuideObjectTypes.None, fieldList.GetFieldDetails("Acker").AvailableFieldInfo);
+                fieldList.Close();
+            }
+        }
+
+        [Fact]
+        public void ExportWritesTheBoundaryWithItsHoleAndTheObstacles()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                string message;
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape("grenze", ShapeType.Polygon, Square(13.0, 52.0, 0.01, true), Square(13.003, 52.003, 0.003, false)), out message));
+                Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape("hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }), out message));
+                FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
+
+                string folder = Path.Combine(m_Dir, "export");
+                Directory.CreateDirectory(folder);
+                using (FormExport frm = new FormExport { NavGuideObjects = fieldInfo.AvailableFieldInfo, HasGpsRefPoint = fieldInfo.GpsCalibRefPoint != null })
+                {
+                    frm.Show();
+                    // a field without a reference point offers none
+                    Assert.Equal(new[] { true, true, false, false }, new[] { "chkBounderies", "chkBarrier", "chkContour", "chkRefPoint" }.Select(n => frm.Controls.Find(n, true)[0].Enabled));
+                    frm.Controls.Find("txtFolder", true)[0].Text = folder;
+                    ((CheckBox)frm.Controls.Find("chkBounderies", true)[0]).Checked = true;
+                    frm.Controls.Find("txtBounderies", true)[0].Text = "grenze";
+                    ((CheckBox)frm.Controls.Find("chkBarrier", true)[0]).Checked = true;
+                    frm.Controls.Find("txtBarrier", true)[0].Text = "hindernisse";
+                    ((Button)frm.Controls.Find("btnExport", true)[0]).PerformClick();
+                    ExportFieldObjects.ExportData(fieldInfo, frm.ExportObjects);
+                }
+                fieldList.Close();
+            }
+            using (ShapefileReader reader = new ShapefileReader())
+            {
+                Assert.True(reader.Open(Path.Combine(m_Dir, "export", "grenze.shp")));
+                Assert.True(reader.MoveToFirstObject());
+                reader.ReadObjectHeader();
+                Assert.Equal(2, reader.GetObjectNumParts);
+                Assert.Equal(new[] { 13.0, 52.0, 13.01, 52.01 }, new[] { reader.GetBoundbox.MinX, reader.GetBoundbox.MinY, reader.GetBoundbox.MaxX, reader.GetBoundbox.MaxY }.Select(v => Math.Round(v, 7)));
+                Assert.False(reader.MoveToNextObject());
+            }
+            using (ShapefileReader reader = new ShapefileReader())
+            {
+                Assert.True(reader.Open(Path.Combine(m_Dir, "export", "hindernisse.shp")));
+                Assert.True(reader.MoveToFirstObject());
+                reader.ReadObjectHeader();
+                GeoPoint point = reader.ReadPoint();
+                Assert.Equal(new[] { 13.001, 52.001 }, new[] { Math.Round(point.X, 7), Math.Round(point.Y, 7) });
+            }
+        }
+
+        [Fact]
+        public void ReportOfAFieldWithAnApplicationMapHasItsLegend()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                string shp = ContourTests.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01), ContourTests.Square(13.11, 52.2, 0.01) }, 120, 80);
+                string message;
+                Assert.True(navGuideDesktopFSIFReader.ImportApplicationMap(fieldList.NGStoreFile, fieldList.Version, "Acker", shp, ApplicationMapType.AgroNet, out message));
+                fieldList.Close();
+            }
+            using (DataTransferForm frm = new DataTransferForm())
+            {
+                frm.Show();
+                Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
+                ListView lvwInfo = Get<ListView>(frm, "lvwInfo");
+                Assert.Equal(new[] { "|Feldname:|Acker", "|Version|2.0", "colorB36842|1|80", "colorFE8E56|2|120" }, lvwInfo.Items.Cast<ListViewItem>().Select(i => i.ImageKey + "|" + i.Text + "|" + i.SubItems[1].Text));
+                using (FormReportFieldInfo report = new FormReportFieldInfo { FieldInfo = lvwInfo, smUtil = Get<Peltator.Geo.GeoImport.SharpMapUtil>(frm, "smUtil") })
+                {
+                    report.Show();
+                    Dictionary<string, string> parameters = Get<List<Microsoft.Reporting.WinForms.ReportParameter>>(report, "paramList").ToDictionary(p => p.Name, p => p.Values[0]);
+                    Assert.Equal("Feld: Acker", parameters["FieldName"]);
+                    Assert.Equal(new[] { "false", "false", "true" }, new[] { "HideStatistic", "HideAppMapLeft", "HideAppMapRight" }.Select(n => parameters[n]));
+                    report.Close();
+                }
+                frm.Close();
+            }
+        }
+
+        [Fact]
+        public void SeveralFieldsEachGetTheirBoundary()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                string shp = ContourTests.Shapefile(Path.Combine(m_Dir, "felder"), ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01), ContourTests.Square(13.2, 52.2, 0.01) }, 1, 2);
+                typeof(ImportSeveralFields).GetMethod("StartImport", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { NavGuideV1.GetTreatmentMapForPolygon(shp), -1, fieldList });
+                Assert.Equal(new[] { "Acker", "field", "field[1]" }, fieldList.FieldNames);
+                Assert.Equal(NavGuideObjectTypes.None, fieldList.GetFieldDetails("Acker").AvailableFieldInfo);
+                Assert.Equal(13.2, fieldList.GetFieldDetails("field[1]").FieldObjectsBoundBox.Min.X, 7);
+                double area = GeoBerechnungen.GradFlaecheBerechnen(Square(13.1, 52.2, 0.01, true), 5);
+                Assert.InRange(fieldList.GetFieldDetails("field").FieldObjects[NavGuideObjectTypes.Boundary].AreaSizeNet, area - 10, area + 10);
+                fieldList.Close();
+            }
+        }
+
+        [Fact]
+        public void InAStoreOfAnotherVersionTheFieldIsBuiltFromTheSchema()
+        {
+            string info = Path.Combine(m_Dir, "~info.txt");
+            File.WriteAllText(info, "[Store]\r\nStoreVersion=3\r\n", Encoding.ASCII);
+            navGuideDesktopFSIFReader.CopyFileToFSIF("~info.txt", info, m_Iio);
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", Square(13.1, 52.2, 0.02, false).ToList()));
+                string shp = ContourTests.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01) }, 120);
+                string message;
+                Assert.True(navGuideDesktopFSIFReader.ImportApplicationMap(fieldList.NGStoreFile, fieldList.Version, "Acker", shp, ApplicationMapType.AgroNet, out message));
+                FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
+                Assert.Equal("2.0", fieldInfo.Version);
+                Assert.Equal(NavGuideObjectTypes.Boundary | NavGuideObjectTypes.ApplicationMap, fieldInfo.AvailableFieldInfo);
+                fieldList.Close();
+            }
+        }
+    }
+}
