@@ -194,9 +194,8 @@ namespace navGuideDesktopV2.HelpClasses {
                     // group's Value, so it counts rows, not distinct values. Example: temporary
                     // values 5, 5, 10 give ZoneId 2 for the 5-zone and ZoneId 3 for the 10-zone.
                     // Ids rise with Value, and the real map id replaces the MapId of 1 used in the
-                    // temporary table. GUNION gives a POLYGON where a zone is one piece; the
-                    // column holds MULTIPOLYGONs.
-                    cmd.CommandText = "INSERT INTO PrescriptionZones SELECT (SELECT COUNT(0) FROM " + tempTableName + " PV1 WHERE PV1.Value <= PV2.Value) As ZoneId, " + applicationMapId + " AS MapId, Value, ColorRGBA, CastToMultiPolygon(GUNION(AreaGeom)) AS AreaGeom FROM " + tempTableName + " PV2 GROUP BY Value ORDER BY VALUE";
+                    // temporary table.
+                    cmd.CommandText = "INSERT INTO PrescriptionZones SELECT (SELECT COUNT(0) FROM " + tempTableName + " PV1 WHERE PV1.Value <= PV2.Value) As ZoneId, " + applicationMapId + " AS MapId, Value, ColorRGBA, GUNION(AreaGeom) AS AreaGeom FROM " + tempTableName + " PV2 GROUP BY Value ORDER BY VALUE";
                     int cnt = cmd.ExecuteNonQuery();
                 }
 
@@ -1831,7 +1830,7 @@ namespace navGuideDesktopV2.HelpClasses {
                 String sqlite_command = sqlite_commands[i].Trim().Replace(Environment.NewLine, String.Empty);
                 // Only lines that start with these prefixes are run. Everything else in the
                 // script, such as comments or inserts, is skipped.
-                if (CanCommandUse(sqlite_command, "BEGIN TRANSACTION;", "COMMIT;", "CREATE TABLE", "CREATE UNIQUE INDEX", "SELECT AddGeometryColumn", "SELECT CreateSpatialIndex")) {
+                if (CanCommandUse(sqlite_command, "BEGIN TRANSACTION;", "COMMIT;", "CREATE TABLE", "CREATE UNIQUE INDEX", "SELECT AddGeometryColumn", "SELECT CreateSpatialIndex", "CREATE TRIGGER")) {
                     yield return sqlite_command;
                 }
             }

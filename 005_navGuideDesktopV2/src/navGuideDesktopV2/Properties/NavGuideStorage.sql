@@ -29,5 +29,7 @@ CREATE TABLE PrescriptionMaps (MapId INTEGER PRIMARY KEY AUTOINCREMENT, DeviceID
 SELECT AddGeometryColumn('PrescriptionMaps', 'BoundBox', 4326, 'POLYGON', 2);
 CREATE TABLE PrescriptionZones (ZoneId INTEGER NOT NULL, MapId INTEGER NOT NULL, Value DOUBLE NOT NULL, ColorRGBA INTEGER);
 CREATE UNIQUE INDEX PrescriptionZonesMapZone ON PrescriptionZones (MapId, ZoneId);
-SELECT AddGeometryColumn('PrescriptionZones', 'AreaGeom', 4326, 'MULTIPOLYGON', 2);
+-- GUNION gibt für eine Zone aus einem Stück ein POLYGON: die Spalte nimmt jede Geometrie, der Trigger macht daraus ein MULTIPOLYGON
+SELECT AddGeometryColumn('PrescriptionZones', 'AreaGeom', 4326, 'GEOMETRY', 2);
+CREATE TRIGGER PrescriptionZonesMultiPolygon AFTER INSERT ON PrescriptionZones FOR EACH ROW BEGIN UPDATE PrescriptionZones SET AreaGeom = CastToMultiPolygon(NEW.AreaGeom) WHERE ROWID = NEW.ROWID; END;
 COMMIT;
