@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using BindingFlags = System.Reflection.BindingFlags;
 using System.Windows.Forms;
-using Calromex.FSIF;
 using ICSharpCode.SharpZipLib.Zip;
 using navGuideDesktopV2.Enums;
 using navGuideDesktopV2.Forms;
@@ -21,14 +20,12 @@ namespace navGuide.Tests
     [Collection("WinForms")]
     public class ContourTests : IDisposable
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ContourTests" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Dir = TestStore.NewFolder("ContourTests");
         private readonly string m_Iio;
 
         public ContourTests()
         {
-            Directory.CreateDirectory(m_Dir);
-            m_Iio = Path.Combine(m_Dir, "nav1.iio");
-            new FSIFFilesystem(Path.Combine(m_Dir, "nav1"), FSIFFilesystem.StartFlags.FS_RW).Close();
+            m_Iio = TestStore.Create(m_Dir, "nav1");
             Assert.True(NavGuideV1.CreateField(m_Iio, "Acker"));
         }
 
@@ -142,12 +139,12 @@ namespace navGuide.Tests
                         {
                             if (form.GetType().Name == "MessageBoxForm")
                             {
-                                shown.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+                                shown.Add(TestStore.Get<string>(form, "msgbox_text"));
                                 form.DialogResult = answer;
                             }
                             else if (form.GetType().Name == "DialogForm")
                             {
-                                object dialog = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                                object dialog = TestStore.Get<object>(form, "owner");
                                 ((ComboBox)Field(dialog, "fileTypeComboBox")).SelectedIndex = filterIndex - 1;
                                 ((ComboBox)Field(dialog, "fileNameComboBox")).Text = file;
                                 ((Button)Field(dialog, "openSaveButton")).PerformClick();
@@ -161,9 +158,7 @@ namespace navGuide.Tests
             }
             finally
             {
-                USBInfo.SetNGStoreFile(null);
-                navGuideDesktopV2.Properties.Settings.Default.IIOFile = string.Empty;
-                navGuideDesktopV2.Properties.Settings.Default.Save();
+                TestStore.Forget();
             }
             return shown;
         }

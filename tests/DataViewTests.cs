@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Calromex.FSIF;
 using navGuideDesktopV2.Enums;
 using navGuideDesktopV2.HelpClasses;
 using navGuideDesktopV2.Struct;
@@ -16,12 +15,7 @@ namespace navGuide.Tests
 {
     public class DataViewTests : IDisposable
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "DataViewTests" + Guid.NewGuid().ToString("N"));
-
-        public DataViewTests()
-        {
-            Directory.CreateDirectory(m_Dir);
-        }
+        private readonly string m_Dir = TestStore.NewFolder("DataViewTests");
 
         public void Dispose()
         {
@@ -64,8 +58,7 @@ namespace navGuide.Tests
         [Fact]
         public void BoundaryOfAV1FieldExportsToAShapefileThatReadsBack()
         {
-            string iio = Path.Combine(m_Dir, "nav1.iio");
-            new FSIFFilesystem(Path.Combine(m_Dir, "nav1"), FSIFFilesystem.StartFlags.FS_RW).Close();
+            string iio = TestStore.Create(m_Dir, "nav1");
             Assert.True(NavGuideV1.CreateField(iio, "Acker"));
             Assert.True(NavGuideV1._ImportBoundary(iio, "Acker", Square(13.1, 52.2, 0.01)));
 

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using Calromex.FSIF;
 using Microsoft.Reporting.WinForms;
 using navGuideDesktopV2;
 using navGuideDesktopV2.Enums;
@@ -26,14 +25,12 @@ namespace navGuide.Tests
     [Collection("WinForms")]
     public class ExportReportTests : IDisposable
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ExportReportTests" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Dir = TestStore.NewFolder("ExportReportTests");
         private readonly string m_Iio;
 
         public ExportReportTests()
         {
-            Directory.CreateDirectory(m_Dir);
-            m_Iio = Path.Combine(m_Dir, "nav1.iio");
-            new FSIFFilesystem(Path.Combine(m_Dir, "nav1"), FSIFFilesystem.StartFlags.FS_RW).Close();
+            m_Iio = TestStore.Create(m_Dir, "nav1");
         }
 
         public void Dispose()
@@ -42,29 +39,13 @@ namespace navGuide.Tests
             Directory.Delete(m_Dir, true);
         }
 
-        private static T Get<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         /// <summary>
         /// A shapefile with one text column NAME: one object per point list (a polygon ring or a point).
         /// </summary>
         private string WriteShapefile(string name, ShapeType shapeType, double[][] objects, string[] names)
         {
             string file = Path.Combine(m_Dir, name);
-            using (ShapefileWriter writer = new ShapefileWriter())
-            {
-                writer.Create(file, shapeType);
-                foreach (double[] coordinates in objects)
-                {
-                    writer.CreateObject();
-                    for (int i = 0; i < coordinates.Length; i += 2)
-                        writer.AddPoint(coordinates[i], coordinates[i + 1]);
-                    writer.FinishObject();
-                }
-                writer.Finish();
-            }
+            ContourTests.Shapefile(file, shapeType, objects);
             using (BinaryWriter dbf = new BinaryWriter(File.Create(file + ".dbf")))
             {
                 dbf.Write(new byte[] { 3, 120, 1, 1 });
@@ -81,11 +62,6 @@ namespace navGuide.Tests
                 dbf.Write((byte)0x1A);
             }
             return file + ".shp";
-        }
-
-        private static double[] Square(double x, double y)
-        {
-            return new double[] { x, y, x, y + 0.01, x + 0.01, y + 0.01, x + 0.01, y, x, y };
         }
 
         private static GeoPoint[] ReadPoints(string shapeFile, ShapeType shapeType)
@@ -111,29 +87,6 @@ namespace navGuide.Tests
             return points.ToArray();
         }
 
-        /// <summary>
-        /// Clicks the dialog's button and returns the text of the message box it shows (null if none).
-        /// </summary>
-        private static string ClickAndReadMessage(Form form, string buttonName)
-        {
-            string shown = null;
-            using (Timer timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                    if (box != null)
-                    {
-                        shown = Get<string>(box, "msgbox_text");
-                        box.Close();
-                    }
-                };
-                timer.Start();
-                ((Button)form.Controls.Find(buttonName, true)[0]).PerformClick();
-            }
-            return shown;
-        }
-
         private static void Set(Form form, string name, string text)
         {
             Control control = form.Controls.Find(name, true)[0];
@@ -147,7 +100,7 @@ namespace navGuide.Tests
         public void FormExportOffersTheFieldsObjectsAndItsChoiceExportsThemWithTheirCoordinates()
         {
             Assert.True(NavGuideV1.CreateField(m_Iio, "Acker"));
-            Assert.True(NavGuideV1.ImportBoundary(m_Iio, "Acker", WriteShapefile("grenze", ShapeType.Polygon, new[] { Square(13.1, 52.2) }, new[] { "Acker" })));
+            Assert.True(NavGuideV1.ImportBoundary(m_Iio, "Acker", WriteShapefile("grenze", ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01) }, new[] { "Acker" })));
             Assert.True(NavGuideV1.ImportObstacle(m_Iio, "Acker", WriteShapefile("steine", ShapeType.Point, new[] { new[] { 13.102, 52.203 }, new[] { 13.105, 52.207 } }, new[] { "a", "b" })));
             Assert.True(NavGuideV1.ImportContourABLine(m_Iio, "Acker", new GeoPoint(13.101, 52.201), new GeoPoint(13.109, 52.208)));
             FieldInfo fieldInfo = NavGuideV1.GetFieldInfo(m_Iio, "Acker");
@@ -163,7 +116,7 @@ namespace navGuide.Tests
                 Set(frm, "txtBarrier", "hindernisse");
                 Set(frm, "chkContour", null);
                 Set(frm, "txtContour", "kontur");
-                Assert.Null(ClickAndReadMessage(frm, "btnExport"));
+                Assert.Null(TestStore.CloseMessage(() => TestStore.Click(frm, "btnExport"))[1]);
                 Assert.Equal(folder, navGuideDesktopV2.Properties.Settings.Default.ExportPath);
                 ExportFieldObjects.ExportData(fieldInfo, frm.ExportObjects);
             }
@@ -188,7 +141,7 @@ namespace navGuide.Tests
                 if (checkBox != null)
                     Set(frm, checkBox, null);
                 Set(frm, "txtBounderies", name);
-                Assert.Equal(message, ClickAndReadMessage(frm, "btnExport"));
+                Assert.Equal(message, TestStore.CloseMessage(() => TestStore.Click(frm, "btnExport"))[1]);
                 Assert.True(frm.Visible);
                 Assert.Null(frm.ExportObjects);
             }
@@ -208,7 +161,7 @@ namespace navGuide.Tests
             using (FormReportFieldInfo frm = new FormReportFieldInfo { FieldInfo = infoList, smUtil = smUtil })
             {
                 frm.Show();
-                Dictionary<string, string> parameters = Get<List<ReportParameter>>(frm, "paramList").ToDictionary(p => p.Name, p => p.Values[0]);
+                Dictionary<string, string> parameters = TestStore.Get<List<ReportParameter>>(frm, "paramList").ToDictionary(p => p.Name, p => p.Values[0]);
                 XDocument report = XDocument.Load(typeof(FormExport).Assembly.GetManifestResourceStream("navGuideDesktopV2.Reports.Report2.rdlc"));
                 Assert.Equal(report.Descendants().Where(e => e.Name.LocalName == "ReportParameter").Select(e => (string)e.Attribute("Name")).OrderBy(n => n), parameters.Keys.OrderBy(n => n));
                 Assert.Equal("Feld: Acker", parameters["FieldName"]);
@@ -219,7 +172,7 @@ namespace navGuide.Tests
                 Set(frm, "txtFieldName", "Wiese");
                 Set(frm, "txtComment", "gekalkt");
                 ((Button)frm.Controls.Find("btnChange", true)[0]).PerformClick();
-                List<ReportParameter> changed = Get<List<ReportParameter>>(frm, "paramList");
+                List<ReportParameter> changed = TestStore.Get<List<ReportParameter>>(frm, "paramList");
                 Assert.Equal("Feld: Wiese", changed.First(p => p.Name == "FieldName").Values[0]);
                 Assert.Equal("Bemerkung: gekalkt", changed.First(p => p.Name == "Comment").Values[0]);
                 frm.Close();
@@ -231,7 +184,7 @@ namespace navGuide.Tests
         public void SeveralFieldsAreNamedByTheChosenColumnAndATakenNameGetsACounter()
         {
             Assert.True(NavGuideV1.CreateField(m_Iio, "Acker"));
-            string shapeFile = WriteShapefile("felder", ShapeType.Polygon, new[] { Square(13.1, 52.2), Square(13.2, 52.2), Square(13.3, 52.2) }, new[] { "Acker", "Wiese", "acker" });
+            string shapeFile = WriteShapefile("felder", ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01), ContourTests.Square(13.2, 52.2, 0.01), ContourTests.Square(13.3, 52.2, 0.01) }, new[] { "Acker", "Wiese", "acker" });
             LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(shapeFile);
             USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
             using (Form parent = new Form())
@@ -250,7 +203,7 @@ namespace navGuide.Tests
         {
             File.WriteAllBytes(Path.Combine(m_Dir, "info"), new byte[0]);
             Assert.True(navGuideDesktopFSIFReader.CopyFileToFSIF("ngstore_utf8.info", Path.Combine(m_Dir, "info"), m_Iio));
-            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(WriteShapefile("felder", ShapeType.Polygon, new[] { Square(13.1, 52.2) }, new[] { "Grünland" }));
+            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(WriteShapefile("felder", ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01) }, new[] { "Grünland" }));
             USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
             using (Form parent = new Form())
             {
@@ -267,7 +220,7 @@ namespace navGuide.Tests
         [Fact]
         public void CancelInThePolygonChoiceLeavesNothingToImport()
         {
-            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(WriteShapefile("felder", ShapeType.Polygon, new[] { Square(13.1, 52.2) }, new[] { "Acker" }));
+            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(WriteShapefile("felder", ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01) }, new[] { "Acker" }));
             using (FormMehrfachAuswahlDialog frm = new FormMehrfachAuswahlDialog { treatMap = treatMap })
             {
                 frm.Shown += (s, e) => ((Button)frm.Controls.Find("btnCancel", true)[0]).PerformClick();

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using Calromex.FSIF;
 using navGuideDesktopV2;
 using navGuideDesktopV2.Enums;
 using navGuideDesktopV2.Forms;
@@ -26,29 +25,25 @@ namespace navGuide.Tests
     public class FieldTests : IDisposable
     {
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "FieldTests" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Dir = TestStore.NewFolder("FieldTests");
         private readonly string m_Iio;
         private readonly List<string> m_Messages = new List<string>();
 
         public FieldTests()
         {
-            Directory.CreateDirectory(m_Dir);
-            m_Iio = Path.Combine(m_Dir, "nav1.iio");
-            new FSIFFilesystem(Path.Combine(m_Dir, "nav1"), FSIFFilesystem.StartFlags.FS_RW).Close();
+            m_Iio = TestStore.Create(m_Dir, "nav1");
             // Datei -> Datei auswählen
             USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
         }
 
         public void Dispose()
         {
-            USBInfo.SetNGStoreFile(null);
-            navGuideDesktopV2.Properties.Settings.Default.IIOFile = string.Empty;
             navGuideDesktopV2.Properties.Settings.Default.CoordinateSystem = string.Empty;
-            navGuideDesktopV2.Properties.Settings.Default.Save();
+            TestStore.Forget();
             Directory.Delete(m_Dir, true);
         }
 
-        private static GeoPoint[] Square(double x, double y, double size, bool clockwise)
+        internal static GeoPoint[] Square(double x, double y, double size, bool clockwise)
         {
             GeoPoint[] ring = { new GeoPoint(x, y), new GeoPoint(x + size, y), new GeoPoint(x + size, y + size), new GeoPoint(x, y + size), new GeoPoint(x, y) };
             if (clockwise)
@@ -59,9 +54,9 @@ namespace navGuide.Tests
         /// <summary>
         /// Polygon: one object of all parts; Point: one object per part. The .dbf holds one ID per object.
         /// </summary>
-        private string WriteShape(string name, ShapeType shapeType, params GeoPoint[][] parts)
+        internal static string WriteShape(string dir, string name, ShapeType shapeType, params GeoPoint[][] parts)
         {
-            string file = Path.Combine(m_Dir, name);
+            string file = Path.Combine(dir, name);
             using (ShapefileWriter writer = new ShapefileWriter())
             {
                 writer.Create(file, shapeType);
@@ -100,7 +95,7 @@ namespace navGuide.Tests
                         return;
                     answered = dialog;
                     if (dialog.GetType().Name == "MessageBoxForm")
-                        m_Messages.Add((string)dialog.GetType().GetField("msgbox_text", Private).GetValue(dialog));
+                        m_Messages.Add(TestStore.Get<string>(dialog, "msgbox_text"));
                     // outside the tick: an answer that opens a message box needs the timer again
                     dialog.BeginInvoke(queue.Dequeue(), dialog);
                 };
@@ -108,20 +103,6 @@ namespace navGuide.Tests
                 action();
             }
             Assert.Empty(queue);
-        }
-
-        private static T Get<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, Private).GetValue(form);
-        }
-
-        private static void Click(Form form, string button)
-        {
-            object item = form.Controls.Find(button, true).Cast<object>().FirstOrDefault() ?? Get<ToolStripButton>(form, button);
-            if (item is Button)
-                ((Button)item).PerformClick();
-            else
-                ((ToolStripButton)item).PerformClick();
         }
 
         private static Action<Form> Type(string text, string button)
@@ -132,7 +113,7 @@ namespace navGuide.Tests
                 if (button == null)
                     ((Button)dialog.AcceptButton).PerformClick();
                 else
-                    Click(dialog, button);
+                    TestStore.Click(dialog, button);
             };
         }
 
@@ -145,21 +126,21 @@ namespace navGuide.Tests
             using (DataTransferForm frm = new DataTransferForm())
             {
                 frm.Show();
-                ListBox lstFields = Get<ListBox>(frm, "lstFields");
-                Answering(() => Click(frm, "btnNew"), Type("Acker", null));
-                Answering(() => Click(frm, "btnNew"), Type("Wiese", null));
+                ListBox lstFields = TestStore.Get<ListBox>(frm, "lstFields");
+                Answering(() => TestStore.Click(frm, "btnNew"), Type("Acker", null));
+                Answering(() => TestStore.Click(frm, "btnNew"), Type("Wiese", null));
                 Assert.Equal(new[] { "Acker", "Wiese" }, lstFields.Items.Cast<string>());
 
                 // Edit -> OK: a name that exists ignoring case is refused, then the rename is done
                 lstFields.SelectedItem = "Acker";
-                Answering(() => Click(frm, "btnEdit"), Type("WIESE", "btnOK"), Ok, Type("Weide", "btnOK"));
+                Answering(() => TestStore.Click(frm, "btnEdit"), Type("WIESE", "btnOK"), Ok, Type("Weide", "btnOK"));
                 Assert.Equal(new[] { "Can not be renamed because already exists!" }, m_Messages);
                 Assert.Equal(new[] { "Weide", "Wiese" }, lstFields.Items.Cast<string>().OrderBy(n => n));
                 Assert.Equal("Weide", lstFields.SelectedItem);
                 Assert.Equal(new[] { "Weide.pnh", "Weide.pnr", "Wiese.pnh", "Wiese.pnr" }, navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*").OrderBy(n => n));
 
                 lstFields.SelectedItems.Add("Wiese");
-                Answering(() => Click(frm, "btnDelete"), Yes);
+                Answering(() => TestStore.Click(frm, "btnDelete"), Yes);
                 Assert.Empty(lstFields.Items);
                 Assert.Empty(navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*"));
                 frm.Close();
@@ -177,9 +158,9 @@ namespace navGuide.Tests
                 GeoPoint[] outer = Square(13.0, 52.0, 0.01, true);
                 GeoPoint[] hole = Square(13.003, 52.003, 0.003, false);
                 string message;
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape("grenze", ShapeType.Polygon, outer, hole), out message));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape(m_Dir, "grenze", ShapeType.Polygon, outer, hole), out message));
                 Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker",
-                    WriteShape("hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }, new[] { new GeoPoint(13.008, 52.009) }), out message));
+                    WriteShape(m_Dir, "hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }, new[] { new GeoPoint(13.008, 52.009) }), out message));
 
                 FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
 
@@ -213,7 +194,7 @@ namespace navGuide.Tests
                     DataGridView dgvPoints = (DataGridView)frm.Controls.Find("dgvPoints", true).Single();
                     foreach (GeoPoint p in Square(499950, 5316250, 100, false).Take(4))
                         dgvPoints.Rows.Add(p.X.ToString(), p.Y.ToString());
-                    Click(frm, "btnOK");
+                    TestStore.Click(frm, "btnOK");
                     Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", frm.CoordinateSystem, frm.Points));
                 }
                 FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
@@ -227,18 +208,18 @@ namespace navGuide.Tests
             {
                 main.Show();
                 DataTransferForm frm = (DataTransferForm)main.MdiChildren.Single();
-                Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
-                ListView lvwInfo = Get<ListView>(frm, "lvwInfo");
+                TestStore.Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
+                ListView lvwInfo = TestStore.Get<ListView>(frm, "lvwInfo");
                 Assert.Equal(new[] { "Feldname:|Acker", "Version|V1.30", "Feldgrenze|1.00 ha" }, lvwInfo.Items.Cast<ListViewItem>().Select(i => i.Text + "|" + i.SubItems[1].Text));
                 CheckBox chkBoundary = (CheckBox)frm.Controls.Find("chkBoundary", true).Single();
                 Assert.True(chkBoundary.Enabled && chkBoundary.Checked);
                 Action clickBoundary = () => typeof(CheckBox).GetMethod("OnClick", Private).Invoke(chkBoundary, new object[] { EventArgs.Empty });
                 clickBoundary();
-                Assert.False(chkBoundary.Checked || Get<FieldList>(frm, "m_FieldList").CanNavGuideObjectTypeDraw("Acker", NavGuideObjectTypes.Boundary));
+                Assert.False(chkBoundary.Checked || TestStore.Get<FieldList>(frm, "m_FieldList").CanNavGuideObjectTypeDraw("Acker", NavGuideObjectTypes.Boundary));
                 clickBoundary();
 
                 // the pointer in the middle of the map is the middle of the field
-                PictureBox picMap = Get<PictureBox>(frm, "picMap");
+                PictureBox picMap = TestStore.Get<PictureBox>(frm, "picMap");
                 Action pointToCentre = () => typeof(Control).GetMethod("OnMouseMove", Private).Invoke(picMap, new object[] { new MouseEventArgs(MouseButtons.None, 0, picMap.Width / 2, picMap.Height / 2, 0) });
                 ToolStripItem status = main.Controls.OfType<StatusStrip>().Single().Items[1];
                 pointToCentre();

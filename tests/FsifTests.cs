@@ -8,12 +8,7 @@ namespace navGuide.Tests
 {
     public class FsifTests : IDisposable
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "FsifTests" + Guid.NewGuid().ToString("N"));
-
-        public FsifTests()
-        {
-            Directory.CreateDirectory(m_Dir);
-        }
+        private readonly string m_Dir = TestStore.NewFolder("FsifTests");
 
         public void Dispose()
         {

@@ -15,12 +15,7 @@ namespace navGuide.Tests
 {
     public class PeltatorTests : IDisposable
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "PeltatorTests_" + Guid.NewGuid().ToString("N"));
-
-        public PeltatorTests()
-        {
-            Directory.CreateDirectory(m_Dir);
-        }
+        private readonly string m_Dir = TestStore.NewFolder("PeltatorTests_");
 
         public void Dispose()
         {

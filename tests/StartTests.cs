@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Calromex.FSIF;
 using FieldNAV_Desktop.Projektion;
 using navGuideDesktopV2;
 using navGuideDesktopV2.Forms;
@@ -18,10 +17,8 @@ namespace navGuide.Tests
         public void MainFormLoadsWithDataViewDateAndGermanMenu()
         {
             // a store for the data view to read (without one it says so in a message box)
-            string dir = Path.Combine(Path.GetTempPath(), "StartTests" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            new FSIFFilesystem(Path.Combine(dir, "nav1"), FSIFFilesystem.StartFlags.FS_RW).Close();
-            navGuideDesktopV2.Properties.Settings.Default["IIOFile"] = Path.Combine(dir, "nav1.iio");
+            string dir = TestStore.NewFolder("StartTests");
+            navGuideDesktopV2.Properties.Settings.Default["IIOFile"] = TestStore.Create(dir, "nav1");
             try
             {
                 using (MainForm frm = new MainForm())

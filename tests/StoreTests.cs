@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using System.Windows.Forms;
-using Calromex.FSIF;
 using navGuideDesktopV2.Enums;
 using navGuideDesktopV2.HelpClasses;
 using Xunit;
@@ -15,14 +13,12 @@ namespace navGuide.Tests
     [Collection("WinForms")]
     public class StoreTests : IDisposable
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "StoreTests" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Dir = TestStore.NewFolder("StoreTests");
         private readonly string m_Iio;
 
         public StoreTests()
         {
-            Directory.CreateDirectory(m_Dir);
-            m_Iio = Path.Combine(m_Dir, "nav1.iio");
-            new FSIFFilesystem(Path.Combine(m_Dir, "nav1"), FSIFFilesystem.StartFlags.FS_RW).Close();
+            m_Iio = TestStore.Create(m_Dir, "nav1");
         }
 
         public void Dispose()
@@ -97,22 +93,7 @@ namespace navGuide.Tests
         public void DefragWithoutStoreWarns()
         {
             USBInfo.SetNGStoreFile(null);
-            string shown = null;
-            using (Timer timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                    if (box != null)
-                    {
-                        shown = box.Text;
-                        box.Close();
-                    }
-                };
-                timer.Start();
-                GlobalMethods.RunDefrag(null);
-            }
-            Assert.Equal("LD Agro Map", shown);
+            Assert.Equal("LD Agro Map", TestStore.CloseMessage(() => GlobalMethods.RunDefrag(null))[0]);
         }
 
         [Fact]
@@ -131,9 +112,7 @@ namespace navGuide.Tests
             }
             finally
             {
-                USBInfo.SetNGStoreFile(null);
-                navGuideDesktopV2.Properties.Settings.Default.IIOFile = string.Empty;
-                navGuideDesktopV2.Properties.Settings.Default.Save();
+                TestStore.Forget();
             }
         }
     }

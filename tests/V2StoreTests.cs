@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using Calromex.FSIF;
 using navGuideDesktopV2;
 using navGuideDesktopV2.Enums;
 using navGuideDesktopV2.Forms;
@@ -25,7 +24,7 @@ namespace navGuide.Tests
     [Collection("WinForms")]
     public class V2StoreTests : IDisposable
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "V2StoreTests" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Dir;
         private readonly string m_Iio;
 
         public V2StoreTests()
@@ -33,9 +32,8 @@ namespace navGuide.Tests
             // a FieldList left by an earlier test deletes the temp folder when it is finalized
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            Directory.CreateDirectory(m_Dir);
-            m_Iio = Path.Combine(m_Dir, "nav2.iio");
-            new FSIFFilesystem(Path.Combine(m_Dir, "nav2"), FSIFFilesystem.StartFlags.FS_RW).Close();
+            m_Dir = TestStore.NewFolder("V2StoreTests");
+            m_Iio = TestStore.Create(m_Dir, "nav2");
             string info = Path.Combine(m_Dir, "~info.txt");
             File.WriteAllText(info, "[Store]\r\nStoreVersion=2\r\n", Encoding.ASCII);
             navGuideDesktopFSIFReader.CopyFileToFSIF("~info.txt", info, m_Iio);
@@ -44,42 +42,8 @@ namespace navGuide.Tests
 
         public void Dispose()
         {
-            USBInfo.SetNGStoreFile(null);
-            navGuideDesktopV2.Properties.Settings.Default.IIOFile = string.Empty;
-            navGuideDesktopV2.Properties.Settings.Default.Save();
+            TestStore.Forget();
             Directory.Delete(m_Dir, true);
-        }
-
-        private static GeoPoint[] Square(double x, double y, double size, bool clockwise)
-        {
-            GeoPoint[] ring = { new GeoPoint(x, y), new GeoPoint(x + size, y), new GeoPoint(x + size, y + size), new GeoPoint(x, y + size), new GeoPoint(x, y) };
-            if (clockwise)
-                Array.Reverse(ring);
-            return ring;
-        }
-
-        private string WriteShape(string name, ShapeType shapeType, params GeoPoint[][] parts)
-        {
-            string file = Path.Combine(m_Dir, name);
-            using (ShapefileWriter writer = new ShapefileWriter())
-            {
-                writer.Create(file, shapeType);
-                for (int i = 0; i < parts.Length; i++)
-                {
-                    if (shapeType == ShapeType.Point || i == 0)
-                        writer.CreateObject();
-                    else
-                        writer.StartNewPart();
-                    foreach (GeoPoint p in parts[i])
-                        writer.AddPoint(p.X, p.Y);
-                    if (shapeType == ShapeType.Point || i == parts.Length - 1)
-                        writer.FinishObject();
-                }
-                writer.Finish();
-            }
-            typeof(ExportFieldObjects).GetMethod("WriteDBase", BindingFlags.NonPublic | BindingFlags.Static)
-                .Invoke(null, new object[] { file + ".dbf", shapeType == ShapeType.Point ? parts.Length : 1 });
-            return file + ".shp";
         }
 
         [Fact]
@@ -114,12 +78,12 @@ namespace navGuide.Tests
             {
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
-                GeoPoint[] outer = Square(13.0, 52.0, 0.01, true);
-                GeoPoint[] hole = Square(13.003, 52.003, 0.003, false);
+                GeoPoint[] outer = FieldTests.Square(13.0, 52.0, 0.01, true);
+                GeoPoint[] hole = FieldTests.Square(13.003, 52.003, 0.003, false);
                 string message;
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape("grenze", ShapeType.Polygon, outer, hole), out message), message);
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", FieldTests.WriteShape(m_Dir, "grenze", ShapeType.Polygon, outer, hole), out message), message);
                 Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker",
-                    WriteShape("hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }, new[] { new GeoPoint(13.008, 52.009) }), out message));
+                    FieldTests.WriteShape(m_Dir, "hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }, new[] { new GeoPoint(13.008, 52.009) }), out message));
 
                 FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
 
@@ -138,11 +102,6 @@ namespace navGuide.Tests
             }
         }
 
-        private static T Get<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
         [Fact]
         public void ManualBoundaryAndAbLineAreShownInTheDataView()
         {
@@ -150,22 +109,22 @@ namespace navGuide.Tests
             {
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", Square(13.0, 52.0, 0.01, false).Take(4).ToList()));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", FieldTests.Square(13.0, 52.0, 0.01, false).Take(4).ToList()));
                 Assert.True(navGuideDesktopFSIFReader.ImportContourABLine(fieldList.NGStoreFile, fieldList.Version, "Acker", new GeoPoint(13.001, 52.001), new GeoPoint(13.009, 52.002)));
                 fieldList.Close();
             }
             using (DataTransferForm frm = new DataTransferForm())
             {
                 frm.Show();
-                Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
-                FieldInfo fieldInfo = Get<FieldList>(frm, "m_FieldList").GetFieldDetails("Acker");
+                TestStore.Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
+                FieldInfo fieldInfo = TestStore.Get<FieldList>(frm, "m_FieldList").GetFieldDetails("Acker");
                 Assert.Equal(NavGuideObjectTypes.Boundary | NavGuideObjectTypes.Contour, fieldInfo.AvailableFieldInfo);
                 List<NavGuideGeometryObject> line = fieldInfo.FieldObjects[NavGuideObjectTypes.Contour].NavGuideGeometries;
                 Assert.Equal(NavGuideContour.ABLine, line[0].Attributes["Type"]);
                 Assert.Equal(new[] { 13.001, 52.001, 13.009, 52.002 }, ((SharpMap.Geometries.LineString)line[0].FieldGeometry).Vertices.SelectMany(p => new[] { p.X, p.Y }));
                 Assert.Equal(NavGuideContour.IncreaseLine, line[1].Attributes["Type"]);
-                double area = GeoBerechnungen.GradFlaecheBerechnen(Square(13.0, 52.0, 0.01, false), 5);
-                Assert.Equal(new[] { "Feldname:|Acker", "Version|2.0", string.Format("Feldgrenze|{0:0.00} ha", area / 10000) }, Get<ListView>(frm, "lvwInfo").Items.Cast<ListViewItem>().Select(i => i.Text + "|" + i.SubItems[1].Text));
+                double area = GeoBerechnungen.GradFlaecheBerechnen(FieldTests.Square(13.0, 52.0, 0.01, false), 5);
+                Assert.Equal(new[] { "Feldname:|Acker", "Version|2.0", string.Format("Feldgrenze|{0:0.00} ha", area / 10000) }, TestStore.Get<ListView>(frm, "lvwInfo").Items.Cast<ListViewItem>().Select(i => i.Text + "|" + i.SubItems[1].Text));
                 frm.Close();
             }
         }
@@ -182,7 +141,7 @@ namespace navGuide.Tests
                 using (ShapefileWriter writer = new ShapefileWriter())
                 {
                     writer.Create(Path.Combine(m_Dir, "karte"), ShapeType.Polygon);
-                    foreach (GeoPoint[][] zone in new[] { new[] { Square(13.0, 52.0, 0.01, true), Square(13.003, 52.003, 0.003, false) }, new[] { Square(13.01, 52.0, 0.01, true) } })
+                    foreach (GeoPoint[][] zone in new[] { new[] { FieldTests.Square(13.0, 52.0, 0.01, true), FieldTests.Square(13.003, 52.003, 0.003, false) }, new[] { FieldTests.Square(13.01, 52.0, 0.01, true) } })
                     {
                         writer.CreateObject();
                         for (int i = 0; i < zone.Length; i++)
@@ -226,8 +185,8 @@ namespace navGuide.Tests
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
                 string message;
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape("grenze", ShapeType.Polygon, Square(13.0, 52.0, 0.01, true), Square(13.003, 52.003, 0.003, false)), out message));
-                Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape("hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }), out message));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", FieldTests.WriteShape(m_Dir, "grenze", ShapeType.Polygon, FieldTests.Square(13.0, 52.0, 0.01, true), FieldTests.Square(13.003, 52.003, 0.003, false)), out message));
+                Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker", FieldTests.WriteShape(m_Dir, "hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }), out message));
                 FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
 
                 string folder = Path.Combine(m_Dir, "export");
@@ -281,13 +240,13 @@ namespace navGuide.Tests
             using (DataTransferForm frm = new DataTransferForm())
             {
                 frm.Show();
-                Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
-                ListView lvwInfo = Get<ListView>(frm, "lvwInfo");
+                TestStore.Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
+                ListView lvwInfo = TestStore.Get<ListView>(frm, "lvwInfo");
                 Assert.Equal(new[] { "|Feldname:|Acker", "|Version|2.0", "colorB36842|1|80", "colorFE8E56|2|120" }, lvwInfo.Items.Cast<ListViewItem>().Select(i => i.ImageKey + "|" + i.Text + "|" + i.SubItems[1].Text));
-                using (FormReportFieldInfo report = new FormReportFieldInfo { FieldInfo = lvwInfo, smUtil = Get<Peltator.Geo.GeoImport.SharpMapUtil>(frm, "smUtil") })
+                using (FormReportFieldInfo report = new FormReportFieldInfo { FieldInfo = lvwInfo, smUtil = TestStore.Get<Peltator.Geo.GeoImport.SharpMapUtil>(frm, "smUtil") })
                 {
                     report.Show();
-                    Dictionary<string, string> parameters = Get<List<Microsoft.Reporting.WinForms.ReportParameter>>(report, "paramList").ToDictionary(p => p.Name, p => p.Values[0]);
+                    Dictionary<string, string> parameters = TestStore.Get<List<Microsoft.Reporting.WinForms.ReportParameter>>(report, "paramList").ToDictionary(p => p.Name, p => p.Values[0]);
                     Assert.Equal("Feld: Acker", parameters["FieldName"]);
                     Assert.Equal(new[] { "false", "false", "true" }, new[] { "HideStatistic", "HideAppMapLeft", "HideAppMapRight" }.Select(n => parameters[n]));
                     report.Close();
@@ -308,7 +267,7 @@ namespace navGuide.Tests
                 Assert.Equal(new[] { "Acker", "field", "field[1]" }, fieldList.FieldNames);
                 Assert.Equal(NavGuideObjectTypes.None, fieldList.GetFieldDetails("Acker").AvailableFieldInfo);
                 Assert.Equal(13.2, fieldList.GetFieldDetails("field[1]").FieldObjectsBoundBox.Min.X, 7);
-                double area = GeoBerechnungen.GradFlaecheBerechnen(Square(13.1, 52.2, 0.01, true), 5);
+                double area = GeoBerechnungen.GradFlaecheBerechnen(FieldTests.Square(13.1, 52.2, 0.01, true), 5);
                 Assert.InRange(fieldList.GetFieldDetails("field").FieldObjects[NavGuideObjectTypes.Boundary].AreaSizeNet, area - 10, area + 10);
                 fieldList.Close();
             }
@@ -324,7 +283,7 @@ namespace navGuide.Tests
             {
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", Square(13.1, 52.2, 0.02, false).ToList()));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", FieldTests.Square(13.1, 52.2, 0.02, false).ToList()));
                 string shp = ContourTests.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01) }, 120);
                 string message;
                 Assert.True(navGuideDesktopFSIFReader.ImportApplicationMap(fieldList.NGStoreFile, fieldList.Version, "Acker", shp, ApplicationMapType.AgroNet, out message));
