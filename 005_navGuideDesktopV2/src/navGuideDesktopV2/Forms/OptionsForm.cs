@@ -71,20 +71,27 @@ namespace navGuideDesktopV2.Forms
             this.cboCoordinateSystem.Visible = m_CanSelectCoordinateSystem;
             if (m_CanSelectCoordinateSystem)
             {
-                // Koordinatensysteme aus der Projektionsdatenbank; das gültige ist ausgewählt
-                long srid = GlobalMethods.GetSRID();
-                using (var dbConnection = new SQLiteConnection(FieldNAV_Desktop.Projektion.projektion.GetConnectionString().ToString()))
+                FillCoordinateSystems(this.cboCoordinateSystem);
+            }
+        }
+
+        /// <summary>
+        /// Koordinatensysteme aus der Projektionsdatenbank (SRID, Name); das gültige ist ausgewählt
+        /// </summary>
+        internal static void FillCoordinateSystems(ComboBox cboCoordinateSystem)
+        {
+            long srid = GlobalMethods.GetSRID();
+            using (var dbConnection = new SQLiteConnection(FieldNAV_Desktop.Projektion.projektion.GetConnectionString().ToString()))
+            {
+                dbConnection.Open();
+                using (var dbCommand = new SQLiteCommand("SELECT SRID, NAME FROM REFSYS_LANGNAMES ORDER BY SRID;", dbConnection))
+                using (SQLiteDataReader dr = dbCommand.ExecuteReader())
                 {
-                    dbConnection.Open();
-                    using (var dbCommand = new SQLiteCommand("SELECT SRID, NAME FROM REFSYS_LANGNAMES ORDER BY SRID;", dbConnection))
-                    using (SQLiteDataReader dr = dbCommand.ExecuteReader())
+                    while (dr.Read())
                     {
-                        while (dr.Read())
-                        {
-                            int index = this.cboCoordinateSystem.Items.Add(new KeyValuePair<long, string>(dr.GetInt64(0), dr.GetString(1)));
-                            if (dr.GetInt64(0) == srid)
-                                this.cboCoordinateSystem.SelectedIndex = index;
-                        }
+                        int index = cboCoordinateSystem.Items.Add(new KeyValuePair<long, string>(dr.GetInt64(0), dr.GetString(1)));
+                        if (dr.GetInt64(0) == srid)
+                            cboCoordinateSystem.SelectedIndex = index;
                     }
                 }
             }
