@@ -32,9 +32,9 @@ namespace navGuide.Tests
         }
 
         [Fact]
-        public void FindsInstalledProductByItsName()
+        public void FirstProductWhoseNameMatchesIgnoringCaseIsFound()
         {
-            File.WriteAllLines(m_Products, new[] { "{6F1D2C3B-0A9E-4F8D-B7C6-5E4D3C2B1A09}\tOther Product", "{0B2C4D6E-8F10-4A3B-9C5D-7E1F2A3B4C5D}\tLD Agro Map" });
+            File.WriteAllLines(m_Products, new[] { "{6F1D2C3B-0A9E-4F8D-B7C6-5E4D3C2B1A09}\tOther Tool", "{0B2C4D6E-8F10-4A3B-9C5D-7E1F2A3B4C5D}\tld agro map", "{1A2B3C4D-5E6F-4071-8293-A4B5C6D7E8F9}\tnavGuideDesktop" });
             string code;
             Assert.True(GetProductCode(out code));
             Assert.Equal("{0B2C4D6E-8F10-4A3B-9C5D-7E1F2A3B4C5D}", code);
@@ -43,7 +43,7 @@ namespace navGuide.Tests
         [Fact]
         public void NameWithMoreWordsIsNotMatched()
         {
-            File.WriteAllLines(m_Products, new[] { "{0B2C4D6E-8F10-4A3B-9C5D-7E1F2A3B4C5D}\tLD Agro Map Viewer" });
+            File.WriteAllLines(m_Products, new[] { "{6F1D2C3B-0A9E-4F8D-B7C6-5E4D3C2B1A09}\tOther Tool", "{0B2C4D6E-8F10-4A3B-9C5D-7E1F2A3B4C5D}\tLD Agro Map Viewer", "{1A2B3C4D-5E6F-4071-8293-A4B5C6D7E8F9}\tnavGuide Desktop" });
             string code;
             Assert.False(GetProductCode(out code));
         }

@@ -284,12 +284,37 @@ namespace navGuide.Tests
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
                 Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", FieldTests.Square(13.1, 52.2, 0.02, false).ToList()));
-                string shp = ContourTests.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01) }, 120);
+                // two shapes of rate 120 apart from each other become one zone
+                string shp = ContourTests.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.005), ContourTests.Square(13.105, 52.2, 0.005), ContourTests.Square(13.11, 52.21, 0.005) }, 120, 80, 120);
                 string message;
                 Assert.True(navGuideDesktopFSIFReader.ImportApplicationMap(fieldList.NGStoreFile, fieldList.Version, "Acker", shp, ApplicationMapType.AgroNet, out message));
                 FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
                 Assert.Equal("2.0", fieldInfo.Version);
                 Assert.Equal(NavGuideObjectTypes.Boundary | NavGuideObjectTypes.ApplicationMap, fieldInfo.AvailableFieldInfo);
+                Assert.Equal(new[] { 13.1, 52.2, 13.12, 52.22 }, new[] { fieldInfo.FieldObjectsBoundBox.Min.X, fieldInfo.FieldObjectsBoundBox.Min.Y, fieldInfo.FieldObjectsBoundBox.Max.X, fieldInfo.FieldObjectsBoundBox.Max.Y }.Select(v => Math.Round(v, 7)));
+                List<NavGuideGeometryObject> zones = fieldInfo.FieldObjects[NavGuideObjectTypes.ApplicationMap].NavGuideGeometries;
+                Assert.Equal(new[] { "80:1", "120:2" }, zones.Select(z => Convert.ToDouble(z.Attributes["Value"]) + ":" + ((SharpMap.Geometries.MultiPolygon)z.FieldGeometry).Polygons.Count));
+                fieldList.Close();
+            }
+        }
+
+        [Fact]
+        public void TheVersionShownIsReadFromDBInfo()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                string gdb = Path.Combine(m_Dir, "Acker.gdb");
+                Assert.True(navGuideDesktopFSIFReader.CopyFileFromFSIF("Acker.gdb", gdb, m_Iio));
+                using (System.Data.SQLite.SQLiteConnection connection = new System.Data.SQLite.SQLiteConnection("Data Source=" + gdb))
+                using (System.Data.SQLite.SQLiteCommand cmd = new System.Data.SQLite.SQLiteCommand("UPDATE DBInfo SET DBVersionMajor = 2, DBVersionMinor = 3", connection))
+                {
+                    connection.Open();
+                    Assert.Equal(1, cmd.ExecuteNonQuery());
+                }
+                navGuideDesktopFSIFReader.CopyFileToFSIF("Acker.gdb", gdb, m_Iio);
+                Assert.Equal("3.3", fieldList.GetFieldDetails("Acker").Version);
                 fieldList.Close();
             }
         }
