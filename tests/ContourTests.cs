@@ -154,6 +154,7 @@ namespace navGuide.Tests
                     timer.Start();
                     frm.Show();
                     ((Button)frm.Controls.Find("btnImportAppMap", true).Single()).PerformClick();
+                    frm.CurrentFieldList.Close();
                 }
             }
             finally

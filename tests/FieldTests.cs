@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using navGuideDesktopV2;
@@ -239,6 +240,28 @@ namespace navGuide.Tests
                 Assert.Equal(string.Empty, status.Text);
                 main.Close();
             }
+        }
+
+        /// <summary>
+        /// A list closed when the store is read again is not closed a second time by its
+        /// finalizer, which would delete the temporary folder that the next list writes in.
+        /// </summary>
+        [Fact]
+        public void AClosedFieldListLeavesTheTemporaryFolderToTheNextList()
+        {
+            CloseAList();
+            string file = Path.Combine(navGuideDesktopV2.FolderClassHelper.Folder.GetTempFolder(), "field.pnh");
+            File.WriteAllText(file, string.Empty);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.True(File.Exists(file));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void CloseAList()
+        {
+            using (Form parent = new Form())
+                new FieldList(parent).Close();
         }
 
         [Fact]

@@ -249,9 +249,6 @@ namespace navGuideDesktopV2
             if (m_FieldList != null)
             {
                 m_FieldList.Close();
-                // Its finalizer would close it again and delete the temporary folder that the
-                // next list works in.
-                GC.SuppressFinalize(m_FieldList);
                 m_FieldList = null;
             }
         }

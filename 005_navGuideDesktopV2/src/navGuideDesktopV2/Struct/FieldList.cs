@@ -46,6 +46,9 @@ namespace navGuideDesktopV2.Struct
                 m_FieldInfos = null;
             }
             FolderClassHelper.Folder.DeleteTempFolder();
+            // Once closed, the finalizer must not delete the temporary folder again while the
+            // next list works in it.
+            GC.SuppressFinalize(this);
         }
 
         //routinen für SchlagInformationen
