@@ -36,11 +36,6 @@ namespace ProjApi
             if (ctx != IntPtr.Zero) proj_context_destroy(ctx);
         }
 
-        public override string ToString()
-        {
-            return definition;
-        }
-
         /// <summary>
         /// Transforms the points (x[i], y[i]) in place from this system into dst.
         /// </summary>

@@ -75,10 +75,11 @@ namespace Microsoft.Reporting.WinForms
         }
 
         /// <summary>
-        /// The report as one page image: parameters, images, then one table per visible data set.
-        /// A processing error is shown in place of the report, as the viewer does.
+        /// The report as one page image (at least the report's page height): parameters, images,
+        /// then one table per visible data set. A processing error is shown in place of the report,
+        /// as the viewer does.
         /// </summary>
-        internal Bitmap Render(bool printLayout)
+        internal Bitmap Render()
         {
             XElement page = null;
             int width = Pixels(null, "21cm"), margin = Pixels(null, "2cm");
@@ -94,8 +95,7 @@ namespace Microsoft.Reporting.WinForms
             {
                 blocks = new List<Block> { TextBlock(e.Message, true) };
             }
-            int height = blocks.Sum(b => b.Height) + 2 * margin;
-            if (printLayout) height = Math.Max(height, Pixels(Child(page, "PageHeight"), "29.7cm"));
+            int height = Math.Max(blocks.Sum(b => b.Height) + 2 * margin, Pixels(Child(page, "PageHeight"), "29.7cm"));
             Bitmap bmp = new Bitmap(width, height);
             using (Graphics g = Graphics.FromImage(bmp))
             {

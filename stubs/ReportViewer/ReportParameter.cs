@@ -29,14 +29,11 @@ namespace Microsoft.Reporting.WinForms
 
     public enum DisplayMode
     {
-        Normal,
         PrintLayout
     }
 
     public enum ZoomMode
     {
-        FullPage,
-        PageWidth,
-        Percent
+        FullPage
     }
 }

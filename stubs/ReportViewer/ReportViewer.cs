@@ -1,5 +1,5 @@
 // Stand-in (replacement) for Microsoft.Reporting.WinForms.ReportViewer: a plain control that shows
-// the page its LocalReport lays out (see LocalReport.cs), fitted to the control or at full size.
+// the page its LocalReport lays out (see LocalReport.cs), a whole page fitted to the control.
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -7,21 +7,16 @@ namespace Microsoft.Reporting.WinForms
 {
     public class ReportViewer : UserControl
     {
-        private readonly PictureBox page = new PictureBox();
-        private ZoomMode zoomMode = ZoomMode.Percent;
+        private readonly PictureBox page = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.Zoom };
 
         public ReportViewer()
         {
             LocalReport = new LocalReport();
-            DisplayMode = DisplayMode.Normal;
-            AutoScroll = true;
             BackColor = SystemColors.ControlDark;
             Controls.Add(page);
-            ApplyZoom();
         }
 
         public LocalReport LocalReport { get; private set; }
-        public DisplayMode DisplayMode { get; private set; }
 
         // The toolbar and prompt areas of the real viewer: this one has none to show.
         public bool ShowBackButton { get; set; }
@@ -35,52 +30,19 @@ namespace Microsoft.Reporting.WinForms
         public bool ShowRefreshButton { get; set; }
         public bool ShowStopButton { get; set; }
 
-        public ZoomMode ZoomMode
-        {
-            get { return zoomMode; }
-            set { zoomMode = value; ApplyZoom(); }
-        }
+        /// <summary>Whole pages fitted to the control are the only view this viewer has.</summary>
+        public ZoomMode ZoomMode { get; set; }
 
-        /// <summary>PrintLayout shows whole pages; Normal only as high as the content. Takes effect on RefreshReport.</summary>
+        /// <summary>The print layout (whole pages) is the only mode this viewer has.</summary>
         public void SetDisplayMode(DisplayMode mode)
         {
-            DisplayMode = mode;
         }
 
         public void RefreshReport()
         {
             Image old = page.Image;
-            page.Image = LocalReport.Render(DisplayMode == DisplayMode.PrintLayout);
+            page.Image = LocalReport.Render();
             if (old != null) old.Dispose();
-            ApplyZoom();
-        }
-
-        protected override void OnResize(System.EventArgs e)
-        {
-            base.OnResize(e);
-            ApplyZoom();
-        }
-
-        private void ApplyZoom()
-        {
-            if (zoomMode == ZoomMode.FullPage)
-            {
-                page.Dock = DockStyle.Fill;
-                page.SizeMode = PictureBoxSizeMode.Zoom;
-            }
-            else if (zoomMode == ZoomMode.PageWidth && page.Image != null)
-            {
-                int w = ClientSize.Width - SystemInformation.VerticalScrollBarWidth;
-                page.Dock = DockStyle.None;
-                page.SizeMode = PictureBoxSizeMode.StretchImage;
-                page.Size = new Size(w, page.Image.Height * w / page.Image.Width);
-            }
-            else
-            {
-                // Percent: shown at 100 %
-                page.Dock = DockStyle.None;
-                page.SizeMode = PictureBoxSizeMode.AutoSize;
-            }
         }
     }
 }

@@ -25,7 +25,6 @@ namespace SharpMap
             Center = new Point(0, 0);
             MinimumZoom = 0;
             MaximumZoom = double.MaxValue;
-            PixelAspectRatio = 1.0;
         }
 
         public List<Layer> Layers { get; private set; }
@@ -47,11 +46,6 @@ namespace SharpMap
         public double MaximumZoom { get; set; }
 
         /// <summary>
-        /// Height of a pixel over its width in world units.
-        /// </summary>
-        public double PixelAspectRatio { get; set; }
-
-        /// <summary>
         /// World width shown across the image, kept between MinimumZoom and MaximumZoom.
         /// </summary>
         public double Zoom
@@ -67,7 +61,7 @@ namespace SharpMap
 
         public double PixelHeight
         {
-            get { return PixelWidth * PixelAspectRatio; }
+            get { return PixelWidth; }
         }
 
         /// <summary>
@@ -75,19 +69,7 @@ namespace SharpMap
         /// </summary>
         public double MapHeight
         {
-            get { return Zoom * Size.Height / Size.Width * PixelAspectRatio; }
-        }
-
-        /// <summary>
-        /// The world box the image shows.
-        /// </summary>
-        public BoundingBox Envelope
-        {
-            get
-            {
-                return new BoundingBox(Center.X - Zoom * 0.5, Center.Y - MapHeight * 0.5,
-                    Center.X + Zoom * 0.5, Center.Y + MapHeight * 0.5);
-            }
+            get { return Zoom * Size.Height / Size.Width; }
         }
 
         /// <summary>
@@ -116,7 +98,7 @@ namespace SharpMap
         {
             if (bbox == null)
                 return;
-            m_Zoom = System.Math.Max(bbox.Width, bbox.Height * Size.Width / Size.Height / PixelAspectRatio);
+            m_Zoom = System.Math.Max(bbox.Width, bbox.Height * Size.Width / Size.Height);
             Center = bbox.GetCentroid();
         }
 

@@ -1,5 +1,5 @@
-// Stand-in (replacement) for SharpMap 0.9: SharpMap.Converters.WellKnownBinary, writing and reading
-// two-dimensional OGC Well-Known Binary (written little-endian; both byte orders are read).
+// Stand-in (replacement) for SharpMap 0.9: SharpMap.Converters.WellKnownBinary, writing
+// two-dimensional OGC Well-Known Binary (little-endian).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -98,96 +98,6 @@ namespace SharpMap.Converters.WellKnownBinary
             bw.Write((uint)parts.Count);
             foreach (T part in parts)
                 WriteGeometry(part, bw);
-        }
-    }
-
-    public static class GeometryFromWKB
-    {
-        /// <summary>
-        /// Reads a geometry from WKB in either byte order.
-        /// </summary>
-        public static Geometry Parse(byte[] bytes)
-        {
-            int pos = 0;
-            return ReadGeometry(bytes, ref pos);
-        }
-
-        private static Geometry ReadGeometry(byte[] b, ref int pos)
-        {
-            bool littleEndian = b[pos++] == 1;
-            WKBGeometryType type = (WKBGeometryType)ReadUInt32(b, ref pos, littleEndian);
-            switch (type)
-            {
-                case WKBGeometryType.wkbPoint:
-                    return ReadPoint(b, ref pos, littleEndian);
-                case WKBGeometryType.wkbLineString:
-                    return new LineString(ReadPoints(b, ref pos, littleEndian));
-                case WKBGeometryType.wkbPolygon:
-                    return ReadPolygon(b, ref pos, littleEndian);
-                case WKBGeometryType.wkbMultiPoint:
-                    MultiPoint mp = new MultiPoint();
-                    for (uint n = ReadUInt32(b, ref pos, littleEndian), i = 0; i < n; i++)
-                        mp.Points.Add((Point)ReadGeometry(b, ref pos));
-                    return mp;
-                case WKBGeometryType.wkbMultiLineString:
-                    MultiLineString ml = new MultiLineString();
-                    for (uint n = ReadUInt32(b, ref pos, littleEndian), i = 0; i < n; i++)
-                        ml.LineStrings.Add((LineString)ReadGeometry(b, ref pos));
-                    return ml;
-                case WKBGeometryType.wkbMultiPolygon:
-                    MultiPolygon mpoly = new MultiPolygon();
-                    for (uint n = ReadUInt32(b, ref pos, littleEndian), i = 0; i < n; i++)
-                        mpoly.Polygons.Add((Polygon)ReadGeometry(b, ref pos));
-                    return mpoly;
-                default:
-                    throw new ArgumentException("WKB geometry type not supported: " + (uint)type);
-            }
-        }
-
-        private static Polygon ReadPolygon(byte[] b, ref int pos, bool littleEndian)
-        {
-            uint rings = ReadUInt32(b, ref pos, littleEndian);
-            LinearRing exterior = new LinearRing(rings > 0 ? ReadPoints(b, ref pos, littleEndian) : new List<Point>());
-            List<LinearRing> interior = new List<LinearRing>();
-            for (uint i = 1; i < rings; i++)
-                interior.Add(new LinearRing(ReadPoints(b, ref pos, littleEndian)));
-            return new Polygon(exterior, interior);
-        }
-
-        private static List<Point> ReadPoints(byte[] b, ref int pos, bool littleEndian)
-        {
-            uint n = ReadUInt32(b, ref pos, littleEndian);
-            List<Point> points = new List<Point>((int)n);
-            for (uint i = 0; i < n; i++)
-                points.Add(ReadPoint(b, ref pos, littleEndian));
-            return points;
-        }
-
-        private static Point ReadPoint(byte[] b, ref int pos, bool littleEndian)
-        {
-            double x = ReadDouble(b, ref pos, littleEndian);
-            double y = ReadDouble(b, ref pos, littleEndian);
-            return new Point(x, y);
-        }
-
-        private static byte[] Take(byte[] b, ref int pos, int count, bool littleEndian)
-        {
-            byte[] part = new byte[count];
-            Array.Copy(b, pos, part, 0, count);
-            pos += count;
-            if (littleEndian != BitConverter.IsLittleEndian)
-                Array.Reverse(part);
-            return part;
-        }
-
-        private static uint ReadUInt32(byte[] b, ref int pos, bool littleEndian)
-        {
-            return BitConverter.ToUInt32(Take(b, ref pos, 4, littleEndian), 0);
-        }
-
-        private static double ReadDouble(byte[] b, ref int pos, bool littleEndian)
-        {
-            return BitConverter.ToDouble(Take(b, ref pos, 8, littleEndian), 0);
         }
     }
 }

@@ -13,8 +13,6 @@ namespace SharpMap.Layers
 {
     public abstract class Layer
     {
-        public string LayerName { get; set; }
-
         /// <summary>
         /// World box of the layer's content; null when it has none.
         /// </summary>
@@ -27,7 +25,6 @@ namespace SharpMap.Layers
     {
         public VectorLayer(string layername)
         {
-            LayerName = layername;
             Style = new VectorStyle();
         }
 

@@ -166,27 +166,10 @@ namespace navGuideDesktopV2.HelpClasses
             GpcWrapper.Polygon gpcPolygon = new GpcWrapper.Polygon();
             foreach (Polygon polygon in multiPolygon.Polygons)
             {
-                AddContour(gpcPolygon, polygon.ExteriorRing, false);
-                if (polygon.InteriorRings != null)
-                {
-                    foreach (LinearRing ring in polygon.InteriorRings)
-                        AddContour(gpcPolygon, ring, true);
-                }
+                NavGuideV1.RingToGpcPoly(polygon.ExteriorRing, false, ref gpcPolygon);
+                NavGuideV1.InteriorRingsToGpcPoly(polygon.InteriorRings, ref gpcPolygon);
             }
             return gpcPolygon;
-        }
-
-        private static void AddContour(GpcWrapper.Polygon gpcPolygon, LinearRing ring, bool isHole)
-        {
-            VertexList vertexList = new VertexList();
-            vertexList.NofVertices = ring.Vertices.Count;
-            vertexList.Vertex = new Vertex[ring.Vertices.Count];
-            for (int i = 0; i < ring.Vertices.Count; i++)
-            {
-                vertexList.Vertex[i].X = ring.Vertices[i].X;
-                vertexList.Vertex[i].Y = ring.Vertices[i].Y;
-            }
-            gpcPolygon.AddContour(vertexList, isHole);
         }
 
         private static void WriteShapefile(string fileName, ShapeType shapeType, List<List<List<Point>>> records)

@@ -75,9 +75,9 @@ namespace navGuideDesktopV2.HelpClasses
         public static void RunDefrag(Form parentForm)
         {
             //Abfangen wenn eine andere Dialogbox offen ist
-            if (USBInfo.m_IsFileDialogOpen) return;
+            if (USBInfo.m_IsFileDialogOpen || !USBInfo.IsLastSelectedDeviceConnected()) return;
 
-            string iioPath = USBInfo.IsLastSelectedDeviceConnected() ? USBInfo.GetLastIIOFile() : string.Empty;
+            string iioPath = USBInfo.GetLastIIOFile();
 
             if (iioPath.Length == 0)
             {

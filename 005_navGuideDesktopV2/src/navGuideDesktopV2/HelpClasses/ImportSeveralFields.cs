@@ -164,7 +164,7 @@ namespace navGuideDesktopV2.HelpClasses
         /// attribute's data type is not one of the listed ones, or the position is past the last
         /// attribute, the result is "field".
         /// </summary>
-        private static string GetText(Peltator.Api.LGeo.LGeoAttributeMap lGeoAttributeMap, int columnIndex)
+        internal static string GetText(Peltator.Api.LGeo.LGeoAttributeMap lGeoAttributeMap, int columnIndex)
         {
             int counter = 0;
             foreach (Peltator.Api.LGeo.LGeoAttribute attribute in lGeoAttributeMap)

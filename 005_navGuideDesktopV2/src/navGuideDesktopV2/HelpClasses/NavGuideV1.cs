@@ -2416,7 +2416,7 @@ namespace navGuideDesktopV2.HelpClasses
             return returnValue;
         }
 
-        private static void InteriorRingsToGpcPoly(List<LinearRing> list, ref GpcWrapper.Polygon polygon)
+        internal static void InteriorRingsToGpcPoly(List<LinearRing> list, ref GpcWrapper.Polygon polygon)
         {
             if (list == null || list.Count == 0)
                 return;
@@ -2427,7 +2427,7 @@ namespace navGuideDesktopV2.HelpClasses
             }
         }
 
-        private static void RingToGpcPoly(LinearRing linearRing, bool isHole, ref GpcWrapper.Polygon polygon)
+        internal static void RingToGpcPoly(LinearRing linearRing, bool isHole, ref GpcWrapper.Polygon polygon)
         {
             // Rings with fewer than 3 vertices cannot form an area and are left out of the GPC
             // polygon.

@@ -1391,18 +1391,68 @@ namespace navGuideDesktopV2.HelpClasses {
         }
 
         private static void GetObstacles(SQLiteConnection connection, ref navGuideDesktopV2.Struct.FieldInfo fieldInfo) {
-            // Only obstacle points are read back; the line and area readers add nothing.
             GetObstaclesPoints(connection, ref fieldInfo);
             GetObstaclesLines(connection, ref fieldInfo);
             GetObstaclesAreas(connection, ref fieldInfo);
         }
 
+        /// <summary>
+        /// All obstacle areas are shown as one MultiPolygon in the field's Obstacle object.
+        /// </summary>
         private static void GetObstaclesAreas(SQLiteConnection connection, ref navGuideDesktopV2.Struct.FieldInfo fieldInfo) {
+            MultiPolygon areas = new MultiPolygon();
+            string sqlText = "SELECT AsText(AreaGeom) FROM ObstacleAreas";
+            using (SQLiteCommand cmd = new SQLiteCommand(sqlText, connection)) {
 
+                using (SQLiteDataReader dr = cmd.ExecuteReader()) {
+                    while (dr.Read()) {
+                        if (dr[0] != null && !DBNull.Value.Equals(dr[0])) {
+                            Geometry g = GeometryFromWKT.Parse((System.String)dr[0]);
+                            if (g.GetType() == typeof(MultiPolygon) && ((MultiPolygon)g).Polygons != null)
+                                areas.Polygons.AddRange(((MultiPolygon)g).Polygons);
+                        }
+                    }
+                }
+            }
+
+            if (areas.Polygons.Count > 0)
+                AddObstacleGeometry(areas, ref fieldInfo);
         }
 
+        /// <summary>
+        /// All obstacle lines are shown as one MultiLineString in the field's Obstacle object.
+        /// </summary>
         private static void GetObstaclesLines(SQLiteConnection connection, ref navGuideDesktopV2.Struct.FieldInfo fieldInfo) {
+            MultiLineString lines = new MultiLineString();
+            string sqlText = "SELECT AsText(LineGeom) FROM ObstacleLines";
+            using (SQLiteCommand cmd = new SQLiteCommand(sqlText, connection)) {
 
+                using (SQLiteDataReader dr = cmd.ExecuteReader()) {
+                    while (dr.Read()) {
+                        if (dr[0] != null && !DBNull.Value.Equals(dr[0])) {
+                            Geometry g = GeometryFromWKT.Parse((System.String)dr[0]);
+                            if (g.GetType() == typeof(LineString))
+                                lines.LineStrings.Add((LineString)g);
+                        }
+                    }
+                }
+            }
+
+            if (lines.LineStrings.Count > 0)
+                AddObstacleGeometry(lines, ref fieldInfo);
+        }
+
+        /// <summary>
+        /// A field has one Obstacle object: lines and areas join the one of the points, or start it.
+        /// </summary>
+        private static void AddObstacleGeometry(Geometry geometry, ref navGuideDesktopV2.Struct.FieldInfo fieldInfo) {
+            fieldInfo.AvailableFieldInfo |= navGuideDesktopV2.Enums.NavGuideObjectTypes.Obstacle;
+            fieldInfo.FieldObjects = fieldInfo.FieldObjects ?? new Dictionary<navGuideDesktopV2.Enums.NavGuideObjectTypes, navGuideDesktopV2.Struct.NavGuideObject>();
+            if (!fieldInfo.FieldObjects.ContainsKey(navGuideDesktopV2.Enums.NavGuideObjectTypes.Obstacle))
+                fieldInfo.FieldObjects.Add(navGuideDesktopV2.Enums.NavGuideObjectTypes.Obstacle, new navGuideDesktopV2.Struct.NavGuideObject() { AreaSizeGross = 0, AreaSizeNet = 0, CanDraw = true, NavGuideGeometries = new List<navGuideDesktopV2.Struct.NavGuideGeometryObject>(), NavGuideType = navGuideDesktopV2.Enums.NavGuideObjectTypes.Obstacle });
+            fieldInfo.FieldObjects[navGuideDesktopV2.Enums.NavGuideObjectTypes.Obstacle].NavGuideGeometries.Add(new navGuideDesktopV2.Struct.NavGuideGeometryObject() {Attributes = null, FieldGeometry = geometry, ObjectColor = Color.Transparent });
+            BoundingBox bb = geometry.GetBoundingBox();
+            fieldInfo.FieldObjectsBoundBox = (fieldInfo.FieldObjectsBoundBox == null) ? bb : fieldInfo.FieldObjectsBoundBox.Join(bb);
         }
 
         /// <summary>

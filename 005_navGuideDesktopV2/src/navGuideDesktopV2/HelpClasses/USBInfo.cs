@@ -28,7 +28,6 @@ namespace navGuideDesktopV2.HelpClasses
             if ((m_LastFile != null) && m_LastFile.Exists)
             {
                 m_LastDeviceID = GetVolumeSerialNumber(GetDrive(file.FullName));
-                SaveIIOFilePath(file.FullName);
             }
             else
             {
@@ -136,7 +135,8 @@ namespace navGuideDesktopV2.HelpClasses
                 foreach (string name in namesWOpath)
                 {
                     // Drive A: is skipped so a floppy drive is not probed.
-                    if (driveLetter.DriveType == DriveType.Removable && driveLetter.Name.CompareTo("A:\\") != 0)
+                    // Mono meldet keinen Wechseldatenträger: die unter /media bzw. /run/media eingehängten Laufwerke zählen als solche
+                    if ((driveLetter.DriveType == DriveType.Removable || driveLetter.Name.StartsWith("/media/") || driveLetter.Name.StartsWith("/run/media/")) && driveLetter.Name.CompareTo("A:\\") != 0)
                     {
                         string fullPathFileName = Path.Combine(driveLetter.RootDirectory.ToString(), name);
                         if (File.Exists(fullPathFileName))

@@ -262,7 +262,7 @@ namespace Peltator.Api.Files.Shapefiles
 
 			// Get file ShapeType
 			tmpUInt = System.NumberKonvert.BufferLEtoUInt32(this.buffer, 32);
-			if (!Shapefiles.IsShapeTypeValid((int)tmpUInt))
+			if (!CodeTable.IsKnownCode((int)tmpUInt))
 			{
 				this.Close();
 				throw new FormatException("ShapeType is unrecognized/invalid.");
