@@ -77,11 +77,13 @@ static int fail(fsif_t *fs, const char *fmt, ...)
     return -1;
 }
 
+/* the library is a Windows one, which takes both separators: '\\' is read as '/' */
 static char *path_of(const char *base, const char *ext)
 {
-    char *p = malloc(strlen(base) + strlen(ext) + 1);
-    strcpy(p, base);
-    return strcat(p, ext);
+    char *p = malloc(strlen(base) + strlen(ext) + 1), *q = strcat(strcpy(p, base), ext);
+    while ((q = strchr(q, '\\')) != NULL)
+        *q = '/';
+    return p;
 }
 
 /* code points of the bytes 0x80..0x9f in code page 1252 (0: the byte itself) */
@@ -546,14 +548,19 @@ static int by_name(const void *a, const void *b)
 int fsif_glob(fsif_t *fs, const char *pattern, int flags, void *errfunc, fsif_glob_t *pglob)
 {
     int fnflags = ((flags & G_NOESCAPE) ? FNM_NOESCAPE : 0) | ((flags & G_PERIOD) ? 0 : FNM_PERIOD);
-    char *ansi;
+    char *ansi, *plain;
     if (fs == NULL)
         return fail(NULL, "no container");
     pglob->gl_pathc = 0;
     pglob->gl_offs = 0;
     if ((pglob->gl_pathv = calloc(fs->ne + 2, sizeof(char *))) == NULL)
         return G_NOSPACE;
-    ansi = to_ansi(pattern);
+    /* the FSIF wildcards are '*' and '?' only: '[' goes to fnmatch as "[[]", a plain '[' */
+    plain = to_ansi(pattern);
+    ansi = calloc(3 * strlen(plain) + 1, 1);
+    for (char *p = plain; *p; p++)
+        strcat(ansi, *p == '[' ? "[[]" : (char[]){ *p, 0 });
+    free(plain);
     for (int i = 0; i < fs->ne; i++)
         if (fs->e[i].name && fnmatch(ansi, fs->e[i].name, fnflags) == 0)
             pglob->gl_pathv[pglob->gl_pathc++] = to_utf8(fs->e[i].name);
