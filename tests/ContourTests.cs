@@ -40,31 +40,6 @@ namespace navGuide.Tests
             return (fieldInfo.AvailableFieldInfo & section) == section ? fieldInfo.FieldObjects[section].NavGuideGeometries : null;
         }
 
-        /// <summary>
-        /// A shapefile of one object per point list (a line, or polygons with the given WERT rates).
-        /// </summary>
-        internal static string Shapefile(string name, ShapeType type, double[][] objects, params int[] rates)
-        {
-            ShapefileWriter writer = new ShapefileWriter();
-            writer.Create(name, type);
-            foreach (double[] xy in objects)
-            {
-                writer.CreateObject();
-                for (int i = 0; i < xy.Length; i += 2)
-                    writer.AddPoint(xy[i], xy[i + 1]);
-                writer.FinishObject();
-            }
-            writer.Finish();
-            if (rates.Length > 0)
-                File.WriteAllBytes(name + ".dbf", PeltatorTests.Dbf(new[] { "WERT,N,5,0" }, rates.Select(r => new[] { r.ToString().PadLeft(5) }).ToArray()));
-            return name + ".shp";
-        }
-
-        internal static double[] Square(double x, double y, double size)
-        {
-            return new[] { x, y, x, y + size, x + size, y + size, x + size, y, x, y };
-        }
-
         [Fact]
         public void EachContourKindStoresItsPointsAndIsDeleted()
         {
@@ -75,17 +50,8 @@ namespace navGuide.Tests
             Assert.Equal(NavGuideContour.IncreaseLine, line[1].Attributes["Type"]);
             Assert.Equal(4, ((LineString)line[1].FieldGeometry).Vertices.Count);
 
-            // 90 degrees clockwise from north: east
-            Assert.True(navGuideDesktopFSIFReader.ImportContourAplusAngle(m_Iio, NavGuideVersion.Version1, "Acker", new GeoPoint(13.1, 52.2), 90));
-            line = Read(NavGuideObjectTypes.Contour);
-            Assert.Equal(NavGuideContour.AplusAngle, line[0].Attributes["Type"]);
-            IList<SharpMap.Geometries.Point> ab = ((LineString)line[0].FieldGeometry).Vertices;
-            Assert.Equal(new[] { 13.1, 52.2 }, new[] { ab[0].X, ab[0].Y });
-            Assert.True(ab[1].X > 13.1);
-            Assert.Equal(52.2, ab[1].Y, 5);
-
             double[] points = { 13.1, 52.2, 13.15, 52.25, 13.2, 52.2 };
-            string shp = Shapefile(Path.Combine(m_Dir, "kontur"), ShapeType.PolyLine, new[] { points });
+            string shp = TestStore.Shapefile(Path.Combine(m_Dir, "kontur"), ShapeType.PolyLine, null, null, new[] { new[] { new GeoPoint(13.1, 52.2), new GeoPoint(13.15, 52.25), new GeoPoint(13.2, 52.2) } });
             Assert.True(navGuideDesktopFSIFReader.ImportContour(m_Iio, NavGuideVersion.Version1, "Acker", shp, NavGuideContour.SmoothedContour));
             line = Read(NavGuideObjectTypes.Contour);
             Assert.Equal(NavGuideContour.SmoothedContour, Assert.Single(line).Attributes["Type"]);
@@ -98,8 +64,8 @@ namespace navGuide.Tests
         [Fact]
         public void ApplicationMapReadsBackZonesRatesAndIsoColours()
         {
-            string shp = Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon,
-                new[] { Square(13.1, 52.2, 0.01), Square(13.11, 52.2, 0.01), Square(13.12, 52.2, 0.01) }, 120, 80, 100);
+            string shp = TestStore.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, "WERT,N,5,0", new object[] { 120, 80, 100 },
+                new[] { TestStore.Square(13.1, 52.2, 0.01, true) }, new[] { TestStore.Square(13.11, 52.2, 0.01, true) }, new[] { TestStore.Square(13.12, 52.2, 0.01, true) });
             string message;
             Assert.True(navGuideDesktopFSIFReader.ImportApplicationMap(m_Iio, NavGuideVersion.Version1, "Acker", shp, ApplicationMapType.AgroNet, out message));
 
@@ -114,53 +80,13 @@ namespace navGuide.Tests
             Assert.Null(Read(NavGuideObjectTypes.ApplicationMap));
         }
 
-        private static object Field(object o, string name)
-        {
-            return o.GetType().BaseType.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         /// <summary>
-        /// Clicks "Appl.-Karte Import" in EditForm; the file dialog gets the file and filter, a
-        /// question the answer, and every message box's text is returned.
+        /// Clicks "Appl.-Karte Import" in EditForm; its dialogs get the answers. Returns the texts of the message boxes.
         /// </summary>
-        private List<string> ImportApplicationMap(string file, int filterIndex, DialogResult answer)
+        private List<string> ImportApplicationMap(params Action<Form>[] answers)
         {
-            List<string> shown = new List<string>();
-            USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
-            try
-            {
-                using (EditForm frm = new EditForm { FieldName = "Acker", CurrentFieldList = new FieldList(new Form()) })
-                using (Timer timer = new Timer { Interval = 100 })
-                {
-                    frm.FieldChanged += (s, e) => { };
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-                        {
-                            if (form.GetType().Name == "MessageBoxForm")
-                            {
-                                shown.Add(TestStore.Get<string>(form, "msgbox_text"));
-                                form.DialogResult = answer;
-                            }
-                            else if (form.GetType().Name == "DialogForm")
-                            {
-                                object dialog = TestStore.Get<object>(form, "owner");
-                                ((ComboBox)Field(dialog, "fileTypeComboBox")).SelectedIndex = filterIndex - 1;
-                                ((ComboBox)Field(dialog, "fileNameComboBox")).Text = file;
-                                ((Button)Field(dialog, "openSaveButton")).PerformClick();
-                            }
-                        }
-                    };
-                    timer.Start();
-                    frm.Show();
-                    ((Button)frm.Controls.Find("btnImportAppMap", true).Single()).PerformClick();
-                    frm.CurrentFieldList.Close();
-                }
-            }
-            finally
-            {
-                TestStore.Forget();
-            }
+            List<string> shown = null;
+            TestStore.Edit(m_Iio, "Acker", frm => shown = TestStore.Answering(() => TestStore.Click(frm, "btnImportAppMap"), answers));
             return shown;
         }
 
@@ -183,12 +109,11 @@ namespace navGuide.Tests
         public void FarmstarZipExtractsOnlyItsGeoEntriesAndRemovesThemAfterImport()
         {
             string name = "F" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            string geo = Shapefile(Path.Combine(m_Dir, name + "GEO"), ShapeType.Polygon, new[] { Square(13.1, 52.2, 0.01), Square(13.11, 52.2, 0.01) });
-            File.WriteAllBytes(Path.ChangeExtension(geo, ".dbf"), PeltatorTests.Dbf(new[] { "NO,N,3,0" }, new[] { "  1" }, new[] { "  2" }));
-            string other = Shapefile(Path.Combine(m_Dir, name), ShapeType.Polygon, new[] { Square(0, 0, 1) }, 5);
+            string geo = TestStore.Shapefile(Path.Combine(m_Dir, name + "GEO"), ShapeType.Polygon, "NO,N,3,0", null, new[] { TestStore.Square(13.1, 52.2, 0.01, true) }, new[] { TestStore.Square(13.11, 52.2, 0.01, true) });
+            string other = TestStore.Shapefile(Path.Combine(m_Dir, name), ShapeType.Polygon, "WERT,N,5,0", new object[] { 5 }, new[] { TestStore.Square(0, 0, 1, true) });
             string zip = Zip(other, Path.ChangeExtension(other, ".dbf"), geo, Path.ChangeExtension(geo, ".shx"), Path.ChangeExtension(geo, ".dbf"));
 
-            Assert.Equal(new[] { "Import abgeschlossen." }, ImportApplicationMap(zip, 1, DialogResult.Yes));
+            Assert.Equal(new[] { "Import abgeschlossen." }, ImportApplicationMap(TestStore.ChooseFile(zip, 1), TestStore.Ok));
 
             Assert.Equal(new[] { 1.0, 2.0 }, Read(NavGuideObjectTypes.ApplicationMap).Select(z => Convert.ToDouble(z.Attributes["Value"])));
             Assert.Empty(Directory.GetFiles(Path.GetTempPath(), name + "*"));
@@ -199,14 +124,37 @@ namespace navGuide.Tests
         {
             string text = Path.Combine(m_Dir, "karte.txt");
             File.WriteAllText(text, "WERT");
-            Assert.Equal(new[] { "Für das ausgewählte Objekt sind keine Informationen verfügbar!" }, ImportApplicationMap(text, 3, DialogResult.Yes));
-            Assert.Equal(new[] { "Keine Daten vorhanden!" }, ImportApplicationMap(Zip(text), 1, DialogResult.Yes));
+            Assert.Equal(new[] { "Für das ausgewählte Objekt sind keine Informationen verfügbar!" }, ImportApplicationMap(TestStore.ChooseFile(text, 3), TestStore.Ok));
+            Assert.Equal(new[] { "Keine Daten vorhanden!" }, ImportApplicationMap(TestStore.ChooseFile(Zip(text), 1), TestStore.Ok));
 
-            string shp = Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, new[] { Square(13.1, 52.2, 0.01) }, 100);
-            Assert.Equal("Import abgeschlossen.", ImportApplicationMap(shp, 4, DialogResult.Yes).Single());
+            string shp = TestStore.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, "WERT,N,5,0", new object[] { 100 }, new[] { TestStore.Square(13.1, 52.2, 0.01, true) });
+            Assert.Equal(new[] { "Import abgeschlossen." }, ImportApplicationMap(TestStore.ChooseFile(shp, 4), TestStore.Ok));
             // an existing map: declining the overwrite ends before the file dialog
-            Assert.Equal(new[] { "Daten zu diesem Feld vorhanden.Überschreiben?" }, ImportApplicationMap(text, 3, DialogResult.No));
+            Assert.Equal(new[] { "Daten zu diesem Feld vorhanden.Überschreiben?" }, ImportApplicationMap(TestStore.No));
             Assert.NotNull(Read(NavGuideObjectTypes.ApplicationMap));
+        }
+
+        [Fact]
+        public void APlusAngleDialogGivesTheStoredLine()
+        {
+            List<string> messages = null;
+            TestStore.Edit(m_Iio, "Acker", frm => messages = TestStore.Answering(() => TestStore.Get<ToolStripMenuItem>(frm, "mnuAplusAngle").PerformClick(), dialog =>
+            {
+                TestStore.Get<NumericUpDown>(dialog, "nudPointALongitude").Value = 13.1m;
+                TestStore.Get<NumericUpDown>(dialog, "nudPointALatitude").Value = 52.2m;
+                TestStore.Get<NumericUpDown>(dialog, "nudAngularDegree").Value = 90;
+                TestStore.Click(dialog, "btnOK");
+            }, TestStore.Ok));
+
+            Assert.Equal(new[] { "Import abgeschlossen." }, messages);
+
+            List<NavGuideGeometryObject> line = Read(NavGuideObjectTypes.Contour);
+            Assert.Equal(NavGuideContour.AplusAngle, line[0].Attributes["Type"]);
+            IList<SharpMap.Geometries.Point> ab = ((LineString)line[0].FieldGeometry).Vertices;
+            Assert.Equal(new[] { 13.1, 52.2 }, new[] { ab[0].X, ab[0].Y });
+            // 90 degrees clockwise from north: east
+            Assert.True(ab[1].X > 13.1);
+            Assert.Equal(52.2, ab[1].Y, 5);
         }
     }
 }

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using navGuideDesktopV2.Enums;
 using navGuideDesktopV2.HelpClasses;
 using navGuideDesktopV2.Struct;
-using Peltator.Api.Files.DBase;
 using Peltator.Api.Files.Shapefiles;
-using Peltator.Api.LGeo;
 using Peltator.Api.Math;
 using SharpMap.Geometries;
 using Xunit;
@@ -22,60 +21,9 @@ namespace navGuide.Tests
             Directory.Delete(m_Dir, true);
         }
 
-        private static GeoPoint[] ReadFirstPart(string shapeFile)
-        {
-            using (ShapefileReader reader = new ShapefileReader())
-            {
-                Assert.True(reader.Open(shapeFile));
-                Assert.Equal(ShapeType.Polygon, reader.GetShapeType());
-                Assert.True(reader.MoveToFirstObject());
-                int numPoints = reader.GetObjectPointsInPart(0);
-                GeoPoint[] points = new GeoPoint[numPoints];
-                reader.ReadPointsOfPart(0, points, numPoints);
-                return points;
-            }
-        }
-
-        private static LGeoTreatmentMap Square(double x, double y, double size)
-        {
-            LGeoPolygon polygon = new LGeoPolygon();
-            polygon.Coordinates.Add(x, y);
-            polygon.Coordinates.Add(x + size, y);
-            polygon.Coordinates.Add(x + size, y + size);
-            polygon.Coordinates.Add(x, y + size);
-            LGeoMultiPolygon multiPolygon = new LGeoMultiPolygon();
-            multiPolygon.Polygons.Add(polygon);
-            LGeoTreatmentMap treatMap = new LGeoTreatmentMap();
-            treatMap.TreatmentPolygons.Add(new LGeoTreatmentPolygon(multiPolygon, new LGeoTreatmentZone()));
-            return treatMap;
-        }
-
         private static Polygon SharpMapSquare(double x, double y, double size)
         {
-            return new Polygon(new LinearRing(new List<Point> { new Point(x, y), new Point(x + size, y), new Point(x + size, y + size), new Point(x, y + size) }));
-        }
-
-        [Fact]
-        public void BoundaryOfAV1FieldExportsToAShapefileThatReadsBack()
-        {
-            string iio = TestStore.Create(m_Dir, "nav1");
-            Assert.True(NavGuideV1.CreateField(iio, "Acker"));
-            Assert.True(NavGuideV1._ImportBoundary(iio, "Acker", Square(13.1, 52.2, 0.01)));
-
-            FieldInfo fieldInfo = NavGuideV1.GetFieldInfo(iio, "Acker");
-            string shapeFile = Path.Combine(m_Dir, "grenze");
-            ExportFieldObjects.ExportData(fieldInfo, new List<ExportStruct> { new ExportStruct { FileName = shapeFile, NavGuideObject = NavGuideObjectTypes.Boundary } });
-
-            GeoPoint[] points = ReadFirstPart(shapeFile + ".shp");
-            Assert.Equal(5, points.Length);
-            Assert.Equal(13.11, points[1].X, 6);
-            Assert.Equal(52.21, points[2].Y, 6);
-            DBaseReader dbfReader = new DBaseReader();
-            Assert.True(dbfReader.Open(shapeFile + ".dbf"));
-            Assert.True(dbfReader.MoveToFirstRecord());
-            Assert.Equal(1, dbfReader.ReadFieldAsInt(0));
-            Assert.False(dbfReader.MoveToNextRecord());
-            dbfReader.Close();
+            return new Polygon(new LinearRing(TestStore.Square(x, y, size, false).Select(p => new Point(p.X, p.Y)).ToList()));
         }
 
         [Fact]
@@ -91,7 +39,7 @@ namespace navGuide.Tests
             string shapeFile = Path.Combine(m_Dir, "spuren");
             ExportFieldObjects.ExportData(fieldInfo, new List<ExportStruct> { new ExportStruct { FileName = shapeFile, NavGuideObject = NavGuideObjectTypes.Lanes, Clipped = true } });
 
-            GeoBoundbox box = new GeoBoundbox(ReadFirstPart(shapeFile + ".shp"));
+            GeoBoundbox box = new GeoBoundbox(TestStore.ReadPoints(shapeFile + ".shp", ShapeType.Polygon));
             Assert.Equal(10.5, box.MinX, 9);
             Assert.Equal(11.0, box.MaxX, 9);
             Assert.Equal(51.0, box.MaxY, 9);

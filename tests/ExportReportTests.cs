@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Microsoft.Reporting.WinForms;
@@ -40,51 +39,11 @@ namespace navGuide.Tests
         }
 
         /// <summary>
-        /// A shapefile with one text column NAME: one object per point list (a polygon ring or a point).
+        /// A shapefile with one text column NAME, one square a name.
         /// </summary>
-        private string WriteShapefile(string name, ShapeType shapeType, double[][] objects, string[] names)
+        private string Fields(params string[] names)
         {
-            string file = Path.Combine(m_Dir, name);
-            ContourTests.Shapefile(file, shapeType, objects);
-            using (BinaryWriter dbf = new BinaryWriter(File.Create(file + ".dbf")))
-            {
-                dbf.Write(new byte[] { 3, 120, 1, 1 });
-                dbf.Write(names.Length);
-                dbf.Write((ushort)65);
-                dbf.Write((ushort)21);
-                dbf.Write(new byte[20]);
-                dbf.Write(Encoding.ASCII.GetBytes("NAME\0\0\0\0\0\0\0C\0\0\0\0"));
-                dbf.Write(new byte[] { 20, 0 });
-                dbf.Write(new byte[14]);
-                dbf.Write((byte)0x0D);
-                foreach (string n in names)
-                    dbf.Write(Encoding.Default.GetBytes(" " + n).Concat(Enumerable.Repeat((byte)' ', 21)).Take(21).ToArray());
-                dbf.Write((byte)0x1A);
-            }
-            return file + ".shp";
-        }
-
-        private static GeoPoint[] ReadPoints(string shapeFile, ShapeType shapeType)
-        {
-            List<GeoPoint> points = new List<GeoPoint>();
-            using (ShapefileReader reader = new ShapefileReader())
-            {
-                Assert.True(reader.Open(shapeFile));
-                Assert.Equal(shapeType, reader.GetShapeType());
-                for (bool more = reader.MoveToFirstObject(); more; more = reader.MoveToNextObject())
-                {
-                    reader.ReadObjectHeader();
-                    if (shapeType == ShapeType.Point)
-                    {
-                        points.Add(reader.ReadPoint());
-                        continue;
-                    }
-                    GeoPoint[] part = new GeoPoint[reader.GetObjectPointsInPart(0)];
-                    reader.ReadPointsOfPart(0, part, part.Length);
-                    points.AddRange(part);
-                }
-            }
-            return points.ToArray();
+            return TestStore.Shapefile(Path.Combine(m_Dir, "felder"), ShapeType.Polygon, "NAME,C,20,0", names, names.Select((n, i) => new[] { TestStore.Square(13.1 + 0.1 * i, 52.2, 0.01, true) }).ToArray());
         }
 
         private static void Set(Form form, string name, string text)
@@ -100,8 +59,8 @@ namespace navGuide.Tests
         public void FormExportOffersTheFieldsObjectsAndItsChoiceExportsThemWithTheirCoordinates()
         {
             Assert.True(NavGuideV1.CreateField(m_Iio, "Acker"));
-            Assert.True(NavGuideV1.ImportBoundary(m_Iio, "Acker", WriteShapefile("grenze", ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01) }, new[] { "Acker" })));
-            Assert.True(NavGuideV1.ImportObstacle(m_Iio, "Acker", WriteShapefile("steine", ShapeType.Point, new[] { new[] { 13.102, 52.203 }, new[] { 13.105, 52.207 } }, new[] { "a", "b" })));
+            Assert.True(NavGuideV1.ImportBoundary(m_Iio, "Acker", Fields("Acker")));
+            Assert.True(NavGuideV1.ImportObstacle(m_Iio, "Acker", TestStore.Shapefile(Path.Combine(m_Dir, "steine"), ShapeType.Point, null, null, new[] { new[] { new GeoPoint(13.102, 52.203) } }, new[] { new[] { new GeoPoint(13.105, 52.207) } })));
             Assert.True(NavGuideV1.ImportContourABLine(m_Iio, "Acker", new GeoPoint(13.101, 52.201), new GeoPoint(13.109, 52.208)));
             FieldInfo fieldInfo = NavGuideV1.GetFieldInfo(m_Iio, "Acker");
 
@@ -116,14 +75,14 @@ namespace navGuide.Tests
                 Set(frm, "txtBarrier", "hindernisse");
                 Set(frm, "chkContour", null);
                 Set(frm, "txtContour", "kontur");
-                Assert.Null(TestStore.CloseMessage(() => TestStore.Click(frm, "btnExport"))[1]);
+                Assert.Empty(TestStore.Answering(() => TestStore.Click(frm, "btnExport"), TestStore.Ok));
                 Assert.Equal(folder, navGuideDesktopV2.Properties.Settings.Default.ExportPath);
                 ExportFieldObjects.ExportData(fieldInfo, frm.ExportObjects);
             }
 
-            GeoPoint[] obstacles = ReadPoints(Path.Combine(folder, "hindernisse.shp"), ShapeType.Point);
+            GeoPoint[] obstacles = TestStore.ReadPoints(Path.Combine(folder, "hindernisse.shp"), ShapeType.Point);
             Assert.Equal(new[] { 13.102, 52.203, 13.105, 52.207 }, obstacles.SelectMany(p => new[] { Math.Round(p.X, 6), Math.Round(p.Y, 6) }));
-            GeoPoint[] contour = ReadPoints(Path.Combine(folder, "kontur.shp"), ShapeType.PolyLine);
+            GeoPoint[] contour = TestStore.ReadPoints(Path.Combine(folder, "kontur.shp"), ShapeType.PolyLine);
             Assert.Equal(new[] { 13.101, 52.201, 13.109, 52.208 }, contour.SelectMany(p => new[] { Math.Round(p.X, 6), Math.Round(p.Y, 6) }));
             Assert.False(File.Exists(Path.Combine(folder, "grenze.shp")));
         }
@@ -141,7 +100,7 @@ namespace navGuide.Tests
                 if (checkBox != null)
                     Set(frm, checkBox, null);
                 Set(frm, "txtBounderies", name);
-                Assert.Equal(message, TestStore.CloseMessage(() => TestStore.Click(frm, "btnExport"))[1]);
+                Assert.Equal(new[] { message }, TestStore.Answering(() => TestStore.Click(frm, "btnExport"), TestStore.Ok));
                 Assert.True(frm.Visible);
                 Assert.Null(frm.ExportObjects);
             }
@@ -184,8 +143,7 @@ namespace navGuide.Tests
         public void SeveralFieldsAreNamedByTheChosenColumnAndATakenNameGetsACounter()
         {
             Assert.True(NavGuideV1.CreateField(m_Iio, "Acker"));
-            string shapeFile = WriteShapefile("felder", ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01), ContourTests.Square(13.2, 52.2, 0.01), ContourTests.Square(13.3, 52.2, 0.01) }, new[] { "Acker", "Wiese", "acker" });
-            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(shapeFile);
+            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(Fields("Acker", "Wiese", "acker"));
             USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
             using (Form parent = new Form())
             {
@@ -203,7 +161,7 @@ namespace navGuide.Tests
         {
             File.WriteAllBytes(Path.Combine(m_Dir, "info"), new byte[0]);
             Assert.True(navGuideDesktopFSIFReader.CopyFileToFSIF("ngstore_utf8.info", Path.Combine(m_Dir, "info"), m_Iio));
-            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(WriteShapefile("felder", ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01) }, new[] { "Grünland" }));
+            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(Fields("Grünland"));
             USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
             using (Form parent = new Form())
             {
@@ -220,7 +178,7 @@ namespace navGuide.Tests
         [Fact]
         public void CancelInThePolygonChoiceLeavesNothingToImport()
         {
-            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(WriteShapefile("felder", ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01) }, new[] { "Acker" }));
+            LGeoTreatmentMap treatMap = NavGuideV1.GetTreatmentMapForPolygon(Fields("Acker"));
             using (FormMehrfachAuswahlDialog frm = new FormMehrfachAuswahlDialog { treatMap = treatMap })
             {
                 frm.Shown += (s, e) => ((Button)frm.Controls.Find("btnCancel", true)[0]).PerformClick();

@@ -28,7 +28,6 @@ namespace navGuide.Tests
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
         private readonly string m_Dir = TestStore.NewFolder("FieldTests");
         private readonly string m_Iio;
-        private readonly List<string> m_Messages = new List<string>();
 
         public FieldTests()
         {
@@ -44,68 +43,6 @@ namespace navGuide.Tests
             Directory.Delete(m_Dir, true);
         }
 
-        internal static GeoPoint[] Square(double x, double y, double size, bool clockwise)
-        {
-            GeoPoint[] ring = { new GeoPoint(x, y), new GeoPoint(x + size, y), new GeoPoint(x + size, y + size), new GeoPoint(x, y + size), new GeoPoint(x, y) };
-            if (clockwise)
-                Array.Reverse(ring);
-            return ring;
-        }
-
-        /// <summary>
-        /// Polygon: one object of all parts; Point: one object per part. The .dbf holds one ID per object.
-        /// </summary>
-        internal static string WriteShape(string dir, string name, ShapeType shapeType, params GeoPoint[][] parts)
-        {
-            string file = Path.Combine(dir, name);
-            using (ShapefileWriter writer = new ShapefileWriter())
-            {
-                writer.Create(file, shapeType);
-                for (int i = 0; i < parts.Length; i++)
-                {
-                    if (shapeType == ShapeType.Point || i == 0)
-                        writer.CreateObject();
-                    else
-                        writer.StartNewPart();
-                    foreach (GeoPoint p in parts[i])
-                        writer.AddPoint(p.X, p.Y);
-                    if (shapeType == ShapeType.Point || i == parts.Length - 1)
-                        writer.FinishObject();
-                }
-                writer.Finish();
-            }
-            typeof(ExportFieldObjects).GetMethod("WriteDBase", BindingFlags.NonPublic | BindingFlags.Static)
-                .Invoke(null, new object[] { file + ".dbf", shapeType == ShapeType.Point ? parts.Length : 1 });
-            return file + ".shp";
-        }
-
-        /// <summary>
-        /// Runs action; each modal dialog it opens (not the wait dialog) gets the next answer.
-        /// Message box texts are collected in m_Messages.
-        /// </summary>
-        private void Answering(Action action, params Action<Form>[] answers)
-        {
-            Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
-            Form answered = null;
-            using (Timer timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && f.ControlBox);
-                    if (dialog == null || dialog == answered || queue.Count == 0)
-                        return;
-                    answered = dialog;
-                    if (dialog.GetType().Name == "MessageBoxForm")
-                        m_Messages.Add(TestStore.Get<string>(dialog, "msgbox_text"));
-                    // outside the tick: an answer that opens a message box needs the timer again
-                    dialog.BeginInvoke(queue.Dequeue(), dialog);
-                };
-                timer.Start();
-                action();
-            }
-            Assert.Empty(queue);
-        }
-
         private static Action<Form> Type(string text, string button)
         {
             return dialog =>
@@ -118,9 +55,6 @@ namespace navGuide.Tests
             };
         }
 
-        private static readonly Action<Form> Yes = dialog => dialog.DialogResult = DialogResult.Yes;
-        private static readonly Action<Form> Ok = dialog => dialog.DialogResult = DialogResult.OK;
-
         [Fact]
         public void NewRenameAndDeleteInTheDataView()
         {
@@ -128,20 +62,19 @@ namespace navGuide.Tests
             {
                 frm.Show();
                 ListBox lstFields = TestStore.Get<ListBox>(frm, "lstFields");
-                Answering(() => TestStore.Click(frm, "btnNew"), Type("Acker", null));
-                Answering(() => TestStore.Click(frm, "btnNew"), Type("Wiese", null));
+                TestStore.Answering(() => TestStore.Click(frm, "btnNew"), Type("Acker", null));
+                TestStore.Answering(() => TestStore.Click(frm, "btnNew"), Type("Wiese", null));
                 Assert.Equal(new[] { "Acker", "Wiese" }, lstFields.Items.Cast<string>());
 
                 // Edit -> OK: a name that exists ignoring case is refused, then the rename is done
                 lstFields.SelectedItem = "Acker";
-                Answering(() => TestStore.Click(frm, "btnEdit"), Type("WIESE", "btnOK"), Ok, Type("Weide", "btnOK"));
-                Assert.Equal(new[] { "Can not be renamed because already exists!" }, m_Messages);
+                Assert.Equal(new[] { "Can not be renamed because already exists!" }, TestStore.Answering(() => TestStore.Click(frm, "btnEdit"), Type("WIESE", "btnOK"), TestStore.Ok, Type("Weide", "btnOK")));
                 Assert.Equal(new[] { "Weide", "Wiese" }, lstFields.Items.Cast<string>().OrderBy(n => n));
                 Assert.Equal("Weide", lstFields.SelectedItem);
                 Assert.Equal(new[] { "Weide.pnh", "Weide.pnr", "Wiese.pnh", "Wiese.pnr" }, navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*").OrderBy(n => n));
 
                 lstFields.SelectedItems.Add("Wiese");
-                Answering(() => TestStore.Click(frm, "btnDelete"), Yes);
+                TestStore.Answering(() => TestStore.Click(frm, "btnDelete"), TestStore.Yes);
                 Assert.Empty(lstFields.Items);
                 Assert.Empty(navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*"));
                 frm.Close();
@@ -156,12 +89,9 @@ namespace navGuide.Tests
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
                 // as EditForm's "Einlesen aus Shape-Datei" and "Hindernisse Import" hand them on
-                GeoPoint[] outer = Square(13.0, 52.0, 0.01, true);
-                GeoPoint[] hole = Square(13.003, 52.003, 0.003, false);
-                string message;
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", WriteShape(m_Dir, "grenze", ShapeType.Polygon, outer, hole), out message));
-                Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker",
-                    WriteShape(m_Dir, "hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }, new[] { new GeoPoint(13.008, 52.009) }), out message));
+                GeoPoint[] outer = TestStore.Square(13.0, 52.0, 0.01, true);
+                GeoPoint[] hole = TestStore.Square(13.003, 52.003, 0.003, false);
+                ImportBoundaryAndObstacles(fieldList, outer, hole);
 
                 FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
 
@@ -179,8 +109,33 @@ namespace navGuide.Tests
             }
         }
 
+        private void ImportBoundaryAndObstacles(FieldList fieldList, GeoPoint[] outer, GeoPoint[] hole)
+        {
+            string message;
+            Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", TestStore.Shapefile(Path.Combine(m_Dir, "grenze"), ShapeType.Polygon, null, null, new[] { outer, hole }), out message));
+            Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker",
+                TestStore.Shapefile(Path.Combine(m_Dir, "hindernis"), ShapeType.Point, null, null, new[] { new[] { new GeoPoint(13.001, 52.001) } }, new[] { new[] { new GeoPoint(13.008, 52.009) } }), out message));
+        }
+
         [Fact]
-        public void ManualBoundaryInUtmIsShownInTheViewWithThePointerInTheStatusBar()
+        public void EditFormDeletesTheBoundaryAndTheObstacles()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                ImportBoundaryAndObstacles(fieldList, TestStore.Square(13.0, 52.0, 0.01, true), TestStore.Square(13.003, 52.003, 0.003, false));
+                fieldList.Close();
+            }
+            List<string> questions = null;
+            TestStore.Edit(m_Iio, "Acker", frm => questions = TestStore.Answering(() => { TestStore.Click(frm, "btnDeleteBoundary"); TestStore.Click(frm, "btnDeleteObstacle"); }, TestStore.Yes, TestStore.Yes));
+
+            Assert.Equal(new[] { "Wirklich löschen?", "Wirklich löschen?" }, questions);
+            Assert.Equal(NavGuideObjectTypes.None, navGuideDesktopFSIFReader.GetFieldInfo(m_Iio, "Acker", NavGuideVersion.Version1).AvailableFieldInfo);
+        }
+
+        [Fact]
+        public void ManualBoundaryInUtmGivesTheField()
         {
             using (Form parent = new Form())
             {
@@ -193,7 +148,7 @@ namespace navGuide.Tests
                     ComboBox cbo = (ComboBox)frm.Controls.Find("cboCoordinateSystem", true).Single();
                     cbo.SelectedItem = cbo.Items.Cast<KeyValuePair<long, string>>().Single(i => i.Key == 32632);
                     DataGridView dgvPoints = (DataGridView)frm.Controls.Find("dgvPoints", true).Single();
-                    foreach (GeoPoint p in Square(499950, 5316250, 100, false).Take(4))
+                    foreach (GeoPoint p in TestStore.Square(499950, 5316250, 100, false).Take(4))
                         dgvPoints.Rows.Add(p.X.ToString(), p.Y.ToString());
                     TestStore.Click(frm, "btnOK");
                     Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", frm.CoordinateSystem, frm.Points));
@@ -204,21 +159,44 @@ namespace navGuide.Tests
                 Assert.InRange(fieldInfo.FieldObjects[NavGuideObjectTypes.Boundary].AreaSizeNet, 9900, 10100);
                 fieldList.Close();
             }
+        }
 
+        /// <summary>
+        /// Runs view in the main window's data view with the field Acker, a 100 m square at 9° E 48° N, selected.
+        /// </summary>
+        private void InTheDataView(Action<MainForm, DataTransferForm> view)
+        {
+            Assert.True(navGuideDesktopFSIFReader.CreateField(m_Iio, "Acker", NavGuideVersion.Version1));
+            Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(m_Iio, NavGuideVersion.Version1, "Acker", "32632", TestStore.Square(499950, 5316250, 100, false).Take(4).ToList()));
             using (MainForm main = new MainForm())
             {
                 main.Show();
                 DataTransferForm frm = (DataTransferForm)main.MdiChildren.Single();
                 TestStore.Get<ListBox>(frm, "lstFields").SelectedItem = "Acker";
+                view(main, frm);
+                main.Close();
+            }
+        }
+
+        [Fact]
+        public void SelectedFieldShowsItsInfoAndItsLayerIsSwitched()
+        {
+            InTheDataView((main, frm) =>
+            {
                 ListView lvwInfo = TestStore.Get<ListView>(frm, "lvwInfo");
                 Assert.Equal(new[] { "Feldname:|Acker", "Version|V1.30", "Feldgrenze|1.00 ha" }, lvwInfo.Items.Cast<ListViewItem>().Select(i => i.Text + "|" + i.SubItems[1].Text));
                 CheckBox chkBoundary = (CheckBox)frm.Controls.Find("chkBoundary", true).Single();
                 Assert.True(chkBoundary.Enabled && chkBoundary.Checked);
-                Action clickBoundary = () => typeof(CheckBox).GetMethod("OnClick", Private).Invoke(chkBoundary, new object[] { EventArgs.Empty });
-                clickBoundary();
+                typeof(CheckBox).GetMethod("OnClick", Private).Invoke(chkBoundary, new object[] { EventArgs.Empty });
                 Assert.False(chkBoundary.Checked || TestStore.Get<FieldList>(frm, "m_FieldList").CanNavGuideObjectTypeDraw("Acker", NavGuideObjectTypes.Boundary));
-                clickBoundary();
+            });
+        }
 
+        [Fact]
+        public void PointerOverTheMapIsShownInTheStatusBarInTheChosenSystem()
+        {
+            InTheDataView((main, frm) =>
+            {
                 // the pointer in the middle of the map is the middle of the field
                 PictureBox picMap = TestStore.Get<PictureBox>(frm, "picMap");
                 Action pointToCentre = () => typeof(Control).GetMethod("OnMouseMove", Private).Invoke(picMap, new object[] { new MouseEventArgs(MouseButtons.None, 0, picMap.Width / 2, picMap.Height / 2, 0) });
@@ -238,7 +216,24 @@ namespace navGuide.Tests
                 Assert.InRange(double.Parse(utm.Groups[2].Value), 5316290, 5316310);
                 typeof(Control).GetMethod("OnMouseLeave", Private).Invoke(picMap, new object[] { EventArgs.Empty });
                 Assert.Equal(string.Empty, status.Text);
-                main.Close();
+            });
+        }
+
+        [Fact]
+        public void SaveImageWritesTheMapOfTheSelectedField()
+        {
+            string file = Path.Combine(m_Dir, "karte.png");
+            List<string> messages = null;
+            InTheDataView((main, frm) => messages = TestStore.Answering(() => TestStore.Click(frm, "btnSaveImage"), TestStore.ChooseFile(file, 3), TestStore.Ok));
+
+            Assert.Equal(new[] { "Fertig" }, messages);
+            using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(file))
+            {
+                Assert.Equal(System.Drawing.Imaging.ImageFormat.Png, image.RawFormat);
+                Assert.Equal(new System.Drawing.Size(1024, 768), image.Size);
+                // the field's outline crosses the middle row, the corner stays transparent
+                Assert.Equal(0, image.GetPixel(0, 0).A);
+                Assert.Contains(Enumerable.Range(0, 1024), x => image.GetPixel(x, 384).A != 0);
             }
         }
 
@@ -271,7 +266,7 @@ namespace navGuide.Tests
             {
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(m_Iio, fieldList.Version, "Acker", "4326", Square(13.0, 52.0, 0.01, false).ToList()));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(m_Iio, fieldList.Version, "Acker", "4326", TestStore.Square(13.0, 52.0, 0.01, false).ToList()));
                 // the field's own .pnh/.pnr with a zone of 5 points, its .pnr cut short
                 foreach (string ext in new[] { ".pnh", ".pnr" })
                 {
@@ -284,9 +279,7 @@ namespace navGuide.Tests
                 navGuideDesktopFSIFReader.DeleteFile(m_Iio, "Acker", ".bound.*");
 
                 FieldInfo fieldInfo = null;
-                Answering(() => fieldInfo = fieldList.GetFieldDetails("Acker"), Ok);
-
-                Assert.Equal(new[] { "Die Daten konnten nicht gelesen werden, wahrscheinlich ist die Datei korrupt!" }, m_Messages);
+                Assert.Equal(new[] { "Die Daten konnten nicht gelesen werden, wahrscheinlich ist die Datei korrupt!" }, TestStore.Answering(() => fieldInfo = fieldList.GetFieldDetails("Acker"), TestStore.Ok));
                 Assert.True(fieldInfo.Corrupted);
                 Assert.Equal(NavGuideObjectTypes.None, fieldInfo.AvailableFieldInfo);
                 fieldList.Close();

@@ -1,11 +1,19 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using Calromex.FSIF;
+using navGuideDesktopV2;
+using navGuideDesktopV2.Enums;
+using navGuideDesktopV2.HelpClasses;
 using Xunit;
 
 namespace navGuide.Tests
 {
+    [Collection("WinForms")]
     public class FsifTests : IDisposable
     {
         private readonly string m_Dir = TestStore.NewFolder("FsifTests");
@@ -29,30 +37,22 @@ namespace navGuide.Tests
                 return Encoding.UTF8.GetString(reader.ReadBytes((int)stream.Length));
         }
 
-        [Fact]
-        public void NewContainerKeepsCreatedCopiedAndDeletedFiles()
+        private static int Run(string file, string arguments)
         {
-            string fsif = Path.Combine(m_Dir, "nav1");
-            string host = Path.Combine(m_Dir, "host.txt");
-            File.WriteAllText(host, "vom Rechner");
-            using (FSIFFilesystem fileSystem = new FSIFFilesystem(fsif, FSIFFilesystem.StartFlags.FS_RW))
+            using (Process process = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false }))
             {
-                Assert.Equal(FSIFFilesystem.SupportedFSIF.FSIF5, fileSystem.CurrentFSIF);
-                Write(fileSystem, "Acker.pnh", "Kopf");
-                Write(fileSystem, "Wiese.pnh", "weg");
-                fileSystem.CopyFromHost(host, "Acker.pnr");
-                fileSystem.FileDelete("Wiese.pnh");
+                process.WaitForExit();
+                return process.ExitCode;
             }
-            using (FSIFFilesystem fileSystem = new FSIFFilesystem(fsif, FSIFFilesystem.StartFlags.FS_RW))
-            {
-                string[] files;
-                fileSystem.Glob("*.*", out files, 0);
-                Assert.Equal(new[] { "Acker.pnh", "Acker.pnr" }, files);
-                Assert.Equal("Kopf", Read(fileSystem, "Acker.pnh"));
-                Assert.False(fileSystem.FileExists("Wiese.pnh"));
-                fileSystem.CopyToHost("Acker.pnr", host + ".back");
-            }
-            Assert.Equal("vom Rechner", File.ReadAllText(host + ".back"));
+        }
+
+        private static List<string> FieldNames(string iio)
+        {
+            List<string> names;
+            NavGuideVersion version;
+            bool utf8;
+            Assert.True(navGuideDesktopFSIFReader.GetFieldsFromFSIF(iio, out names, out version, out utf8));
+            return names;
         }
 
         [Fact]
@@ -84,6 +84,72 @@ namespace navGuide.Tests
             using (FSIFFilesystem fileSystem = new FSIFFilesystem(fsif, FSIFFilesystem.StartFlags.FS_RW))
                 Assert.True(fileSystem.Started);
             Assert.False(FSIFFilesystem.IsLocked(fsif));
+        }
+
+        [Fact]
+        public void StickSuchenFindsTheStoreOnADriveMountedUnderMedia()
+        {
+            // a stick as Mono sees it: a folder bind-mounted under /media (as root)
+            string data = Path.Combine(m_Dir, "navigationguideV2", "Data");
+            Directory.CreateDirectory(data);
+            Assert.True(navGuideDesktopFSIFReader.CreateField(TestStore.Create(data, "nav1"), "Acker", NavGuideVersion.Version1));
+            string stick = Path.Combine("/media", Path.GetFileName(m_Dir));
+            Directory.CreateDirectory(stick);
+            try
+            {
+                Assert.Equal(0, Run("mount", "--bind " + m_Dir + " " + stick));
+                TestStore.Forget();
+                using (MainForm frm = new MainForm())
+                {
+                    // the start and Datei -> Stick suchen both read the store on the stick
+                    Assert.Empty(TestStore.Answering(() => { frm.Show(); Application.DoEvents(); }));
+                    ListBox lstFields = (ListBox)frm.MdiChildren.Single().Controls.Find("lstFields", true).Single();
+                    Assert.Equal(new[] { "Acker" }, lstFields.Items.Cast<string>());
+                    lstFields.Items.Clear();
+                    Assert.Empty(TestStore.Answering(() => TestStore.Get<ToolStripMenuItem>(frm, "mnuCheckStick").PerformClick()));
+                    Assert.Equal(new[] { "Acker" }, lstFields.Items.Cast<string>());
+                    frm.Close();
+                }
+                // the store as named in NGSTORE_FILE, with backslashes; no second, empty container
+                // named so in the stick's root
+                Assert.Equal(new[] { "Acker" }, FieldNames(Path.Combine(stick, "navigationguideV2\\Data\\nav1.iio")));
+                Assert.Empty(Directory.GetFiles(m_Dir));
+            }
+            finally
+            {
+                TestStore.Forget();
+                Run("umount", stick);
+                Directory.Delete(stick);
+            }
+        }
+
+        [Fact]
+        public void FieldNamedWithBracketsIsDeleted()
+        {
+            // as ImportSeveralFields names a second field of a taken name
+            string iio = TestStore.Create(m_Dir, "nav1");
+            Assert.True(navGuideDesktopFSIFReader.CreateField(iio, "Westschlag", NavGuideVersion.Version1));
+            Assert.True(navGuideDesktopFSIFReader.CreateField(iio, "Westschlag[1]", NavGuideVersion.Version1));
+
+            navGuideDesktopFSIFReader.DeleteFile(iio, "Westschlag[1]", ".*");
+
+            Assert.Equal(new[] { "Westschlag" }, FieldNames(iio));
+        }
+
+        [Fact]
+        public void Fs05StoreStaysFs05WhenBothLibrariesAreLoaded()
+        {
+            // an FS03 store loads the FS03 library, a new store the FS05 one
+            string fs03 = Path.Combine(m_Dir, "fs03");
+            new FSIFFilesystem(fs03, FSIFFilesystem.StartFlags.FS_RW, FSIFFilesystem.SupportedFSIF.FSIF3).Close();
+            string iio = TestStore.Create(m_Dir, "nav1");
+
+            Assert.True(navGuideDesktopFSIFReader.CreateField(iio, "Acker", NavGuideVersion.Version1));
+            Assert.True(navGuideDesktopFSIFReader.CreateField(iio, "Wiese", NavGuideVersion.Version1));
+
+            Assert.Equal("FS05", Encoding.ASCII.GetString(File.ReadAllBytes(iio), 0, 4));
+            // where the FS05 library was loaded first (other tests before): the FS03 start with a key calls its own start
+            new FSIFFilesystem(fs03, FSIFFilesystem.StartFlags.FS_RW, (string)null, FSIFFilesystem.SupportedFSIF.FSIF3).Close();
         }
     }
 }

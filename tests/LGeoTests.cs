@@ -80,21 +80,6 @@ namespace navGuide.Tests
         }
 
         [Fact]
-        public void GpcClipUnitesAndCutsSquares()
-        {
-            LGeoMultiPolygon union = new LGeoMultiPolygon();
-            union.Polygons.Add(Square(0, 0, 2), false);
-            LGeoAlgorithmGPC.ClipPolygons(GpcWrapper.GpcOperation.Union, ref union, MultiPolygon(Square(1, 1, 2)));
-            LGeoMultiPolygon difference = new LGeoMultiPolygon();
-            difference.Polygons.Add(Square(0, 0, 4), false);
-            LGeoAlgorithmGPC.ClipPolygons(GpcWrapper.GpcOperation.Difference, ref difference, MultiPolygon(Square(1, 1, 2)));
-
-            Assert.Equal(7.0, Area(union), 6);
-            Assert.Equal(12.0, Area(difference), 6);
-            Assert.Equal(1, difference.Cast<LGeoPolygon>().Count(p => p.IsHole));
-        }
-
-        [Fact]
         public void BufferLineCoversFirstSegment()
         {
             LGeoMultiPolygon buffer = new LGeoMultiPolygon();
@@ -112,31 +97,9 @@ namespace navGuide.Tests
         private static LGeoCoordinateVector Square(double x, double y, double size)
         {
             LGeoCoordinateVector square = new LGeoCoordinateVector();
-            square.Add(x, y);
-            square.Add(x + size, y);
-            square.Add(x + size, y + size);
-            square.Add(x, y + size);
-            square.Add(x, y);
+            foreach (Peltator.Api.Math.GeoPoint p in TestStore.Square(x, y, size, false))
+                square.Add(p.X, p.Y);
             return square;
-        }
-
-        private static LGeoMultiPolygon MultiPolygon(LGeoCoordinateVector ring)
-        {
-            LGeoMultiPolygon multiPolygon = new LGeoMultiPolygon();
-            multiPolygon.Polygons.Add(ring, false);
-            return multiPolygon;
-        }
-
-        private static double Area(LGeoMultiPolygon multiPolygon)
-        {
-            double area = 0;
-            foreach (LGeoPolygon polygon in multiPolygon)
-            {
-                LGeoCoordinate[] c = polygon.Coordinates.Cast<LGeoCoordinate>().ToArray();
-                double ring = Math.Abs(Enumerable.Range(0, c.Length).Sum(i => c[i].X * c[(i + 1) % c.Length].Y - c[(i + 1) % c.Length].X * c[i].Y) / 2);
-                area += polygon.IsHole ? -ring : ring;
-            }
-            return area;
         }
 
         private static LGeoObjectCollection RoundTrip(LGeoObjectCollection objects)

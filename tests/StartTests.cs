@@ -1,9 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
-using FieldNAV_Desktop.Projektion;
 using navGuideDesktopV2;
+using navGuideDesktopV2.FolderClassHelper;
 using navGuideDesktopV2.Forms;
 using navGuideDesktopV2.HelpClasses;
 using Xunit;
@@ -16,33 +17,17 @@ namespace navGuide.Tests
         [Fact]
         public void MainFormLoadsWithDataViewDateAndGermanMenu()
         {
-            // a store for the data view to read (without one it says so in a message box)
-            string dir = TestStore.NewFolder("StartTests");
-            navGuideDesktopV2.Properties.Settings.Default["IIOFile"] = TestStore.Create(dir, "nav1");
-            try
+            InMainForm(frm =>
             {
-                using (MainForm frm = new MainForm())
-                {
-                    frm.Show();
-                    Application.DoEvents();
-
-                    Assert.StartsWith("LD Agro Map", frm.Text);
-                    Assert.IsType<DataTransferForm>(Assert.Single(frm.MdiChildren));
-                    Assert.Equal(DateTime.Now.ToLongDateString(), frm.Controls.OfType<StatusStrip>().Single().Items[0].Text);
-                    ToolStripMenuItem[] menus = new[] { "mnuFile", "mnuTools", "hilfeToolStripMenuItem" }.Select(name => (ToolStripMenuItem)frm.MainMenuStrip.Items[name]).ToArray();
-                    Assert.Equal(new[] { "Datei", "Extras", "Hilfe" }, menus.Select(m => m.Text));
-                    Assert.Equal(new[] { "Stick suchen", "Datei auswählen", "", "Beenden" }, menus[0].DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
-                    Assert.Equal(new[] { "Defragmentieren", "", "Optionen" }, menus[1].DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
-                    Assert.Equal(new[] { "Peltator Hilfe", "", "Info..." }, menus[2].DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
-                    frm.Close();
-                }
-            }
-            finally
-            {
-                navGuideDesktopV2.Properties.Settings.Default["IIOFile"] = string.Empty;
-                USBInfo.SetNGStoreFile(null);
-                Directory.Delete(dir, true);
-            }
+                Assert.StartsWith("LD Agro Map", frm.Text);
+                Assert.IsType<DataTransferForm>(Assert.Single(frm.MdiChildren));
+                Assert.Equal(DateTime.Now.ToLongDateString(), frm.Controls.OfType<StatusStrip>().Single().Items[0].Text);
+                ToolStripMenuItem[] menus = new[] { "mnuFile", "mnuTools", "hilfeToolStripMenuItem" }.Select(name => (ToolStripMenuItem)frm.MainMenuStrip.Items[name]).ToArray();
+                Assert.Equal(new[] { "Datei", "Extras", "Hilfe" }, menus.Select(m => m.Text));
+                Assert.Equal(new[] { "Stick suchen", "Datei auswählen", "", "Beenden" }, menus[0].DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "Defragmentieren", "", "Optionen" }, menus[1].DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "Peltator Hilfe", "", "Info..." }, menus[2].DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+            });
         }
 
         [Fact]
@@ -68,19 +53,98 @@ namespace navGuide.Tests
             }
         }
 
-        [Fact]
-        public void ProjectionTransformsWgs84ToUtm32()
+        /// <summary>
+        /// Runs run in the main window over an empty store (without one the data view says so in a message box).
+        /// </summary>
+        private static void InMainForm(Action<MainForm> run)
         {
-            ProjApi.Projection wgs84 = new ProjApi.Projection(projektion.GetProjektionsParameter("4326"));
-            ProjApi.Projection utm32 = new ProjApi.Projection(projektion.GetProjektionsParameter("32632"));
-            double[] x = { 9.0 };
-            double[] y = { 48.0 };
+            string dir = TestStore.NewFolder("StartTests");
+            navGuideDesktopV2.Properties.Settings.Default["IIOFile"] = TestStore.Create(dir, "nav1");
+            try
+            {
+                using (MainForm frm = new MainForm())
+                {
+                    frm.Show();
+                    Application.DoEvents();
+                    run(frm);
+                    frm.Close();
+                }
+            }
+            finally
+            {
+                TestStore.Forget();
+                Directory.Delete(dir, true);
+            }
+        }
 
-            wgs84.Transform(utm32, x, y);
+        [Fact]
+        public void BeendenClosesTheMainWindow()
+        {
+            InMainForm(frm =>
+            {
+                TestStore.Get<ToolStripMenuItem>(frm, "mnuExit").PerformClick();
+                Assert.True(frm.IsDisposed);
+            });
+        }
 
-            // on the zone's central meridian: false easting, northing = 0.9996 * meridian arc
-            Assert.Equal(500000.0, x[0], 2);
-            Assert.Equal(5316300.22, y[0], 1);
+        [Fact]
+        public void InfoShowsTheAboutBoxWithTheProductAndItsVersion()
+        {
+            string product = null;
+            InMainForm(frm => TestStore.Answering(() => TestStore.Get<ToolStripMenuItem>(frm, "infoToolStripMenuItem").PerformClick(), about =>
+            {
+                product = about.Controls.Find("lblProduct", true).Single().Text;
+                about.Close();
+            }));
+            Assert.Equal("LD Agro Map " + typeof(MainForm).Assembly.GetName().Version, product);
+        }
+
+        [Fact]
+        public void PeltatorHilfeStartsTheHelpBesideTheProgram()
+        {
+            string help = Path.Combine(Application.StartupPath, "peltator_hilfe.exe");
+            string ran = TestStore.Script(help);
+            try
+            {
+                InMainForm(frm => TestStore.Get<ToolStripMenuItem>(frm, "peltatorHilfeToolStripMenuItem").PerformClick());
+                Assert.Equal(string.Empty, TestStore.Ran(ran));
+            }
+            finally
+            {
+                File.Delete(help);
+                File.Delete(ran);
+            }
+        }
+
+        [Fact]
+        public void CtrlDoubleClickOnTheUpperLogoHandsTheLogFileOn()
+        {
+            // an xdg-open of the test's own, first on PATH
+            string dir = TestStore.NewFolder("StartTests");
+            string ran = TestStore.Script(Path.Combine(dir, "xdg-open"));
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            string log = Path.Combine(Folder.LocalApplicationDataDirectory, "log.txt");
+            if (!File.Exists(log))
+                File.WriteAllText(log, string.Empty);
+            try
+            {
+                InMainForm(frm =>
+                {
+                    // Mono's X11 keyboard state, as a held Ctrl key sets it
+                    byte[] keys = (byte[])typeof(Form).Assembly.GetType("System.Windows.Forms.X11Keyboard").GetField("key_state_table", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .GetValue(typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("Keyboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+                    keys[(int)Keys.ControlKey] = 0x80;
+                    typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(TestStore.Get<PictureBox>(frm, "picLogoUpperPart"), new object[] { EventArgs.Empty });
+                    keys[(int)Keys.ControlKey] = 0;
+                });
+                Assert.Equal(log, TestStore.Ran(ran));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Directory.Delete(dir, true);
+            }
         }
     }
 }

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Windows.Forms;
+using navGuideDesktopV2;
 using navGuideDesktopV2.Enums;
 using navGuideDesktopV2.HelpClasses;
 using Xunit;
@@ -90,25 +92,21 @@ namespace navGuide.Tests
         }
 
         [Fact]
-        public void DefragWithoutStoreWarns()
+        public void DateiAuswaehlenReadsTheChosenStoreAndKeepsTheSerialOfItsDrive()
         {
-            USBInfo.SetNGStoreFile(null);
-            Assert.Equal("LD Agro Map", TestStore.CloseMessage(() => GlobalMethods.RunDefrag(null))[0]);
-        }
-
-        [Fact]
-        public void StoreIsRememberedWithTheVolumeSerialOfItsDrive()
-        {
+            Assert.True(navGuideDesktopFSIFReader.CreateField(m_Iio, "Acker", NavGuideVersion.Version1));
             try
             {
-                // Datei -> Datei auswählen
-                USBInfo.SetNGStoreFile(new FileInfo(m_Iio));
-                Assert.Equal(m_Iio, navGuideDesktopV2.Properties.Settings.Default.IIOFile);
+                TestStore.Forget();
+                using (MainForm frm = new MainForm())
+                {
+                    // no store at the start: "Keine Daten vorhanden!"
+                    TestStore.Answering(() => { frm.Show(); Application.DoEvents(); });
+                    TestStore.Answering(() => TestStore.Get<ToolStripMenuItem>(frm, "mnuSelectFile").PerformClick(), TestStore.ChooseFile(m_Iio, 1));
+                    Assert.Equal(new[] { "Acker" }, ((ListBox)frm.MdiChildren.Single().Controls.Find("lstFields", true).Single()).Items.Cast<string>());
+                    frm.Close();
+                }
                 Assert.NotEmpty((string)typeof(USBInfo).GetField("m_LastDeviceID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
-                Assert.Equal(m_Iio, USBInfo.GetNGStoreFromUSB());
-                // Datei -> Stick suchen: no removable drive here holds navigationguideV2\Data\nav1.iio
-                USBInfo.SetNGStoreFile(null);
-                Assert.Equal(string.Empty, USBInfo.GetNGStoreFromUSB());
             }
             finally
             {

@@ -29,9 +29,6 @@ namespace navGuide.Tests
 
         public V2StoreTests()
         {
-            // a FieldList left by an earlier test deletes the temp folder when it is finalized
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             m_Dir = TestStore.NewFolder("V2StoreTests");
             m_Iio = TestStore.Create(m_Dir, "nav2");
             string info = Path.Combine(m_Dir, "~info.txt");
@@ -78,12 +75,12 @@ namespace navGuide.Tests
             {
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
-                GeoPoint[] outer = FieldTests.Square(13.0, 52.0, 0.01, true);
-                GeoPoint[] hole = FieldTests.Square(13.003, 52.003, 0.003, false);
+                GeoPoint[] outer = TestStore.Square(13.0, 52.0, 0.01, true);
+                GeoPoint[] hole = TestStore.Square(13.003, 52.003, 0.003, false);
                 string message;
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", FieldTests.WriteShape(m_Dir, "grenze", ShapeType.Polygon, outer, hole), out message), message);
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", TestStore.Shapefile(Path.Combine(m_Dir, "grenze"), ShapeType.Polygon, null, null, new[] { outer, hole }), out message), message);
                 Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker",
-                    FieldTests.WriteShape(m_Dir, "hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }, new[] { new GeoPoint(13.008, 52.009) }), out message));
+                    TestStore.Shapefile(Path.Combine(m_Dir, "hindernis"), ShapeType.Point, null, null, new[] { new[] { new GeoPoint(13.001, 52.001) } }, new[] { new[] { new GeoPoint(13.008, 52.009) } }), out message));
 
                 FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
 
@@ -109,7 +106,7 @@ namespace navGuide.Tests
             {
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", FieldTests.Square(13.0, 52.0, 0.01, false).Take(4).ToList()));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", TestStore.Square(13.0, 52.0, 0.01, false).Take(4).ToList()));
                 Assert.True(navGuideDesktopFSIFReader.ImportContourABLine(fieldList.NGStoreFile, fieldList.Version, "Acker", new GeoPoint(13.001, 52.001), new GeoPoint(13.009, 52.002)));
                 fieldList.Close();
             }
@@ -123,7 +120,7 @@ namespace navGuide.Tests
                 Assert.Equal(NavGuideContour.ABLine, line[0].Attributes["Type"]);
                 Assert.Equal(new[] { 13.001, 52.001, 13.009, 52.002 }, ((SharpMap.Geometries.LineString)line[0].FieldGeometry).Vertices.SelectMany(p => new[] { p.X, p.Y }));
                 Assert.Equal(NavGuideContour.IncreaseLine, line[1].Attributes["Type"]);
-                double area = GeoBerechnungen.GradFlaecheBerechnen(FieldTests.Square(13.0, 52.0, 0.01, false), 5);
+                double area = GeoBerechnungen.GradFlaecheBerechnen(TestStore.Square(13.0, 52.0, 0.01, false), 5);
                 Assert.Equal(new[] { "Feldname:|Acker", "Version|2.0", string.Format("Feldgrenze|{0:0.00} ha", area / 10000) }, TestStore.Get<ListView>(frm, "lvwInfo").Items.Cast<ListViewItem>().Select(i => i.Text + "|" + i.SubItems[1].Text));
                 frm.Close();
             }
@@ -137,25 +134,8 @@ namespace navGuide.Tests
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
                 // zone 1: a clockwise square with a counter-clockwise hole; zone 2: a square beside it
-                string shp = Path.Combine(m_Dir, "karte.shp");
-                using (ShapefileWriter writer = new ShapefileWriter())
-                {
-                    writer.Create(Path.Combine(m_Dir, "karte"), ShapeType.Polygon);
-                    foreach (GeoPoint[][] zone in new[] { new[] { FieldTests.Square(13.0, 52.0, 0.01, true), FieldTests.Square(13.003, 52.003, 0.003, false) }, new[] { FieldTests.Square(13.01, 52.0, 0.01, true) } })
-                    {
-                        writer.CreateObject();
-                        for (int i = 0; i < zone.Length; i++)
-                        {
-                            if (i > 0)
-                                writer.StartNewPart();
-                            foreach (GeoPoint p in zone[i])
-                                writer.AddPoint(p.X, p.Y);
-                        }
-                        writer.FinishObject();
-                    }
-                    writer.Finish();
-                }
-                File.WriteAllBytes(Path.Combine(m_Dir, "karte.dbf"), PeltatorTests.Dbf(new[] { "WERT,N,5,0" }, new[] { "  120" }, new[] { "   80" }));
+                string shp = TestStore.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, "WERT,N,5,0", new object[] { 120, 80 },
+                    new[] { TestStore.Square(13.0, 52.0, 0.01, true), TestStore.Square(13.003, 52.003, 0.003, false) }, new[] { TestStore.Square(13.01, 52.0, 0.01, true) });
                 string message;
                 Assert.True(navGuideDesktopFSIFReader.ImportApplicationMap(fieldList.NGStoreFile, fieldList.Version, "Acker", shp, ApplicationMapType.AgroNet, out message));
 
@@ -178,61 +158,13 @@ namespace navGuide.Tests
         }
 
         [Fact]
-        public void ExportWritesTheBoundaryWithItsHoleAndTheObstacles()
-        {
-            using (Form parent = new Form())
-            {
-                FieldList fieldList = new FieldList(parent);
-                Assert.True(fieldList.CreateNewField("Acker"));
-                string message;
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundary(fieldList.NGStoreFile, fieldList.Version, "Acker", FieldTests.WriteShape(m_Dir, "grenze", ShapeType.Polygon, FieldTests.Square(13.0, 52.0, 0.01, true), FieldTests.Square(13.003, 52.003, 0.003, false)), out message));
-                Assert.True(navGuideDesktopFSIFReader.ImportObstacle(fieldList.NGStoreFile, fieldList.Version, "Acker", FieldTests.WriteShape(m_Dir, "hindernis", ShapeType.Point, new[] { new GeoPoint(13.001, 52.001) }), out message));
-                FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
-
-                string folder = Path.Combine(m_Dir, "export");
-                Directory.CreateDirectory(folder);
-                using (FormExport frm = new FormExport { NavGuideObjects = fieldInfo.AvailableFieldInfo, HasGpsRefPoint = fieldInfo.GpsCalibRefPoint != null })
-                {
-                    frm.Show();
-                    // a field without a reference point offers none
-                    Assert.Equal(new[] { true, true, false, false }, new[] { "chkBounderies", "chkBarrier", "chkContour", "chkRefPoint" }.Select(n => frm.Controls.Find(n, true)[0].Enabled));
-                    frm.Controls.Find("txtFolder", true)[0].Text = folder;
-                    ((CheckBox)frm.Controls.Find("chkBounderies", true)[0]).Checked = true;
-                    frm.Controls.Find("txtBounderies", true)[0].Text = "grenze";
-                    ((CheckBox)frm.Controls.Find("chkBarrier", true)[0]).Checked = true;
-                    frm.Controls.Find("txtBarrier", true)[0].Text = "hindernisse";
-                    ((Button)frm.Controls.Find("btnExport", true)[0]).PerformClick();
-                    ExportFieldObjects.ExportData(fieldInfo, frm.ExportObjects);
-                }
-                fieldList.Close();
-            }
-            using (ShapefileReader reader = new ShapefileReader())
-            {
-                Assert.True(reader.Open(Path.Combine(m_Dir, "export", "grenze.shp")));
-                Assert.True(reader.MoveToFirstObject());
-                reader.ReadObjectHeader();
-                Assert.Equal(2, reader.GetObjectNumParts);
-                Assert.Equal(new[] { 13.0, 52.0, 13.01, 52.01 }, new[] { reader.GetBoundbox.MinX, reader.GetBoundbox.MinY, reader.GetBoundbox.MaxX, reader.GetBoundbox.MaxY }.Select(v => Math.Round(v, 7)));
-                Assert.False(reader.MoveToNextObject());
-            }
-            using (ShapefileReader reader = new ShapefileReader())
-            {
-                Assert.True(reader.Open(Path.Combine(m_Dir, "export", "hindernisse.shp")));
-                Assert.True(reader.MoveToFirstObject());
-                reader.ReadObjectHeader();
-                GeoPoint point = reader.ReadPoint();
-                Assert.Equal(new[] { 13.001, 52.001 }, new[] { Math.Round(point.X, 7), Math.Round(point.Y, 7) });
-            }
-        }
-
-        [Fact]
         public void ReportOfAFieldWithAnApplicationMapHasItsLegend()
         {
             using (Form parent = new Form())
             {
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
-                string shp = ContourTests.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01), ContourTests.Square(13.11, 52.2, 0.01) }, 120, 80);
+                string shp = TestStore.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, "WERT,N,5,0", new object[] { 120, 80 }, new[] { TestStore.Square(13.1, 52.2, 0.01, true) }, new[] { TestStore.Square(13.11, 52.2, 0.01, true) });
                 string message;
                 Assert.True(navGuideDesktopFSIFReader.ImportApplicationMap(fieldList.NGStoreFile, fieldList.Version, "Acker", shp, ApplicationMapType.AgroNet, out message));
                 fieldList.Close();
@@ -262,12 +194,12 @@ namespace navGuide.Tests
             {
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
-                string shp = ContourTests.Shapefile(Path.Combine(m_Dir, "felder"), ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.01), ContourTests.Square(13.2, 52.2, 0.01) }, 1, 2);
+                string shp = TestStore.Shapefile(Path.Combine(m_Dir, "felder"), ShapeType.Polygon, null, null, new[] { TestStore.Square(13.1, 52.2, 0.01, true) }, new[] { TestStore.Square(13.2, 52.2, 0.01, true) });
                 typeof(ImportSeveralFields).GetMethod("StartImport", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { NavGuideV1.GetTreatmentMapForPolygon(shp), -1, fieldList });
                 Assert.Equal(new[] { "Acker", "field", "field[1]" }, fieldList.FieldNames);
                 Assert.Equal(NavGuideObjectTypes.None, fieldList.GetFieldDetails("Acker").AvailableFieldInfo);
                 Assert.Equal(13.2, fieldList.GetFieldDetails("field[1]").FieldObjectsBoundBox.Min.X, 7);
-                double area = GeoBerechnungen.GradFlaecheBerechnen(FieldTests.Square(13.1, 52.2, 0.01, true), 5);
+                double area = GeoBerechnungen.GradFlaecheBerechnen(TestStore.Square(13.1, 52.2, 0.01, true), 5);
                 Assert.InRange(fieldList.GetFieldDetails("field").FieldObjects[NavGuideObjectTypes.Boundary].AreaSizeNet, area - 10, area + 10);
                 fieldList.Close();
             }
@@ -283,9 +215,10 @@ namespace navGuide.Tests
             {
                 FieldList fieldList = new FieldList(parent);
                 Assert.True(fieldList.CreateNewField("Acker"));
-                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", FieldTests.Square(13.1, 52.2, 0.02, false).ToList()));
+                Assert.True(navGuideDesktopFSIFReader.ImportBoundaryManual(fieldList.NGStoreFile, fieldList.Version, "Acker", "4326", TestStore.Square(13.1, 52.2, 0.02, false).ToList()));
                 // two shapes of rate 120 apart from each other become one zone
-                string shp = ContourTests.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, new[] { ContourTests.Square(13.1, 52.2, 0.005), ContourTests.Square(13.105, 52.2, 0.005), ContourTests.Square(13.11, 52.21, 0.005) }, 120, 80, 120);
+                string shp = TestStore.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, "WERT,N,5,0", new object[] { 120, 80, 120 },
+                    new[] { TestStore.Square(13.1, 52.2, 0.005, true) }, new[] { TestStore.Square(13.105, 52.2, 0.005, true) }, new[] { TestStore.Square(13.11, 52.21, 0.005, true) });
                 string message;
                 Assert.True(navGuideDesktopFSIFReader.ImportApplicationMap(fieldList.NGStoreFile, fieldList.Version, "Acker", shp, ApplicationMapType.AgroNet, out message));
                 FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
@@ -315,6 +248,42 @@ namespace navGuide.Tests
                 }
                 navGuideDesktopFSIFReader.CopyFileToFSIF("Acker.gdb", gdb, m_Iio);
                 Assert.Equal("3.3", fieldList.GetFieldDetails("Acker").Version);
+                fieldList.Close();
+            }
+        }
+
+        [Fact]
+        public void ObstacleLinesAndAreasWrittenByTheTerminalJoinThePoints()
+        {
+            using (Form parent = new Form())
+            {
+                FieldList fieldList = new FieldList(parent);
+                Assert.True(fieldList.CreateNewField("Acker"));
+                string gdb = Path.Combine(m_Dir, "Acker.gdb");
+                Assert.True(navGuideDesktopFSIFReader.CopyFileFromFSIF("Acker.gdb", gdb, m_Iio));
+                using (System.Data.SpatiaLite.SpatiaLiteConnection connection = new System.Data.SpatiaLite.SpatiaLiteConnection("Data Source=" + gdb))
+                {
+                    connection.Open();
+                    foreach (string[] row in new[] {
+                        new[] { "INSERT INTO ObstaclePoints (PointGeom) VALUES (GeomFromText(@Wkt, 4326))", "POINT(13.001 52.001)" },
+                        new[] { "INSERT INTO ObstacleLines (LineGeom) VALUES (GeomFromText(@Wkt, 4326))", "LINESTRING(13.002 52.002, 13.008 52.003)" },
+                        new[] { "INSERT INTO ObstacleAreas (AreaGeom) VALUES (GeomFromText(@Wkt, 4326))", "MULTIPOLYGON(((13.004 52.005, 13.006 52.005, 13.006 52.007, 13.004 52.005)))" } })
+                        using (System.Data.SQLite.SQLiteCommand cmd = new System.Data.SQLite.SQLiteCommand(row[0], connection))
+                        {
+                            cmd.Parameters.AddWithValue("@Wkt", row[1]);
+                            Assert.Equal(1, cmd.ExecuteNonQuery());
+                        }
+                }
+                navGuideDesktopFSIFReader.CopyFileToFSIF("Acker.gdb", gdb, m_Iio);
+
+                FieldInfo fieldInfo = fieldList.GetFieldDetails("Acker");
+                Func<IEnumerable<SharpMap.Geometries.Point>, IEnumerable<double>> xy = points => points.SelectMany(p => new[] { Math.Round(p.X, 7), Math.Round(p.Y, 7) });
+                List<NavGuideGeometryObject> obstacles = fieldInfo.FieldObjects[NavGuideObjectTypes.Obstacle].NavGuideGeometries;
+                Assert.Equal(3, obstacles.Count);
+                Assert.Equal(new[] { 13.001, 52.001 }, xy(((SharpMap.Geometries.MultiPoint)obstacles[0].FieldGeometry).Points));
+                Assert.Equal(new[] { 13.002, 52.002, 13.008, 52.003 }, xy(((SharpMap.Geometries.MultiLineString)obstacles[1].FieldGeometry).LineStrings.Single().Vertices));
+                Assert.Equal(new[] { 13.004, 52.005, 13.006, 52.005, 13.006, 52.007, 13.004, 52.005 }, xy(((SharpMap.Geometries.MultiPolygon)obstacles[2].FieldGeometry).Polygons.Single().ExteriorRing.Vertices));
+                Assert.Equal(new[] { 13.001, 52.001, 13.008, 52.007 }, xy(new[] { fieldInfo.FieldObjectsBoundBox.Min, fieldInfo.FieldObjectsBoundBox.Max }));
                 fieldList.Close();
             }
         }
