@@ -1443,7 +1443,7 @@ namespace navGuideDesktopV2.HelpClasses {
         }
 
         /// <summary>
-        /// A field has one Obstacle object: lines and areas join the one of the points, or start it.
+        /// A field has one Obstacle object: points, lines and areas each join it, the first starts it.
         /// </summary>
         private static void AddObstacleGeometry(Geometry geometry, ref navGuideDesktopV2.Struct.FieldInfo fieldInfo) {
             fieldInfo.AvailableFieldInfo |= navGuideDesktopV2.Enums.NavGuideObjectTypes.Obstacle;
@@ -1474,16 +1474,8 @@ namespace navGuideDesktopV2.HelpClasses {
                 }
             }
 
-            if (points.Points.Count > 0) {
-                List<navGuideDesktopV2.Struct.NavGuideGeometryObject> geometries = new List<navGuideDesktopV2.Struct.NavGuideGeometryObject>();
-                geometries.Add(new navGuideDesktopV2.Struct.NavGuideGeometryObject() {Attributes = null, FieldGeometry = points, ObjectColor = Color.Transparent });
-
-                fieldInfo.AvailableFieldInfo |= navGuideDesktopV2.Enums.NavGuideObjectTypes.Obstacle;
-                fieldInfo.FieldObjects = fieldInfo.FieldObjects ?? new Dictionary<navGuideDesktopV2.Enums.NavGuideObjectTypes, navGuideDesktopV2.Struct.NavGuideObject>();
-                fieldInfo.FieldObjects.Add(navGuideDesktopV2.Enums.NavGuideObjectTypes.Obstacle, new navGuideDesktopV2.Struct.NavGuideObject() { AreaSizeGross = 0, AreaSizeNet = 0, CanDraw = true, NavGuideGeometries = geometries, NavGuideType = navGuideDesktopV2.Enums.NavGuideObjectTypes.Obstacle });
-                BoundingBox bb = points.GetBoundingBox();
-                fieldInfo.FieldObjectsBoundBox = (fieldInfo.FieldObjectsBoundBox == null) ? bb : fieldInfo.FieldObjectsBoundBox.Join(bb);
-            }
+            if (points.Points.Count > 0)
+                AddObstacleGeometry(points, ref fieldInfo);
         }
 
         private static void GetHeadlandArea(SQLiteConnection connection, ref navGuideDesktopV2.Struct.FieldInfo fieldInfo) {
