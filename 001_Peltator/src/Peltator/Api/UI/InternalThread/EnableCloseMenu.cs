@@ -93,13 +93,13 @@ namespace Peltator.Api.UI.InternalThread
             public uint fType;
             public uint fState;
             public Int32 wID;
-            public Int32 hSubMenu;
-            public Int32 hbmpChecked;
-            public Int32 hbmpUnchecked;
-            public Int32 dwItemData;
+            public IntPtr hSubMenu;
+            public IntPtr hbmpChecked;
+            public IntPtr hbmpUnchecked;
+            public IntPtr dwItemData;
             public string dwTypeData;
             public uint cch;
-            public Int32 hbmpItem;
+            public IntPtr hbmpItem;
         }
 
         #endregion
