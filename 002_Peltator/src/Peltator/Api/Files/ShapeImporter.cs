@@ -28,10 +28,10 @@ namespace Peltator.API.Files
             reader.Open(FileName);
             if (reader.GetShapeType() == Peltator.Api.Files.Shapefiles.ShapeType.Polygon)
             {
-                // Every ".shp" in the path is replaced, not only the extension. If no dbf file
+                // Only the extension of the path is replaced. If no dbf file
                 // exists, dbReader is never opened, but the first-record call below still runs
                 // against it.
-                string dbfFile = FileName.Replace(".shp", ".dbf");
+                string dbfFile = System.IO.Path.ChangeExtension(FileName, ".dbf");
                 if (System.IO.File.Exists(dbfFile))
                 {
                     dbReader.Open(dbfFile);
