@@ -65,6 +65,10 @@ namespace Peltator.Api.Files.Shapefiles
 				m_rbuffer = new byte[m_bufsize];
 				m_rbSize = Convert.ToUInt16(m_bufsize);
 			}
+			if (m_Parts == null)
+			{
+				m_Parts = new uint[100];
+			}
 			m_rbPos = 0;
 
 			string fileName = name + ".shp";
@@ -100,6 +104,7 @@ namespace Peltator.Api.Files.Shapefiles
 			m_objLen = 0;
 			m_objParts = 0;
 			m_objPoints = 0;
+			m_mBoundbox = new GeoBoundbox();
 
 			m_objNo++;
 			// The temp file holds the spilled points of the current object only.
@@ -171,13 +176,13 @@ namespace Peltator.Api.Files.Shapefiles
 				case ShapeType.Point:
 					break;
 				case ShapeType.MultiPoint:
-					NumberKonvert.DoubleToBufferLE(buf, pos, m_fBoundbox.MinX);
+					NumberKonvert.DoubleToBufferLE(buf, pos, m_mBoundbox.MinX);
 					pos += 8;
-					NumberKonvert.DoubleToBufferLE(buf, pos, m_fBoundbox.MinY);
+					NumberKonvert.DoubleToBufferLE(buf, pos, m_mBoundbox.MinY);
 					pos += 8;
-					NumberKonvert.DoubleToBufferLE(buf, pos, m_fBoundbox.MaxX);
+					NumberKonvert.DoubleToBufferLE(buf, pos, m_mBoundbox.MaxX);
 					pos += 8;
-					NumberKonvert.DoubleToBufferLE(buf, pos, m_fBoundbox.MaxY);
+					NumberKonvert.DoubleToBufferLE(buf, pos, m_mBoundbox.MaxY);
 					pos += 8;
 
 					NumberKonvert.UInt32ToBufferLE(buf, pos, m_objPoints);
@@ -187,13 +192,13 @@ namespace Peltator.Api.Files.Shapefiles
 
 				case ShapeType.PolyLine:
 				case ShapeType.Polygon:
-					NumberKonvert.DoubleToBufferLE(buf, pos, m_fBoundbox.MinX);
+					NumberKonvert.DoubleToBufferLE(buf, pos, m_mBoundbox.MinX);
 					pos += 8;
-					NumberKonvert.DoubleToBufferLE(buf, pos, m_fBoundbox.MinY);
+					NumberKonvert.DoubleToBufferLE(buf, pos, m_mBoundbox.MinY);
 					pos += 8;
-					NumberKonvert.DoubleToBufferLE(buf, pos, m_fBoundbox.MaxX);
+					NumberKonvert.DoubleToBufferLE(buf, pos, m_mBoundbox.MaxX);
 					pos += 8;
-					NumberKonvert.DoubleToBufferLE(buf, pos, m_fBoundbox.MaxY);
+					NumberKonvert.DoubleToBufferLE(buf, pos, m_mBoundbox.MaxY);
 					pos += 8;
 
 					NumberKonvert.UInt32ToBufferLE(buf, pos, m_objParts);
