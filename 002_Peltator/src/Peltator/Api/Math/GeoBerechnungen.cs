@@ -554,6 +554,7 @@ namespace Peltator.Api.Math
             if (((pointLatitude == lineLatitude1) && (pointLongitude == lineLongitude1)) || ((pointLatitude == lineLatitude2) && (pointLongitude == lineLongitude2)))
             {
                 dist = 0;
+                s = 1;
             }
             else
             {
@@ -1511,9 +1512,32 @@ namespace Peltator.Api.Math
 
             if (intersectFound == true)
             {
-                // Intersection of y = m1 x + o1 and y = m2 x + o2: x = (o1 - o2) / (m2 - m1).
-                S_X = (L1_Offset - L2_Offset) / (L2_Steigung - L1_Steigung);
-                S_Y = (L1_Steigung * S_X) + L1_Offset;
+                // Slopes and offsets of both lines; vertical lines are handled by X alone below.
+                L1_Steigung = (L1_Y2 - L1_Y1) / (L1_X2 - L1_X1);
+                L1_Offset = L1_Y2 - (L1_Steigung * L1_X2);
+                L2_Steigung = (L2_Y2 - L2_Y1) / (L2_X2 - L2_X1);
+                L2_Offset = L2_Y2 - (L2_Steigung * L2_X2);
+                if (L1_X1 == L1_X2)
+                {
+                    S_X = L1_X1;
+                    S_Y = (L2_X1 == L2_X2) ? System.Math.Max(L1_Y1, L2_Y1) : (L2_Steigung * S_X) + L2_Offset;
+                }
+                else if (L2_X1 == L2_X2)
+                {
+                    S_X = L2_X1;
+                    S_Y = (L1_Steigung * S_X) + L1_Offset;
+                }
+                else if (L1_Steigung == L2_Steigung)
+                {
+                    S_X = System.Math.Max(L1_X1, L2_X1);
+                    S_Y = (L1_Steigung * S_X) + L1_Offset;
+                }
+                else
+                {
+                    // Intersection of y = m1 x + o1 and y = m2 x + o2: x = (o1 - o2) / (m2 - m1).
+                    S_X = (L1_Offset - L2_Offset) / (L2_Steigung - L1_Steigung);
+                    S_Y = (L1_Steigung * S_X) + L1_Offset;
+                }
             }
 
             return intersectFound;
