@@ -45,9 +45,9 @@ public class ListViewColumnSorter : IComparer
 		{
 			this.sortColumn = 0;
 			this.sortOrder = SortOrder.None;
-			// Despite its name this pattern also accepts one fractional part, so "1.5" counts as
-			// integer and then fails Convert.ToInt64.
-			this.integerPattern = new Regex("^[-+]?[0-9]+(\\.[0-9]+)?$");
+			// This pattern accepts whole numbers only; values with a fractional part are left to
+			// the decimal pattern.
+			this.integerPattern = new Regex("^[-+]?[0-9]+$");
 			this.decimalPattern = new Regex("^[-+]?([0-9]+)?(\\.[0-9]+)$");
 		}
 
