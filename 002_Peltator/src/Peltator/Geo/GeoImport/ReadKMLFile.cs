@@ -20,7 +20,7 @@ namespace Peltator.Geo.GeoImport
     {
         private const string LineSpliter = @"<#\PLACEHOLDER/#>";
         private static readonly ILog Logger = LogManager.GetLogger(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType);
-        private static readonly NumberFormatInfo NumberFormatInfo = new CultureInfo("pt-PT").NumberFormat;
+        private static readonly NumberFormatInfo NumberFormatInfo = CultureInfo.InvariantCulture.NumberFormat;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static LGeoObjectCollection ReadKMLFileEx(string[] kmlFileList, ShapeTypeEnum geoTypFlag, out ErrorMessage errMessage)
@@ -291,8 +291,8 @@ namespace Peltator.Geo.GeoImport
             y = 0;
             z = 0;
             string[] strs = str.Split(',');
-            // Exactly three comma-separated parts are needed, so "x,y" without altitude fails.
-            if (strs.Length != 3)
+            // Two or three comma-separated parts are accepted; without an altitude z stays 0.
+            if (strs.Length < 2 || strs.Length > 3)
                 return false;
             for (int i = 0; i < strs.Length; i++)
             {
