@@ -85,10 +85,9 @@ namespace Peltator.Geo.GeoImport
         public static LGeoTreatmentMap ReadShapeFileEx(string[] shpFileList, ShapeTypeEnum shapeTyp, string codePage, ProjectionStruct sourceProjection, ProjectionStruct targetProjection, out ErrorMessage errMessage)
         {
             LGeoObjectCollection objCol = ReadShapeFileObjects(shpFileList, shapeTyp, codePage, sourceProjection, targetProjection, out errMessage);
-            // First() throws InvalidOperationException when the collection holds no treatment map,
-            // e.g. for a point or line file, and the call fails with a null reference when the
-            // read was aborted and the collection is null.
-            LGeoTreatmentMap treatmentMap = objCol.OfType<LGeoTreatmentMap>().First();
+            // Null is returned when the collection holds no treatment map, e.g. for a point or
+            // line file, or when the read was aborted and the collection is null.
+            LGeoTreatmentMap treatmentMap = objCol == null ? null : objCol.OfType<LGeoTreatmentMap>().FirstOrDefault();
             return treatmentMap;
         }
 
