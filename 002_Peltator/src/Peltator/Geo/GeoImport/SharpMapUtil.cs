@@ -391,7 +391,10 @@ namespace Peltator.Geo.GeoImport
             try
             {
                 // GetMap renders a new image at the current size, centre and zoom.
+                System.Drawing.Image oldImage = m_drawingBoard.Image;
                 m_drawingBoard.Image = m_Map.GetMap();
+                if (oldImage != null)
+                    oldImage.Dispose();
             }
             catch
             {
