@@ -58,7 +58,12 @@ namespace Peltator.Api.LGeo
         {
             if( polygon.Polygons.Count == 0 )
             {
-                polygon.Polygons = clipPolygon.Polygons;
+                if( operation == GpcWrapper.GpcOperation.Intersection || operation == GpcWrapper.GpcOperation.Difference )
+                    return;
+
+                GpcWrapper.Polygon gpcClip = new GpcWrapper.Polygon();
+                LGeoAlgorithmGPC.FillMultiPolygonToGpcPolygon( clipPolygon, ref gpcClip );
+                LGeoAlgorithmGPC.FillGpcPolygonToMultiPolygon( gpcClip, ref polygon );
                 return;
             }
 
