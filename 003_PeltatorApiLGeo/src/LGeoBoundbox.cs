@@ -80,6 +80,9 @@ namespace Peltator.Api.LGeo
             if( bounds == null )
                 throw new ArgumentNullException( "bounds" );
 
+            if( !bounds.IsInit )
+                return;
+
             if( this.IsInit == true )
             {
                 if( bounds.MinX < m_xMin )
@@ -249,7 +252,7 @@ namespace Peltator.Api.LGeo
 
         public bool Equals( LGeoBoundbox compareBox )
         {
-            if( !this.IsInit || !compareBox.IsInit )
+            if( ( object )compareBox == null || !this.IsInit || !compareBox.IsInit )
                 return false;
 
             return this.MaxX == compareBox.MaxX &&
