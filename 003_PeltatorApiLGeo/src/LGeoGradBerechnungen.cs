@@ -234,7 +234,7 @@ namespace Peltator.Api.LGeo
 	        // Truncates toward zero, so 47.38 reads entry 473; Abs makes south use the same
 	        // entries as north.
 	        int z = (int)(grad * 10);
-	        return 10 * AbstandMassstabTabelle[Math.Abs(z)];
+	        return 10 * AbstandMassstabTabelle[Math.Min(Math.Abs(z), AbstandMassstabTabelle.Length - 1)];
         }
         
         //--------------------------------------------------------------
@@ -288,10 +288,10 @@ namespace Peltator.Api.LGeo
 	        if (((PunktLatitude == GeradeLatitude1) && (PunktLongitude == GeradeLongitude1)) ||
 		        ((PunktLatitude == GeradeLatitude2) && (PunktLongitude == GeradeLongitude2))) return 0;	// genau auf Punkt
 
-	        // Arguments are passed latitude first to a method that takes longitude first.
-	        Double s = DistanzZwischenZweiPunkten(GeradeLatitude2, GeradeLongitude2, PunktLatitude, PunktLongitude);
-	        Double s0 = DistanzZwischenZweiPunkten(GeradeLatitude1, GeradeLongitude1, GeradeLatitude2, GeradeLongitude2);
-	        Double s1 = DistanzZwischenZweiPunkten(PunktLatitude, PunktLongitude, GeradeLatitude1, GeradeLongitude1);
+	        // Arguments are passed longitude first, matching the method's parameter order.
+	        Double s = DistanzZwischenZweiPunkten(GeradeLongitude2, GeradeLatitude2, PunktLongitude, PunktLatitude);
+	        Double s0 = DistanzZwischenZweiPunkten(GeradeLongitude1, GeradeLatitude1, GeradeLongitude2, GeradeLatitude2);
+	        Double s1 = DistanzZwischenZweiPunkten(PunktLongitude, PunktLatitude, GeradeLongitude1, GeradeLatitude1);
 	        Double w;
 
 	        w = (s*s) - (s0*s0) - (s1*s1);
@@ -313,9 +313,9 @@ namespace Peltator.Api.LGeo
 	        if (((PunktLatitude == GeradeLatitude1) && (PunktLongitude == GeradeLongitude1)) ||
 		        ((PunktLatitude == GeradeLatitude2) && (PunktLongitude == GeradeLongitude2))) return 0;	// genau auf Punkt
 
-	        Double s = DistanzZwischenZweiPunktenFast(GeradeLatitude2, GeradeLongitude2, PunktLatitude, PunktLongitude);
-	        Double s0 = DistanzZwischenZweiPunktenFast(GeradeLatitude1, GeradeLongitude1, GeradeLatitude2, GeradeLongitude2);
-	        Double s1 = DistanzZwischenZweiPunktenFast(PunktLatitude, PunktLongitude, GeradeLatitude1, GeradeLongitude1);
+	        Double s = DistanzZwischenZweiPunktenFast(GeradeLongitude2, GeradeLatitude2, PunktLongitude, PunktLatitude);
+	        Double s0 = DistanzZwischenZweiPunktenFast(GeradeLongitude1, GeradeLatitude1, GeradeLongitude2, GeradeLatitude2);
+	        Double s1 = DistanzZwischenZweiPunktenFast(PunktLongitude, PunktLatitude, GeradeLongitude1, GeradeLatitude1);
 	        Double w;
 
 	        w = (s*s) - (s0*s0) - (s1*s1);
@@ -434,14 +434,15 @@ namespace Peltator.Api.LGeo
 	        // Second intersection is the antipode: negated latitude, longitude shifted by 180
 	        // degrees.
 	        LatitudeSchnitt2 = lon * -1.0;
-            LongitudeSchnitt2 = 180.0- lat;
+            LongitudeSchnitt2 = (lat > 0.0) ? lat - 180.0 : lat + 180.0;
 
             return true;
         }
         
 
         /// <summary>
-        /// Meters per 0.1 degree for indices 0 to 900, that is latitude 0 to 90 degrees.
+        /// Meters per 0.1 degree for indices 0 to 899, that is latitude 0 to 89.9 degrees; 90 reads
+        /// the last entry.
         /// </summary>
         private static double[] AbstandMassstabTabelle = { 
             11131.949, 11131.949, 11131.95, 11131.95, 11131.951, 
