@@ -9,6 +9,7 @@ namespace Peltator.Api.LGeo
 
         public LGeoMultiPoint()
         {
+            this.m_Coordinates = new LGeoCoordinateVector();
         }
 
         public LGeoMultiPoint( LGeoMultiPoint point )
