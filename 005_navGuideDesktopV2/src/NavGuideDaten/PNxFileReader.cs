@@ -532,13 +532,14 @@ namespace NavGuideDaten
                     if (GlobalMethods.ValidatePolygon(ref polyPoints))
                         GeoBerechnungen.GeoGetPolygonOrientation(polyPoints, polyPoints.Count(), polyBoundingBox, out polygonOrientation);
 
-                    // Both branches add the record as it was read, so orientation never changes
-                    // what ends up in PNxPoints.
+                    // Clockwise records and single-polygon records are added as they were read;
+                    // counter-clockwise records are reversed before they are added.
                     if (polygonOrientation == GeoBerechnungen.PolygonOrientation.clockwise || onePolygon)
                         this.PNxPoints.Add(actPoints);
 
                     else
                     {
+                        SwitchPoints(ref actPoints);
                         this.PNxPoints.Add(actPoints);
                     }
                 }
