@@ -969,12 +969,13 @@ namespace Peltator.Api.LGeo
 			}
 			try 
 			{
-				// A failed commit is rolled back and the method still returns 0.
+				// A failed commit is rolled back and the error is passed on to the caller.
 				trans.Commit();
 			}
 			catch(Exception)
 			{
 				trans.Rollback();
+				throw;
 			}
 			// ANALYZE and VACUUM run after the commit, outside the transaction.
 			SQLiteCommand cmd5 = new SQLiteCommand("ANALYZE", con);

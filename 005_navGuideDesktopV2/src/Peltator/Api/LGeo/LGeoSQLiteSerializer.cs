@@ -236,6 +236,7 @@ namespace Peltator.Api.LGeo
             {
                 SerializeLine(con, line, objectId);
             }
+            SerializeAttributes(con, objectId, multiLine.Attributes);
         }
 
         static private void SerializePolygon(SQLiteConnection con, LGeoPolygon polygon, int refObjectId, int newId)
@@ -704,7 +705,7 @@ namespace Peltator.Api.LGeo
                 }
             }
 
-            // A failed commit is rolled back and not rethrown, so the caller still gets 0.
+            // A failed commit is rolled back and the error is passed on to the caller.
             try
             {
                 trans.Commit();
@@ -712,6 +713,7 @@ namespace Peltator.Api.LGeo
             catch
             {
                 trans.Rollback();
+                throw;
             }
             // ANALYZE refreshes the planner statistics for the new indexes. VACUUM then compacts
             // the file. Both must run after the transaction has ended, because VACUUM cannot run
@@ -833,6 +835,7 @@ namespace Peltator.Api.LGeo
                 geoDataReader.GetBytes(geoDataReader.GetOrdinal("Points"), 0, bytes, 0, numPoints);
                 var vector = DeSerializeBLOB(bytes);
                 polygon.Coordinates.AddRange(vector);
+                polygon.IsHole = Convert.ToBoolean(CheckForDBNull(geoDataReader.GetValue(geoDataReader.GetOrdinal("IsHole"))));
                 // The child polygon's ObjectId comes from the joined row, which is where its
                 // attributes are stored.
                 DeSerializeAttributes(con, geoDataReader.GetInt32(geoDataReader.GetOrdinal("ObjectId")), polygon.Attributes);
@@ -917,10 +920,10 @@ namespace Peltator.Api.LGeo
                         destCollection.Add(reader.GetString(reader.GetOrdinal("Key")), (double)CheckForDBNull(reader.GetValue(reader.GetOrdinal("ValueDouble"))));
                         break;
                     case (int)LGeoDatatypeEnum.TypeInt32:
-                        // SQLite returns INTEGER columns as long, so the stored type decides
-                        // whether the value is added as a long or as an int.
+                        // SQLite returns INTEGER columns as long, so a long value is narrowed
+                        // back to int before it is added.
                         if (CheckForDBNull(reader.GetValue(reader.GetOrdinal("ValueInt32"))).GetType() == typeof(long))
-                            destCollection.Add(reader.GetString(reader.GetOrdinal("Key")), (long)CheckForDBNull(reader.GetValue(reader.GetOrdinal("ValueInt32"))));
+                            destCollection.Add(reader.GetString(reader.GetOrdinal("Key")), (int)(long)CheckForDBNull(reader.GetValue(reader.GetOrdinal("ValueInt32"))));
                         else
                             destCollection.Add(reader.GetString(reader.GetOrdinal("Key")), (int)CheckForDBNull(reader.GetValue(reader.GetOrdinal("ValueInt32"))));
                         break;
