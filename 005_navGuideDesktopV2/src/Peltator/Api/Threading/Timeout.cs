@@ -102,14 +102,15 @@ namespace Peltator.Api.Threading
 			bool result = false;
 			millisecondsTimeout = millisecondsTimeout < 1 ? 1 : millisecondsTimeout;
 
-			// The thread is not a background thread and is never aborted, so an action that
-			// outlives its join keeps running and can keep the process alive.
+			// The thread is a background thread and is never aborted, so an action that
+			// outlives its join keeps running but does not keep the process alive.
 			Thread thread = new Thread(delegate ()
 			{
 				result = action();
 			});
 
 			thread.Name = "Timeout::Run Method";
+			thread.IsBackground = true;
 			thread.Start();
 
 			// Join is evaluated first, so result is only trusted when the thread finished in time.
