@@ -183,7 +183,7 @@ namespace SQLite.UtilityClass
 
             while (rdr.Read())
             {
-                logResult.Add(rdr["integrity_check"].ToString());
+                logResult.Add(rdr[0].ToString());
             }
 
             errors = new List<string>();
@@ -704,7 +704,10 @@ namespace SQLite.UtilityClass
                         // Doubles are converted with NumberFormat (en-US unless replaced), so a
                         // text value such as "1,234.5" becomes 1234.5 whatever the thread culture
                         // is.
-                        command.Parameters[i].Value = System.Convert.ToDouble(lFieldInformation.FieldValue, NumberFormat);
+                        if (lFieldInformation.FieldValue == null || System.Convert.IsDBNull(lFieldInformation.FieldValue))
+                            command.Parameters[i].Value = DBNull.Value;
+                        else
+                            command.Parameters[i].Value = System.Convert.ToDouble(lFieldInformation.FieldValue, NumberFormat);
                         break;
                     default:
                         command.Parameters[i].Value = lFieldInformation.FieldValue;
