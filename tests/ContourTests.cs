@@ -90,14 +90,14 @@ namespace navGuide.Tests
             return shown;
         }
 
-        private string Zip(params string[] files)
+        private string Zip(string folder, params string[] files)
         {
             string zip = Path.Combine(m_Dir, "karte.zip");
             using (ZipOutputStream zipStream = new ZipOutputStream(File.Create(zip)))
             {
                 foreach (string file in files)
                 {
-                    zipStream.PutNextEntry(new ZipEntry(Path.GetFileName(file)));
+                    zipStream.PutNextEntry(new ZipEntry(folder + Path.GetFileName(file)));
                     byte[] content = File.ReadAllBytes(file);
                     zipStream.Write(content, 0, content.Length);
                 }
@@ -111,12 +111,14 @@ namespace navGuide.Tests
             string name = "F" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string geo = TestStore.Shapefile(Path.Combine(m_Dir, name + "GEO"), ShapeType.Polygon, "NO,N,3,0", null, new[] { TestStore.Square(13.1, 52.2, 0.01, true) }, new[] { TestStore.Square(13.11, 52.2, 0.01, true) });
             string other = TestStore.Shapefile(Path.Combine(m_Dir, name), ShapeType.Polygon, "WERT,N,5,0", new object[] { 5 }, new[] { TestStore.Square(0, 0, 1, true) });
-            string zip = Zip(other, Path.ChangeExtension(other, ".dbf"), geo, Path.ChangeExtension(geo, ".shx"), Path.ChangeExtension(geo, ".dbf"));
+            // the files lie in a folder of the archive
+            string zip = Zip(name + "/", other, Path.ChangeExtension(other, ".dbf"), geo, Path.ChangeExtension(geo, ".shx"), Path.ChangeExtension(geo, ".dbf"));
 
             Assert.Equal(new[] { "Import abgeschlossen." }, ImportApplicationMap(TestStore.ChooseFile(zip, 1), TestStore.Ok));
 
             Assert.Equal(new[] { 1.0, 2.0 }, Read(NavGuideObjectTypes.ApplicationMap).Select(z => Convert.ToDouble(z.Attributes["Value"])));
-            Assert.Empty(Directory.GetFiles(Path.GetTempPath(), name + "*"));
+            Assert.Empty(Directory.GetFiles(Path.Combine(Path.GetTempPath(), name)));
+            Directory.Delete(Path.Combine(Path.GetTempPath(), name));
         }
 
         [Fact]
@@ -125,7 +127,7 @@ namespace navGuide.Tests
             string text = Path.Combine(m_Dir, "karte.txt");
             File.WriteAllText(text, "WERT");
             Assert.Equal(new[] { "Für das ausgewählte Objekt sind keine Informationen verfügbar!" }, ImportApplicationMap(TestStore.ChooseFile(text, 3), TestStore.Ok));
-            Assert.Equal(new[] { "Keine Daten vorhanden!" }, ImportApplicationMap(TestStore.ChooseFile(Zip(text), 1), TestStore.Ok));
+            Assert.Equal(new[] { "Keine Daten vorhanden!" }, ImportApplicationMap(TestStore.ChooseFile(Zip("", text), 1), TestStore.Ok));
 
             string shp = TestStore.Shapefile(Path.Combine(m_Dir, "karte"), ShapeType.Polygon, "WERT,N,5,0", new object[] { 100 }, new[] { TestStore.Square(13.1, 52.2, 0.01, true) });
             Assert.Equal(new[] { "Import abgeschlossen." }, ImportApplicationMap(TestStore.ChooseFile(shp, 4), TestStore.Ok));

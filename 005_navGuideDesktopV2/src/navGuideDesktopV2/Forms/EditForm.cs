@@ -1123,6 +1123,7 @@ namespace navGuideDesktopV2.Forms
 			}
 			try
 			{
+				Directory.CreateDirectory(Path.GetDirectoryName(targetPath));
 				using (FileStream streamWriter = File.Create(targetPath))
 				{
 					// A 1 MiB (1048576 byte) buffer; Read returns 0 at the end of the current
