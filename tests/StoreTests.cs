@@ -78,10 +78,13 @@ namespace navGuide.Tests
             string[] files = navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*");
             Dictionary<string, byte[]> contents = files.ToDictionary(f => f, f => { byte[] c; navGuideDesktopFSIFReader.GetFileContent(m_Iio, f, out c); return c; });
             Assert.True(navGuideDesktopFSIFReader.FragmentationDegree(m_Iio) < 50);
+            // a copy of the store beside it is not the store's
+            string backup = HostFile("nav1.iio.bak", 100);
 
             Assert.True(navGuideDesktopFSIFReader.DefragFSIF(m_Iio));
 
             Assert.Equal(100, navGuideDesktopFSIFReader.FragmentationDegree(m_Iio));
+            Assert.True(File.Exists(backup));
             Assert.Equal(files, navGuideDesktopFSIFReader.OpenFSIFFiles(m_Iio, "*.*"));
             foreach (string file in files)
             {

@@ -438,10 +438,10 @@ namespace navGuideDesktopV2.HelpClasses
                 return false;
             }
             // If deleting succeeds but copying back fails, the original container files are
-            // already gone, and the copy in the temp folder is deleted as well.
+            // already gone, so the copy in the temp folder is kept and its location is logged.
             if (!DeleteAndCopyNewFiles(fsifPath, tmpPathFSIF, fsifFile)) 
             {
-                DeleteTemporaryFolder(tmprFSIF);
+                m_Logger.Error("DefragFSIF: " + tmpPathFSIF);
                 return false;
             }
             DeleteTemporaryFolder(tmprFSIF);
@@ -458,10 +458,9 @@ namespace navGuideDesktopV2.HelpClasses
         private static bool DeleteAndCopyNewFiles(string fsifPath, string tmpPathFSIF, string fsifFile)
         {
             // Matches the base name followed by a dot and an extension of 3 or 4 characters, so
-            // .iio, .data and .stat all count. The base name is used as a regex pattern, so regex
-            // special characters in it change what matches. Because the match is not anchored,
-            // other files whose names contain the base name are deleted too.
-            Regex regEx = new Regex(fsifFile + @"\..{3,4}", RegexOptions.IgnoreCase);
+            // .iio, .data and .stat all count. The base name is matched literally, and the match
+            // covers the whole file name, so other containers' files are left alone.
+            Regex regEx = new Regex("^" + Regex.Escape(fsifFile) + @"\..{3,4}$", RegexOptions.IgnoreCase);
             var files = Directory.GetFiles(fsifPath).Where(f => regEx.Matches(Path.GetFileName(f)).Count > 0);
             try
             {
