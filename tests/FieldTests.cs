@@ -105,6 +105,11 @@ namespace navGuide.Tests
                 // 1e-7 degrees in the store: a few square metres
                 Assert.InRange(boundary.AreaSizeGross, area - 10, area + 10);
                 Assert.InRange(boundary.AreaSizeNet, area - 10, area + 10);
+
+                // a new field under the deleted one's name has none of its objects
+                fieldList.DeleteField("Acker");
+                Assert.True(fieldList.CreateNewField("Acker"));
+                Assert.Equal(NavGuideObjectTypes.None, fieldList.GetFieldDetails("Acker").AvailableFieldInfo);
                 fieldList.Close();
             }
         }

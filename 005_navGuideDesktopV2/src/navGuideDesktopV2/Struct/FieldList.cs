@@ -210,11 +210,12 @@ namespace navGuideDesktopV2.Struct
             {
                 convFieldName = fieldName;
             }
-            // Any cached FieldInfo for the name is left in m_FieldInfos.
+            // Any cached FieldInfo for the name is dropped once the store deletion succeeds.
             try
             {
                 navGuideDesktopFSIFReader.DeleteFile(NGStoreFile, convFieldName, ".*");
                 FieldNames.Remove(fieldName);
+                RefreshFieldDetail(fieldName);
             }
             catch (Exception e)
             {
@@ -304,13 +305,15 @@ namespace navGuideDesktopV2.Struct
                 // display order.
                 int index = FieldNames.IndexOf(oldFieldName);
                 FieldNames[index] = newFieldName;
-                // The cache entry is moved to the new key; this requires the field's details to
-                // have been read before renaming.
-                FieldInfo fieldInfo = m_FieldInfos[oldFieldName];
-                fieldInfo.FieldName = newFieldName;
-                fieldInfo.FileName = convNewFieldName;
-                m_FieldInfos.Remove(oldFieldName);
-                m_FieldInfos.Add(newFieldName, fieldInfo);
+                // The cache entry, if the field's details were read, is moved to the new key.
+                if (m_FieldInfos != null && m_FieldInfos.ContainsKey(oldFieldName))
+                {
+                    FieldInfo fieldInfo = m_FieldInfos[oldFieldName];
+                    fieldInfo.FieldName = newFieldName;
+                    fieldInfo.FileName = convNewFieldName;
+                    m_FieldInfos.Remove(oldFieldName);
+                    m_FieldInfos.Add(newFieldName, fieldInfo);
+                }
                 return true;
             }
             return false;
