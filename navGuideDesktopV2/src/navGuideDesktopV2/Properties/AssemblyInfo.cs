@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using navGuideDesktopEx;
 
-// Titel, Firma, Produkt und Marke kommen aus den Branding-Konstanten (004); der Produktname
+// Titel, Firma, Produkt und Marke kommen aus den Branding-Konstanten (navGuideDesktopEx); der Produktname
 // benennt auch den Mutex gegen den Mehrfachstart (AppUtils).
 [assembly: AssemblyTitle(ConstValues.AssemblyTitle)]
 [assembly: AssemblyCompany(ConstValues.AssemblyCompany)]
