@@ -226,7 +226,7 @@ namespace Peltator.Api.Files.Shapefiles
 			try
 			{
 				// Read in the first 100 bytes
-				this.ReadFull(this.buffer, 100);
+				this.ReadFull(this.buffer, Shapefiles.SHAPE_HEADER_LEN);
 			}
 			catch (EndOfStreamException)
 			{
@@ -244,7 +244,7 @@ namespace Peltator.Api.Files.Shapefiles
 			uint tmpUInt = System.NumberKonvert.BufferBEtoUInt32(this.buffer, 0);
 			// The file code and file length are big-endian, while version, shape type and box are
 			// little-endian.
-			if (tmpUInt != 0x270a)
+			if (tmpUInt != Shapefiles.SHAPE_FILEINDENT)
 			{
 				throw new FormatException("File is not a Shapefile.");
 			}
@@ -255,7 +255,7 @@ namespace Peltator.Api.Files.Shapefiles
 			// Get file version
 			this.fileVersion = System.NumberKonvert.BufferLEtoUInt32(this.buffer, 28);
 
-			if (this.fileVersion != 1000)
+			if (this.fileVersion != Shapefiles.SHAPE_VERSION)
 			{
 				throw new NotSupportedException("File version is not supported.");
 			}
@@ -384,7 +384,7 @@ namespace Peltator.Api.Files.Shapefiles
 
 			this.objectIndex = 0; //index of first object is 0
 
-			fileLocation = 100; //File Header is 100 bytes
+			fileLocation = Shapefiles.SHAPE_HEADER_LEN; //File Header is 100 bytes
 			return this.ReadNextObject(fileLocation);
 		}
 
@@ -1064,10 +1064,10 @@ namespace Peltator.Api.Files.Shapefiles
 					// Besides the count, this call loads the parts array. It has to come before
 					// ReadPoints seeks to the points, since the parts are read from the current
 					// stream position.
-					int num = this.GetObjectPointsInPart(partIndex);
+					int pointsInPart = this.GetObjectPointsInPart(partIndex);
 					// The same limit applies within the part. Example: a part of 3 points allows
 					// offset 1 with 2 points.
-					if (numPoints + pointOffset > num)
+					if (numPoints + pointOffset > pointsInPart)
 					{
 						throw new ArgumentOutOfRangeException("pointOffset", "Total number of points (numPoints + pointOffset) cannot exceed Number of points in part.");
 					}

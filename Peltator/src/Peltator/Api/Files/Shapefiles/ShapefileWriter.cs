@@ -7,11 +7,11 @@ namespace Peltator.Api.Files.Shapefiles
 {
 	/// <summary>
 	/// Writes .shp records and .shx index entries; point coordinates are staged in m_rbuffer and
-	/// spilled to the temp file m_dbf when full.
+	/// spilled to the temp file m_tempFile when full.
 	/// </summary>
 	public class ShapefileWriter : IDisposable
 	{
-		FileStream m_dbf;
+		FileStream m_tempFile;
 		ShapeType m_shapeType;
 
 		FileStream m_shp;
@@ -57,8 +57,8 @@ namespace Peltator.Api.Files.Shapefiles
 		{
 			m_shapeType = shapeType;
 
-			// Create dbf
-			m_dbf = new FileStream(m_tempPath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+			// Create temp file
+			m_tempFile = new FileStream(m_tempPath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
 
 			if (m_rbuffer == null)
 			{
@@ -108,7 +108,7 @@ namespace Peltator.Api.Files.Shapefiles
 
 			m_objNo++;
 			// The temp file holds the spilled points of the current object only.
-			m_dbf.SetLength(0);
+			m_tempFile.SetLength(0);
 
 			m_rbPos = 0;
 
@@ -227,12 +227,12 @@ namespace Peltator.Api.Files.Shapefiles
 			// write to file
 			m_shp.Write(buf, 0, pos);
 			// if Buffer in Filesize write filestream
-			if (m_dbf.Length > 0)
+			if (m_tempFile.Length > 0)
 			{
-				m_dbf.Seek(0, SeekOrigin.Begin);
-				byte[] filebuf = new byte[m_dbf.Length];
-				m_dbf.Read(filebuf, 0, Convert.ToInt32(m_dbf.Length));
-				m_shp.Write(filebuf, 0, Convert.ToInt32(m_dbf.Length));
+				m_tempFile.Seek(0, SeekOrigin.Begin);
+				byte[] filebuf = new byte[m_tempFile.Length];
+				m_tempFile.Read(filebuf, 0, Convert.ToInt32(m_tempFile.Length));
+				m_shp.Write(filebuf, 0, Convert.ToInt32(m_tempFile.Length));
 			}
 			// Points still in memory follow the spilled ones, so point order is kept.
 			m_shp.Write(m_rbuffer, 0, m_rbPos);
@@ -297,7 +297,7 @@ namespace Peltator.Api.Files.Shapefiles
 			// Spill when one x/y pair of 16 bytes no longer fits.
 			if ((m_rbSize - m_rbPos) < 16)
 			{
-				m_dbf.Write(this.m_rbuffer, 0, m_rbPos);
+				m_tempFile.Write(this.m_rbuffer, 0, m_rbPos);
 				m_rbPos = 0;
 			}
 			m_objPoints++;
@@ -344,13 +344,13 @@ namespace Peltator.Api.Files.Shapefiles
 			byte[] buf = new byte[1000];
 
 			// set minium value
-			lenshp = Convert.ToUInt32(System.Math.Max(m_shp.Length, 100) / 2);
-			lenshx = Convert.ToUInt32(System.Math.Max(m_shx.Length, 100) / 2);
+			lenshp = Convert.ToUInt32(System.Math.Max(m_shp.Length, Shapefiles.SHAPE_HEADER_LEN) / 2);
+			lenshx = Convert.ToUInt32(System.Math.Max(m_shx.Length, Shapefiles.SHAPE_HEADER_LEN) / 2);
 
-			uint bigE = 9994;
+			uint bigE = Shapefiles.SHAPE_FILEINDENT;
 
 			NumberKonvert.UInt32ToBufferBE(buf, 0, bigE);
-			uint litle = 1000; // Version 1000
+			uint litle = Shapefiles.SHAPE_VERSION; // Version 1000
 			NumberKonvert.UInt32ToBufferLE(buf, 28, litle);
 			litle = (uint)m_shapeType;
 			NumberKonvert.UInt32ToBufferLE(buf, 32, litle);
@@ -362,18 +362,18 @@ namespace Peltator.Api.Files.Shapefiles
 			// setter Filelaenge shp
 			NumberKonvert.UInt32ToBufferBE(buf, 24, lenshp);
 			m_shp.Seek(0, SeekOrigin.Begin);
-			m_shp.Write(buf, 0, 100);
+			m_shp.Write(buf, 0, Shapefiles.SHAPE_HEADER_LEN);
 			// setter Filelaenge shx
 			NumberKonvert.UInt32ToBufferBE(buf, 24, lenshx);
 			m_shx.Seek(0, SeekOrigin.Begin);
-			m_shx.Write(buf, 0, 100);
+			m_shx.Write(buf, 0, Shapefiles.SHAPE_HEADER_LEN);
 
 			return true;
 		}
 
 		private void terminate()
 		{
-			m_dbf.Close();
+			m_tempFile.Close();
 			m_shx.Close();
 			m_shp.Close();
 			System.IO.File.Delete(this.m_tempPath);
