@@ -53,7 +53,7 @@ namespace Peltator.API.Files
                         {
 
                             int x;
-                            int n = 0;
+                            int offset = 0;
                             if (reader.ReadObjectHeader() == false)
                                 break;
                             Int32 AnzPart = reader.GetObjectNumParts;
@@ -71,10 +71,10 @@ namespace Peltator.API.Files
                             Blob= new byte[AnzahlPts * 16];
                             for (x = 0; x < AnzahlPts; ++x)
                             {
-                                BitConverter.GetBytes(gpArray[x].X).CopyTo(Blob, n);
-                                n += 8;
-                                BitConverter.GetBytes(gpArray[x].Y).CopyTo(Blob, n);
-                                n += 8;
+                                BitConverter.GetBytes(gpArray[x].X).CopyTo(Blob, offset);
+                                offset += 8;
+                                BitConverter.GetBytes(gpArray[x].Y).CopyTo(Blob, offset);
+                                offset += 8;
                             }
                             // The search stops at the first matching row, so duplicate values
                             // after it are ignored.

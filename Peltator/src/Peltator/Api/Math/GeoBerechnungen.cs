@@ -211,16 +211,15 @@ namespace Peltator.Api.Math
             // orientation is Unknown, false is returned and this default stays in place.
             destOrientation = PolygonOrientation.clockwise;
             RingOrientation ringResult = RecalculateLinearRingOrientation(polygonPoints);
-            RingOrientation _switchOnVariable = ringResult;
             bool _switchVariableHasBeenDetermined = false;
-            if (!_switchVariableHasBeenDetermined && _switchOnVariable == RingOrientation.Clockwise)
+            if (!_switchVariableHasBeenDetermined && ringResult == RingOrientation.Clockwise)
             {
                 _switchVariableHasBeenDetermined = true;
                 destOrientation = PolygonOrientation.clockwise;
                 return true;
             }
 
-            if (!_switchVariableHasBeenDetermined && _switchOnVariable == RingOrientation.CounterClockwise)
+            if (!_switchVariableHasBeenDetermined && ringResult == RingOrientation.CounterClockwise)
             {
                 _switchVariableHasBeenDetermined = true;
                 destOrientation = PolygonOrientation.counterclock;
@@ -382,13 +381,12 @@ namespace Peltator.Api.Math
 
             bool oddNumbers = false;
             int i = 0;
-            int _numpoints = numPoints;
             // j starts at the last index, so the closing edge from numPoints - 1 back to 0 is
             // tested without a repeated first point. A repeated closing point only adds a
             // zero-length edge, which the half-open test skips. numPoints must not exceed the
             // array length. When it is 0 the loop does not run and the result is false.
-            int j = _numpoints - 1;
-            while (i < _numpoints)
+            int j = numPoints - 1;
+            while (i < numPoints)
             {
                 // Half-open Y test (lower end inclusive, upper end exclusive). A ray through a
                 // vertex is counted once, not twice. Horizontal edges never pass this test, so the
@@ -422,7 +420,7 @@ namespace Peltator.Api.Math
         /// <returns>Die Entfernung der beiden Punkte in Metern.</returns>
         public static double WgsDistanzPunkteBogenmass(double latitude1, double longitude1, double latitude2, double longitude2)
         {
-            double distance, R, mittl_Breite, latsin, latcos;
+            double distance, R, mittl_Breite, latsin1, latcos1;
 
             // Equal points return 0 before the trigonometry, where rounding could otherwise give
             // NaN or a tiny nonzero value.
@@ -444,14 +442,14 @@ namespace Peltator.Api.Math
                 }
 
                 R = awgsQ / System.Math.Sqrt(R);
-                latsin = System.Math.Sin(latitude1);
-                latcos = System.Math.Cos(latitude1);
-                double latsin1, latcos1;
-                latsin1 = System.Math.Sin(latitude2);
-                latcos1 = System.Math.Cos(latitude2);
+                latsin1 = System.Math.Sin(latitude1);
+                latcos1 = System.Math.Cos(latitude1);
+                double latsin2, latcos2;
+                latsin2 = System.Math.Sin(latitude2);
+                latcos2 = System.Math.Cos(latitude2);
                 // Spherical law of cosines for the central angle between the points. The distance
                 // is this angle times the radius R above.
-                distance = (latsin * latsin1) + (latcos * latcos1 * System.Math.Cos(longitude1 - longitude2));
+                distance = (latsin1 * latsin2) + (latcos1 * latcos2 * System.Math.Cos(longitude1 - longitude2));
                 distance = System.Math.Acos(distance);
                 // For very close points rounding can push the acos argument just above 1, which
                 // gives NaN. That case is reported as 0 metres.
@@ -498,7 +496,6 @@ namespace Peltator.Api.Math
         /// <returns>Der Abstand in Metern.</returns>
         public static double WgsAbstandPunktGerade(double lineLatitude1, double lineLongitude1, double lineLatitude2, double lineLongitude2, double pointLatitude, double pointLongitude)
         {
-            double dist;
             double angle1;
 
             // A point on either line point is distance 0. This avoids dist1 = 0 in the denominator
@@ -522,8 +519,7 @@ namespace Peltator.Api.Math
                 s = s / (-2 * dist3 * dist1);
                 angle1 = System.Math.Acos(s);
 
-                dist = (dist1 * (System.Math.Sin(angle1)));
-                return dist;
+                return (dist1 * (System.Math.Sin(angle1)));
             }
         }
 
@@ -787,7 +783,7 @@ namespace Peltator.Api.Math
             entfernungMeter /= 1852;
             entfernungMeter /= 3437.746770784939;
 
-            double distance, distanceSin, distanceCos;
+            double destLatitude, distanceSin, distanceCos;
             double latitudeSin, latitudeCos;
             double richtungSin, richtungCos;
             fGeoSinCosBerechnen(entfernungMeter, out distanceSin, out distanceCos);
@@ -799,10 +795,10 @@ namespace Peltator.Api.Math
             locWidth = latitudeCos * distanceSin * richtungCos;
             // Latitude of the destination on the sphere: asin(sin lat * cos d + cos lat * sin d *
             // cos course). The result is in radians.
-            distance = System.Math.Asin(locLength + locWidth);
+            destLatitude = System.Math.Asin(locLength + locWidth);
 
             locLength = richtungSin * distanceSin * latitudeCos;
-            locWidth = latitudeSin * System.Math.Sin(distance);
+            locWidth = latitudeSin * System.Math.Sin(destLatitude);
             // Longitude change toward the destination. latitudeCos is reused here to hold this
             // angle, not a cosine.
             latitudeCos = System.Math.Atan2(locLength, distanceCos - locWidth);
@@ -814,7 +810,7 @@ namespace Peltator.Api.Math
             locWidth -= System.Math.PI;
 
             // GeoPoint is built as (X = longitude, Y = latitude), both converted back to degrees.
-            return new GeoPoint(locWidth * dGradmass, distance * dGradmass);
+            return new GeoPoint(locWidth * dGradmass, destLatitude * dGradmass);
         }
 
         /// <summary>
@@ -829,13 +825,13 @@ namespace Peltator.Api.Math
             Latitude *= GeoBerechnungen.dBogenmass;
 
             fGeoSinCosBerechnen(Latitude, out wgs84Sin, out wgs84Cos);
-            double _Breite1, _Breite2;
+            double sinSquared, cosSquared;
             // Radius of the WGS ellipsoid at this latitude as a^2 / sqrt(a^2 cos^2 + b^2 sin^2).
             // It equals 6378137 m at the equator.
-            _Breite2 = System.Math.Pow(wgs84Cos, 2);
-            _Breite1 = System.Math.Pow(wgs84Sin, 2);
-            radius = awgsQ * _Breite2;
-            radius += SemiMinorAxisSquaredWgs * _Breite1;
+            cosSquared = System.Math.Pow(wgs84Cos, 2);
+            sinSquared = System.Math.Pow(wgs84Sin, 2);
+            radius = awgsQ * cosSquared;
+            radius += SemiMinorAxisSquaredWgs * sinSquared;
             radius = awgsQ / System.Math.Sqrt(radius);
             return radius;
         }
@@ -1147,10 +1143,10 @@ namespace Peltator.Api.Math
             // longitude (X). The distance is added in coordinate units with no metre conversion.
             // Example: direction 90 and distance 10 add 10 to the longitude.
             richtungGrad *= GeoBerechnungen.dBogenmass;
-            double y = longitude + (entfernungMeter * System.Math.Sin(richtungGrad));
-            double x = latitude + (entfernungMeter * System.Math.Cos(richtungGrad));
+            double newLongitude = longitude + (entfernungMeter * System.Math.Sin(richtungGrad));
+            double newLatitude = latitude + (entfernungMeter * System.Math.Cos(richtungGrad));
             // GeoPoint gets (X = longitude, Y = latitude).
-            return new GeoPoint(y, x);
+            return new GeoPoint(newLongitude, newLatitude);
         }
 
         /// <summary>
@@ -1203,8 +1199,6 @@ namespace Peltator.Api.Math
                 return System.Math.Abs(punktY - geradeY1);
             }
 
-            double distance;
-
             // Slope-intercept form y = m x + b. Both coordinates differ here, so m is finite and
             // nonzero.
             double m = (geradeY2 - geradeY1) / (geradeX2 - geradeX1);
@@ -1216,9 +1210,7 @@ namespace Peltator.Api.Math
             // Signed distance: positive when the point lies below the line. Example: line y = x
             // and point (1, 0) give c = 1 and distance 1 / sqrt(2), about 0.707.
             double c = (m * punktX) - punktY + b;
-            distance = c / rad;
-
-            return distance;
+            return c / rad;
         }
 
         /// <summary>
@@ -1242,7 +1234,6 @@ namespace Peltator.Api.Math
         /// <returns>Rückgabe des ganzzahligen Restes nach Division.</returns>
         private static double fLoc_ModBerechnen(double a, double b)
         {
-            double lResult = 0;
             int i = 0;
             if (b == 0)
             {
@@ -1253,8 +1244,7 @@ namespace Peltator.Api.Math
                 // Truncates toward zero, so the remainder has the sign of a. Example: a = -7, b =
                 // 3 gives i = -2 and result -1, not 2. A zero divisor returns NaN.
                 i = (int)(a / b);
-                lResult = a - (i * b);
-                return lResult;
+                return a - (i * b);
             }
         }
 
@@ -1806,58 +1796,58 @@ namespace Peltator.Api.Math
         /// <summary>
         /// Solve two linear equations to locate the point of intersection of two lines.
         /// </summary>
-        /// <param name="des">normalized coefficient of y in line 1</param>
-        /// <param name="dfs">normalized coefficient of x in line 1</param>
-        /// <param name="dgs">normalized constant in line 1</param>
-        /// <param name="dbk">normalized coefficient of y in line 2</param>
-        /// <param name="dbj">normalized coefficient of x in line 2</param>
-        /// <param name="dbh">normalized constant in line 2</param>
-        /// <param name="sn"> 1 gives an intersection, 2 coincident lines, negative for an error</param>
-        /// <param name="sd">solution array of dimension 2.</param>
-        private static void DoLinesIntersect(double des, double dfs, double dgs, double dbk, double dbj,
-             double dbh, out int sn, out double[] sd)
+        /// <param name="a1">normalized coefficient of x in line 1</param>
+        /// <param name="b1">normalized coefficient of y in line 1</param>
+        /// <param name="c1">normalized constant in line 1</param>
+        /// <param name="a2">normalized coefficient of x in line 2</param>
+        /// <param name="b2">normalized coefficient of y in line 2</param>
+        /// <param name="c2">normalized constant in line 2</param>
+        /// <param name="ret"> 1 gives an intersection, 2 coincident lines, negative for an error</param>
+        /// <param name="ptS">solution array of dimension 2.</param>
+        private static void DoLinesIntersect(double a1, double b1, double c1, double a2, double b2,
+             double c2, out int ret, out double[] ptS)
         {// solving simultaneous equations
-            double[] dar;
-            double[] afh = new double[2];
-            sn = 0;
-            sd = afh;
-            double[] jds = new double[4];
+            double[] inverse;
+            double[] solution = new double[2];
+            ret = 0;
+            ptS = solution;
+            double[] matrix = new double[4];
             // A line with a = b = 0 has no equation; the results -1 and -2 mark whether the first
             // or the second line is degenerate.
-            if (des == 0.0 && dfs == 0.0)
+            if (a1 == 0.0 && b1 == 0.0)
             {
-                sn = -1;
+                ret = -1;
                 return;
             }
-            if (dbk == 0.0 && dbj == 0.0)
+            if (a2 == 0.0 && b2 == 0.0)
             {
-                sn = -2;
+                ret = -2;
                 return;
             }
             // Coefficients are stored as [a1, a2, b1, b2], so the determinant below is a1 * b2 -
             // b1 * a2.
-            jds[0] = des; jds[2] = dfs; jds[1] = dbk; jds[3] = dbj;
-            if ((dar = DoElementMatrixInverse(jds)) != null)
+            matrix[0] = a1; matrix[2] = b1; matrix[1] = a2; matrix[3] = b2;
+            if ((inverse = DoElementMatrixInverse(matrix)) != null)
             {
-                sn = 1;
+                ret = 1;
                 // Solves a1 x + b1 y = -c1 and a2 x + b2 y = -c2 with the inverse. Example: x - y
                 // = 0 and x + y - 2 = 0 give determinant 2, inverse [0.5, -0.5, 0.5, 0.5], and the
                 // solution (1, 1).
-                afh[0] = -dar[0] * dgs - dar[2] * dbh;
-                afh[1] = -dar[1] * dgs - dar[3] * dbh;
+                solution[0] = -inverse[0] * c1 - inverse[2] * c2;
+                solution[1] = -inverse[1] * c1 - inverse[3] * c2;
             }
             else
             {
                 // Parallel lines: the result is 2 only when the constants are proportional,
                 // meaning the lines are the same. Otherwise it stays 0 for no intersection.
-                sn = 0;     // Warning: singular matrix or unreliable solution
-                if (des == 0.0)
+                ret = 0;     // Warning: singular matrix or unreliable solution
+                if (a1 == 0.0)
                 {
-                    if (dbj * dgs == dbh * dfs) sn = 2;  // two coincident lines
+                    if (b2 * c1 == c2 * b1) ret = 2;  // two coincident lines
                 }
-                else if (dbk * dgs == dbh * des) sn = 2;
+                else if (a2 * c1 == c2 * a1) ret = 2;
             }
-            sd = afh;
+            ptS = solution;
             return;
         }
 
@@ -1868,17 +1858,17 @@ namespace Peltator.Api.Math
         /// <returns>A 1 x 4 inverted array.</returns>
         private static double[] DoElementMatrixInverse(double[] A)
         {
-            double[] afh;
+            double[] inverse;
             // Exact zero determinant means parallel lines. A nearly singular matrix still passes
             // and can produce very large coordinates.
             double delta = A[0] * A[3] - A[2] * A[1];
             if (delta == 0) return null;
-            afh = new double[4];
-            afh[0] = A[3] / delta;
-            afh[2] = -A[2] / delta;
-            afh[1] = -A[1] / delta;
-            afh[3] = A[0] / delta;
-            return afh;
+            inverse = new double[4];
+            inverse[0] = A[3] / delta;
+            inverse[2] = -A[2] / delta;
+            inverse[1] = -A[1] / delta;
+            inverse[3] = A[0] / delta;
+            return inverse;
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ public static class GeoObjectExtensions
 			{
 				// Bearings run -45, -135, -225 and -315 degrees, so the four corners lie
 				// diagonally around the point at the given offset.
-				yield return GeoBerechnungen.GradKoordinatePlusOffset(point, (double)(-(double)(index * 90) - 45), offset);
+				yield return GeoBerechnungen.GradKoordinatePlusOffset(point, -(double)(index * 90) - 45, offset);
 			}
 		}
 
@@ -26,7 +26,7 @@ public static class GeoObjectExtensions
 			});
 			for (int i = 0; i < 4; i++)
 			{
-				geoBoundbox.AddPoint(GeoBerechnungen.GradKoordinatePlusOffset(point, (double)(-(double)(i * 90) - 45), offset));
+				geoBoundbox.AddPoint(GeoBerechnungen.GradKoordinatePlusOffset(point, -(double)(i * 90) - 45, offset));
 			}
 			return geoBoundbox;
 		}
@@ -35,10 +35,9 @@ public static class GeoObjectExtensions
 		{
 			// The border is a percentage of each side length, e.g. width 10 and 20 percent moves
 			// each edge out by 2, giving width 14; a negative percentage shrinks the box.
-			double num = gBox.MaxX - gBox.MinX;
-			double num2 = gBox.MaxY - gBox.MinY;
-			GeoBoundbox result = new GeoBoundbox(gBox.MinX - (double)borderPercentage * num * 0.01, gBox.MaxX + (double)borderPercentage * num * 0.01, gBox.MinY - (double)borderPercentage * num2 * 0.01, gBox.MaxY + (double)borderPercentage * num2 * 0.01);
-			return result;
+			double width = gBox.MaxX - gBox.MinX;
+			double height = gBox.MaxY - gBox.MinY;
+			return new GeoBoundbox(gBox.MinX - borderPercentage * width * 0.01, gBox.MaxX + borderPercentage * width * 0.01, gBox.MinY - borderPercentage * height * 0.01, gBox.MaxY + borderPercentage * height * 0.01);
 		}
 	}
 }

@@ -85,9 +85,9 @@ namespace Peltator.Geo.GPS
             {
                 // The cast truncates, so 0.3 s gives 3. Gaps longer than 1 s give 0 and are not
                 // counted.
-                int intervalByMicroS = (int)(1 / interval);
+                int frequencyHz = (int)(1 / interval);
 
-                addToFrequency(message_frequencies, intervalByMicroS);
+                addToFrequency(message_frequencies, frequencyHz);
                 lastMsgTime = msgDateTime;
             }
         }

@@ -102,7 +102,7 @@ namespace Peltator.Geo.GPS
             OverAllStatistic.Duration = messageTime - firstTime;
             // The rate is truncated to an integer, so 90 points over 60 s gives 1. When all fixes
             // share one time, Frequency is left unchanged.
-            if (OverAllStatistic.Duration.TotalSeconds > 0) OverAllStatistic.Frequency = (int)((double)OverAllStatistic.NumOfPoints / OverAllStatistic.Duration.TotalSeconds);
+            if (OverAllStatistic.Duration.TotalSeconds > 0) OverAllStatistic.Frequency = (int)(OverAllStatistic.NumOfPoints / OverAllStatistic.Duration.TotalSeconds);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

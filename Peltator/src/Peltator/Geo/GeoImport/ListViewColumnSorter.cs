@@ -53,33 +53,33 @@ public class ListViewColumnSorter : IComparer
 
 		public int Compare(object x, object y)
 		{
-			ListViewItem listViewItem = (ListViewItem)x;
-			ListViewItem listViewItem2 = (ListViewItem)y;
-			bool checkBoxes = listViewItem.ListView.CheckBoxes;
-			int num;
+			ListViewItem firstItem = (ListViewItem)x;
+			ListViewItem secondItem = (ListViewItem)y;
+			bool checkBoxes = firstItem.ListView.CheckBoxes;
+			int result;
 			// With check boxes, column 0 is sorted by the checked state as text, so unchecked
 			// items come before checked ones in ascending order.
 			if (checkBoxes && this.sortColumn == 0)
 			{
-				num = this.CompareValues(listViewItem.Checked.ToString(), listViewItem2.Checked.ToString());
+				result = this.CompareValues(firstItem.Checked.ToString(), secondItem.Checked.ToString());
 			}
 			else
 			{
-				num = this.CompareValues(listViewItem.SubItems[this.sortColumn].Text, listViewItem2.SubItems[this.sortColumn].Text);
+				result = this.CompareValues(firstItem.SubItems[this.sortColumn].Text, secondItem.SubItems[this.sortColumn].Text);
 			}
 			// Ties are broken by the columns to the right, one after another, until two values
 			// differ or the columns run out.
-			if (num == 0)
+			if (result == 0)
 			{
-				num = this.CompareFollowingColumns(this.sortColumn, listViewItem, listViewItem2);
+				result = this.CompareFollowingColumns(this.sortColumn, firstItem, secondItem);
 			}
 			if (this.sortOrder == SortOrder.Ascending)
 			{
-				return num;
+				return result;
 			}
 			if (this.sortOrder == SortOrder.Descending)
 			{
-				return -num;
+				return -result;
 			}
 			// With SortOrder.None every pair compares equal, so the list keeps no defined order.
 			return 0;
@@ -131,19 +131,19 @@ public class ListViewColumnSorter : IComparer
 
 		private int CompareFollowingColumns(int column, ListViewItem first, ListViewItem second)
 		{
-			int num = column + 1;
+			int nextColumn = column + 1;
 			// Recursion stops after the last column; items without enough subitems cause an
 			// out-of-range error.
-			if (num >= first.ListView.Columns.Count)
+			if (nextColumn >= first.ListView.Columns.Count)
 			{
 				return 0;
 			}
-			int num2 = this.CompareValues(first.SubItems[num].Text, second.SubItems[num].Text);
-			if (num2 == 0)
+			int result = this.CompareValues(first.SubItems[nextColumn].Text, second.SubItems[nextColumn].Text);
+			if (result == 0)
 			{
-				return this.CompareFollowingColumns(num, first, second);
+				return this.CompareFollowingColumns(nextColumn, first, second);
 			}
-			return num2;
+			return result;
 		}
 	}
 }

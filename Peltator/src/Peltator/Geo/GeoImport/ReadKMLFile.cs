@@ -25,7 +25,7 @@ namespace Peltator.Geo.GeoImport
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static LGeoObjectCollection ReadKMLFileEx(string[] kmlFileList, ShapeTypeEnum geoTypFlag, out ErrorMessage errMessage)
         {
-            LGeoObjectCollection ReadKMLFileEx = new LGeoObjectCollection();
+            LGeoObjectCollection geoObjects = new LGeoObjectCollection();
             errMessage = new ErrorMessage();
             int treatmentZoneCode = 0;
             foreach (string kmlFile in kmlFileList)
@@ -43,7 +43,7 @@ namespace Peltator.Geo.GeoImport
                         string thisElementCoordinatesString = GetElementCoordinatesString(pElement);
                         // The bool result is ignored, so a placemark with no usable geometry is
                         // silently skipped.
-                        GetFeatures(thisElementCoordinatesString, geoTypFlag, treatmentZoneCode, ref ReadKMLFileEx);
+                        GetFeatures(thisElementCoordinatesString, geoTypFlag, treatmentZoneCode, ref geoObjects);
                     }
 
                 }
@@ -56,14 +56,14 @@ namespace Peltator.Geo.GeoImport
                     return null;
                 }
             }
-            return ReadKMLFileEx;
+            return geoObjects;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static bool GetFeatures(string innerText, ShapeTypeEnum shapeType, int treatmentZoneCode, ref LGeoObjectCollection LGeoObjectCollection4AIO)
         {
+            string strName = "";
             string strDescription = "";
-            string strDescriptionLength = "";
             bool wherFoundGeo = false;
             bool doThis4Point = false, doThis4Polygon = false, doThis4MultiLine = false;
             LGeoAttributeMap geoAttributeMap = new LGeoAttributeMap();
@@ -103,11 +103,11 @@ namespace Peltator.Geo.GeoImport
                 }
                 if (string.Compare(nameValue.Key, "name", true) == 0)
                 {
-                    strDescription = nameValue.Value;
+                    strName = nameValue.Value;
                 }
                 if (string.Compare(nameValue.Key, "description", true) == 0)
                 {
-                    strDescriptionLength = nameValue.Value;
+                    strDescription = nameValue.Value;
                 }
 
             }
@@ -117,7 +117,7 @@ namespace Peltator.Geo.GeoImport
                 return false;
 
 
-            set_GeoAttributeMap(strDescription, strDescriptionLength, geoAttributeMap);
+            set_GeoAttributeMap(strName, strDescription, geoAttributeMap);
             geoAttributeMap.Add(AttributeKeys.SprayMark, string.Empty);
 
             if (geomultipolygon.Polygons.Count > 0)
@@ -149,15 +149,15 @@ namespace Peltator.Geo.GeoImport
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static void set_GeoAttributeMap(string strDescription, string strDescriptionLength, LGeoAttributeMap geoAttributeMap)
+        private static void set_GeoAttributeMap(string strName, string strDescription, LGeoAttributeMap geoAttributeMap)
         {
             // An entry with an empty key and empty value is always added first, ahead of Labels
             // and Route.
             geoAttributeMap.Add("", "");
             // Newlines are dropped from the label but turned into </br> in the route text, so the
             // route keeps its line breaks for HTML display.
-            geoAttributeMap.Add("Labels", strDescription.Replace(Environment.NewLine, ""));
-            geoAttributeMap.Add("Route", strDescriptionLength.Replace(Environment.NewLine, @"</br>"));
+            geoAttributeMap.Add("Labels", strName.Replace(Environment.NewLine, ""));
+            geoAttributeMap.Add("Route", strDescription.Replace(Environment.NewLine, @"</br>"));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -343,13 +343,13 @@ namespace Peltator.Geo.GeoImport
 
             // The key is everything inside the first tag, so a tag carrying attributes gives a key
             // such as "Point id=..." that no branch compares equal to.
-            string value = kmlElementString.Substring(startIndex + 1, endIndex - startIndex - 1).Trim();
+            string key = kmlElementString.Substring(startIndex + 1, endIndex - startIndex - 1).Trim();
             // The value is the raw text between the first tag's end and the last tag's start, with
             // nested markup kept. For example,
             // "<Point><coordinates>1.0,2.0,0.0</coordinates></Point>" gives key "Point" and value
             // "<coordinates>1.0,2.0,0.0</coordinates>".
-            string name = kmlElementString.Substring(endIndex + 1, lastStartIndex - endIndex - 1).Trim();
-            return new KeyValuePair<string, string>(value, name);
+            string value = kmlElementString.Substring(endIndex + 1, lastStartIndex - endIndex - 1).Trim();
+            return new KeyValuePair<string, string>(key, value);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

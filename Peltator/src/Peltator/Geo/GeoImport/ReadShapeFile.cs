@@ -87,8 +87,7 @@ namespace Peltator.Geo.GeoImport
             LGeoObjectCollection objCol = ReadShapeFileObjects(shpFileList, shapeTyp, codePage, sourceProjection, targetProjection, out errMessage);
             // Null is returned when the collection holds no treatment map, e.g. for a point or
             // line file, or when the read was aborted and the collection is null.
-            LGeoTreatmentMap treatmentMap = objCol == null ? null : objCol.OfType<LGeoTreatmentMap>().FirstOrDefault();
-            return treatmentMap;
+            return objCol == null ? null : objCol.OfType<LGeoTreatmentMap>().FirstOrDefault();
         }
 
         /// <summary>

@@ -280,11 +280,11 @@ namespace Peltator.Geo.GeoImport
             }
             else
             {
-                SharpMap.Geometries.Point geoPoint = new SharpMap.Geometries.Point((double)geoCoord.X, (double)geoCoord.Y);
+                SharpMap.Geometries.Point geoPoint = new SharpMap.Geometries.Point(geoCoord.X, geoCoord.Y);
                 PointF pp = Transform.WorldtoMap(geoPoint, this.m_Map);
                 // AwayFromZero rounds 2.5 to 3; the default rounding would give 2.
-                x = (int)System.Math.Round((double)pp.X, 0, System.MidpointRounding.AwayFromZero);
-                y = (int)System.Math.Round((double)pp.Y, 0, System.MidpointRounding.AwayFromZero);
+                x = (int)System.Math.Round(pp.X, 0, System.MidpointRounding.AwayFromZero);
+                y = (int)System.Math.Round(pp.Y, 0, System.MidpointRounding.AwayFromZero);
                 return true;
             }
         }
@@ -444,10 +444,10 @@ namespace Peltator.Geo.GeoImport
 
         private void mapBox_SizeChanged(object sender, System.EventArgs e)
         {
-            PictureBox old = (PictureBox)sender;
+            PictureBox pictureBox = (PictureBox)sender;
             // The map size must follow the picture box, or the pixel/world conversions would use
             // the old size.
-            m_Map.Size = new Size(old.Width, old.Height);
+            m_Map.Size = new Size(pictureBox.Width, pictureBox.Height);
             UpdateMap();
         }
 
