@@ -67,14 +67,14 @@ namespace Peltator.Api.LGeo
                 return;
             }
 
-            GpcWrapper.Polygon gpcPoly_1 = new GpcWrapper.Polygon();
-            GpcWrapper.Polygon gpcPoly_2 = new GpcWrapper.Polygon();
+            GpcWrapper.Polygon gpcSubject = new GpcWrapper.Polygon();
+            GpcWrapper.Polygon gpcClipPolygon = new GpcWrapper.Polygon();
 
-            LGeoAlgorithmGPC.FillMultiPolygonToGpcPolygon( polygon, ref gpcPoly_1 );
-            LGeoAlgorithmGPC.FillMultiPolygonToGpcPolygon( clipPolygon, ref gpcPoly_2 );
+            LGeoAlgorithmGPC.FillMultiPolygonToGpcPolygon( polygon, ref gpcSubject );
+            LGeoAlgorithmGPC.FillMultiPolygonToGpcPolygon( clipPolygon, ref gpcClipPolygon );
 
-            GpcWrapper.Polygon gpcPoly_3 = gpcPoly_1.Clip( operation, gpcPoly_2 );
-            LGeoAlgorithmGPC.FillGpcPolygonToMultiPolygon( gpcPoly_3, ref polygon );
+            GpcWrapper.Polygon gpcResult = gpcSubject.Clip( operation, gpcClipPolygon );
+            LGeoAlgorithmGPC.FillGpcPolygonToMultiPolygon( gpcResult, ref polygon );
         }
 
         private static void ClipPolygon( GpcWrapper.GpcOperation operation, ref LGeoMultiPolygon polygon, LGeoCoordinateVector coord, bool isHole )

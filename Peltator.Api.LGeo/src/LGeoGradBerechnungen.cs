@@ -85,12 +85,10 @@ namespace Peltator.Api.LGeo
         /// </summary>
         private static double fmod(double x, double y)
         {
-            double z = 0.0;
             int t = 0;
             if (y == 0) return double.NaN;
             t = (int)(x / y);
-            z = x - t * y;
-            return z;
+            return x - t * y;
         }
 
         /// <summary>
@@ -163,12 +161,12 @@ namespace Peltator.Api.LGeo
 
             sinLat = Math.Sin(latitude1);
             cosLat = Math.Cos(latitude1);
-            double dwinkel, cosLat2;
+            double sinLat2, cosLat2;
 
-            dwinkel = Math.Sin(latitude2);
+            sinLat2 = Math.Sin(latitude2);
             cosLat2 = Math.Cos(latitude2);
 
-            dLat = sinLat * dwinkel + cosLat * cosLat2 * Math.Cos(longitude1 - longitude2);
+            dLat = sinLat * sinLat2 + cosLat * cosLat2 * Math.Cos(longitude1 - longitude2);
             // Rounding can push the argument slightly above 1; Acos then gives NaN, which is
             // caught below and returned as 0.
             dLat = Math.Acos(dLat);
@@ -243,7 +241,6 @@ namespace Peltator.Api.LGeo
         {
 	        Double dLong;
 	        Double dLat;
-	        Double siS = 0.0;
 	        Double dMitteY = Math.Abs((Latitude1 + Latitude2) * 0.5);
 	        Double dStreckY = AbstandMassstabY(dMitteY);
 	        Double m = dStreckY * Math.Cos(dMitteY * dBogenmass);
@@ -254,9 +251,7 @@ namespace Peltator.Api.LGeo
 	        dLong = Longitude1 - Longitude2;
 	        dLong *= m;
 
-	        siS = Math.Sqrt(dLong*dLong + dLat*dLat);
-
-	        return siS;
+	        return Math.Sqrt(dLong*dLong + dLat*dLat);
         }
 
         /// <summary>
@@ -423,18 +418,18 @@ namespace Peltator.Api.LGeo
 	        y3 = z1 * x2 - z2 * x1;
 	        z3 = x1 * y2 - x2 * y1;
 
-	        lon = Math.Atan2(z3,Math.Sqrt(x3 * x3 + y3 * y3));
-	        lat = Math.Atan2(-y3,x3);
+	        lat = Math.Atan2(z3,Math.Sqrt(x3 * x3 + y3 * y3));
+	        lon = Math.Atan2(-y3,x3);
 
-		    lon *= dGradmass;
 		    lat *= dGradmass;
+		    lon *= dGradmass;
 
-	        LatitudeSchnitt1 = lon;
-	        LongitudeSchnitt1 = lat;
+	        LatitudeSchnitt1 = lat;
+	        LongitudeSchnitt1 = lon;
 	        // Second intersection is the antipode: negated latitude, longitude shifted by 180
 	        // degrees.
-	        LatitudeSchnitt2 = lon * -1.0;
-            LongitudeSchnitt2 = (lat > 0.0) ? lat - 180.0 : lat + 180.0;
+	        LatitudeSchnitt2 = lat * -1.0;
+            LongitudeSchnitt2 = (lon > 0.0) ? lon - 180.0 : lon + 180.0;
 
             return true;
         }

@@ -34,8 +34,7 @@ namespace Peltator.Api.LGeo
 		{			
 			// Throws ArgumentOutOfRangeException when the parts do not form a valid date, e.g.
 			// month 0 from an unset LGeoDateTime.
-			System.DateTime dt = new DateTime(datetime.year, datetime.month, datetime.day, datetime.hour, datetime.minute, datetime.second);
-			return dt;
+			return new DateTime(datetime.year, datetime.month, datetime.day, datetime.hour, datetime.minute, datetime.second);
 		}
 		
 		/// <summary>
@@ -248,15 +247,15 @@ namespace Peltator.Api.LGeo
 			// Shape type 0. A point's bounding box collapses to the point itself, so MinX/MinY
 			// carry X and Y; DeSerializePoint reads them back from there.
 			int newObjectId = InsertObject(con, 0, point.X, point.X, point.Y, point.Y);
-			byte[] a;
+			byte[] pointBytes;
 			
 			// Layout matches SerializeLGeoCoordinateVector for one coordinate: X in bytes 0..7, Y
 			// in bytes 8..15, so DeSerializeBLOB can read it like any other vector.
-			a = new byte[2*8]; //Punkt hat 2 Doubles
+			pointBytes = new byte[2*8]; //Punkt hat 2 Doubles
 	
-			System.Array.Copy(BitConverter.GetBytes(point.X),0,a,0,8);
-			System.Array.Copy(BitConverter.GetBytes(point.Y),0,a,8,8);
-			InsertGeoData(con, newObjectId, 1, a, false);
+			System.Array.Copy(BitConverter.GetBytes(point.X),0,pointBytes,0,8);
+			System.Array.Copy(BitConverter.GetBytes(point.Y),0,pointBytes,8,8);
+			InsertGeoData(con, newObjectId, 1, pointBytes, false);
 			SerializeAttributes(con, newObjectId, point.Attributes);
 		}
 
@@ -354,7 +353,7 @@ namespace Peltator.Api.LGeo
 			return SerializeMultiPolygon(con, polygons, 0, 0);
 		}
 
-		private static long SerializeAttributes(SQLiteConnection con, int nobjectId, LGeoAttributeMap attributes)
+		private static long SerializeAttributes(SQLiteConnection con, int objectId, LGeoAttributeMap attributes)
 		{
 			int attrId=1;
 			string strRes;
@@ -368,56 +367,56 @@ namespace Peltator.Api.LGeo
 				attrId = Convert.ToInt32(strRes);
 							
 			//das Insert-Statement erstellen
-			SQLiteCommand cmd2 = new SQLiteCommand(con);;
-			cmd2=CreateAttrInsert(cmd2);
+			SQLiteCommand insertCmd = new SQLiteCommand(con);;
+			insertCmd=CreateAttrInsert(insertCmd);
 			
 			//innerste For-Ebene
 			foreach (LGeoAttribute attr in attributes)
 			{
-				cmd2.Parameters["@AttrId"].Value=attrId;
-				cmd2.Parameters["@ObjectID"].Value=nobjectId;       
-				cmd2.Parameters["@Key"].Value=attr.Key;
+				insertCmd.Parameters["@AttrId"].Value=attrId;
+				insertCmd.Parameters["@ObjectID"].Value=objectId;       
+				insertCmd.Parameters["@Key"].Value=attr.Key;
 				// The enum is stored as its integer; DeSerializeAttributes maps 0 string, 1
 				// double, 2 int32, 3 int64, 4 bool, 5 date/time, so that order must stay fixed.
-				cmd2.Parameters["@DataType"].Value=attr.DataType;   //hier ändert sich der Attrtype
-				cmd2.Parameters["@Length"].Value=attr.Length;
-				cmd2.Parameters["@Decimal"].Value=attr.Decimal;
+				insertCmd.Parameters["@DataType"].Value=attr.DataType;   //hier ändert sich der Attrtype
+				insertCmd.Parameters["@Length"].Value=attr.Length;
+				insertCmd.Parameters["@Decimal"].Value=attr.Decimal;
 
 				//Hier doch alle auf Null setzen. Falsche Datenträger oder usw kommt nicht in frage --> unnötige Checks sparen
-				cmd2.Parameters["@ValueString"].Value=null;
-				cmd2.Parameters["@ValueInt32"].Value=null;
-				cmd2.Parameters["@ValueInt64"].Value=null;
-				cmd2.Parameters["@ValueDouble"].Value=null;
-				cmd2.Parameters["@ValueBool"].Value=null;
-				cmd2.Parameters["@ValueDateTime"].Value=null;
+				insertCmd.Parameters["@ValueString"].Value=null;
+				insertCmd.Parameters["@ValueInt32"].Value=null;
+				insertCmd.Parameters["@ValueInt64"].Value=null;
+				insertCmd.Parameters["@ValueDouble"].Value=null;
+				insertCmd.Parameters["@ValueBool"].Value=null;
+				insertCmd.Parameters["@ValueDateTime"].Value=null;
 
 				//Danach abhängig vom Typen den jeweiligen Parameter auf den Wert setzen.
 				switch(attr.DataType)
 				{
 					case LGeoDatatypeEnum.lgeoString:
-						cmd2.Parameters["@ValueString"].Value=attr.ValueString;
+						insertCmd.Parameters["@ValueString"].Value=attr.ValueString;
 						break;
 					case LGeoDatatypeEnum.lgeoDouble:
-						cmd2.Parameters["@ValueDouble"].Value=attr.ValueDouble;
+						insertCmd.Parameters["@ValueDouble"].Value=attr.ValueDouble;
 						break;
 					case LGeoDatatypeEnum.lgeoInt32:
-						cmd2.Parameters["@ValueInt32"].Value=attr.ValueInt32;
+						insertCmd.Parameters["@ValueInt32"].Value=attr.ValueInt32;
 						break;
 					case LGeoDatatypeEnum.lgeoInt64:
-						cmd2.Parameters["@ValueInt64"].Value=attr.ValueInt64;
+						insertCmd.Parameters["@ValueInt64"].Value=attr.ValueInt64;
 						break;
 					case LGeoDatatypeEnum.lgeoBool:
-						cmd2.Parameters["@ValueBool"].Value=attr.ValueBool;
+						insertCmd.Parameters["@ValueBool"].Value=attr.ValueBool;
 						break;
 					case LGeoDatatypeEnum.lgeoDateTime:
 						// Conversion throws for an LGeoDateTime that is not a valid date, aborting
 						// the whole save.
-						cmd2.Parameters["@ValueDateTime"].Value= ConvertLGeoDateTimeToDateTime(attr.DateTime);
+						insertCmd.Parameters["@ValueDateTime"].Value= ConvertLGeoDateTimeToDateTime(attr.DateTime);
 						break;
 					default:
 						throw new Exception("Der Datentyp des Attributes konnte nicht zugordnet werden"); 		 
 				}
-                cmd2.ExecuteNonQuery();  				
+                insertCmd.ExecuteNonQuery();  				
 				attrId++;
 			}
 			return 0;      
@@ -475,25 +474,25 @@ namespace Peltator.Api.LGeo
 			if(zones.Count == 0) return;
 			
 			SQLiteCommand cmd = new SQLiteCommand("Select Max(ZoneID)+1 from TreatmentZones", con);							
-			Object testObj = cmd.ExecuteScalar();
+			Object nextId = cmd.ExecuteScalar();
 			// ExecuteScalar returns DBNull when the table is empty, so index keeps 1.
-			if(testObj != DBNull.Value)				
-				index = Convert.ToInt32(testObj);
+			if(nextId != DBNull.Value)				
+				index = Convert.ToInt32(nextId);
 						
-			SQLiteCommand cmd2 = CreateTreatmentZoneInsert();		
-			cmd2.Connection = con;
+			SQLiteCommand insertCmd = CreateTreatmentZoneInsert();		
+			insertCmd.Connection = con;
 
 			foreach (LGeoTreatmentZone zone in zones)
 			{
-				cmd2.Parameters["@ZoneID"].Value = index;
-				cmd2.Parameters["@ObjectID"].Value = objectId;
-				cmd2.Parameters["@ZoneCode"].Value = zone.Code;
-				cmd2.Parameters["@Designator"].Value = zone.Designator;
-				cmd2.Parameters["@IsoColor"].Value = zone.IsoColor;
-				cmd2.Parameters["@Value"].Value = zone.Value;
-				cmd2.Parameters["@UnitName"].Value = zone.UnitName;
+				insertCmd.Parameters["@ZoneID"].Value = index;
+				insertCmd.Parameters["@ObjectID"].Value = objectId;
+				insertCmd.Parameters["@ZoneCode"].Value = zone.Code;
+				insertCmd.Parameters["@Designator"].Value = zone.Designator;
+				insertCmd.Parameters["@IsoColor"].Value = zone.IsoColor;
+				insertCmd.Parameters["@Value"].Value = zone.Value;
+				insertCmd.Parameters["@UnitName"].Value = zone.UnitName;
 					
-				cmd2.ExecuteNonQuery();
+				insertCmd.ExecuteNonQuery();
 
 
 				index++;
@@ -506,9 +505,9 @@ namespace Peltator.Api.LGeo
 			// not read back.
 			point.X = reader.GetDouble(reader.GetOrdinal("MinX"));
 			point.Y = reader.GetDouble(reader.GetOrdinal("MinY"));
-			LGeoAttributeMap a = point.Attributes;
-			DeSerializeAttributes(con, reader.GetInt32(reader.GetOrdinal("ObjectId")), a);
-			point.Attributes=a;
+			LGeoAttributeMap attributes = point.Attributes;
+			DeSerializeAttributes(con, reader.GetInt32(reader.GetOrdinal("ObjectId")), attributes);
+			point.Attributes=attributes;
 		}
 		
 		private static int DeSerializeMultiPoint(SQLiteConnection con, SQLiteDataReader reader, LGeoMultiPoint multiPoint)
@@ -571,25 +570,25 @@ namespace Peltator.Api.LGeo
 		private static long DeSerializePolygon(SQLiteConnection con, SQLiteDataReader reader, LGeoPolygon polygon)
 		{
 			SQLiteCommand cmd = new SQLiteCommand(string.Format("Select * from GeoData where ObjectID = {0}", Convert.ToInt32(reader["ObjectId"])), con);
-			SQLiteDataReader reader2 = cmd.ExecuteReader();
+			SQLiteDataReader geoReader = cmd.ExecuteReader();
 			 
-			if(!(reader2.Read()))
+			if(!(geoReader.Read()))
 				return -1;
 
-			int numBytes=(reader2.GetInt32(reader2.GetOrdinal("NumPoints")) * 2 * 8);
+			int numBytes=(geoReader.GetInt32(geoReader.GetOrdinal("NumPoints")) * 2 * 8);
 			byte[] bytes = new byte[numBytes];
-			reader2.GetBytes(reader2.GetOrdinal("Points"), 0, bytes, 0, numBytes);            
+			geoReader.GetBytes(geoReader.GetOrdinal("Points"), 0, bytes, 0, numBytes);            
 
 			LGeoCoordinateVector coords=DeSerializeBLOB(bytes);
 			polygon.Coordinates.AddRange(coords);
 			// Throws when IsHole is NULL, since the null from CheckForDBNull cannot be unboxed to
 			// bool.
-			polygon.IsHole = (bool)CheckForDBNull(reader2.GetValue(reader2.GetOrdinal("IsHole")));
+			polygon.IsHole = (bool)CheckForDBNull(geoReader.GetValue(geoReader.GetOrdinal("IsHole")));
 
-			reader2.Close();
-			LGeoAttributeMap a = polygon.Attributes;
+			geoReader.Close();
+			LGeoAttributeMap attributes = polygon.Attributes;
 			DeSerializeAttributes(con, reader.GetInt32(reader.GetOrdinal("ObjectId")), polygon.Attributes);
-			polygon.Attributes=a;
+			polygon.Attributes=attributes;
 			return 0;
 		}
 
@@ -604,9 +603,9 @@ namespace Peltator.Api.LGeo
 			{
 				polygon = new LGeoPolygon(); 
 				 
-				int numCoords=(sqlite_reader.GetInt32(sqlite_reader.GetOrdinal("NumPoints")) * 2 * 8);
-				byte[] bytes = new byte[numCoords];
-				sqlite_reader.GetBytes(sqlite_reader.GetOrdinal("Points"),0,bytes,0,numCoords);
+				int numBytes=(sqlite_reader.GetInt32(sqlite_reader.GetOrdinal("NumPoints")) * 2 * 8);
+				byte[] bytes = new byte[numBytes];
+				sqlite_reader.GetBytes(sqlite_reader.GetOrdinal("Points"),0,bytes,0,numBytes);
 				LGeoCoordinateVector coords = DeSerializeBLOB(bytes);
 				polygon.Coordinates.AddRange(coords);
 				polygon.IsHole = (bool)CheckForDBNull(sqlite_reader.GetValue(sqlite_reader.GetOrdinal("IsHole")));
@@ -650,28 +649,28 @@ namespace Peltator.Api.LGeo
 		private static void DeSerializeTreatmentMap(SQLiteConnection con, SQLiteDataReader reader, LGeoTreatmentMap map)
 		{
 			LGeoTreatmentPolygon tp;
-			SQLiteCommand cmd = new SQLiteCommand("Select * from TreatmentZones where ObjectId = @ObjectId", con);
-			cmd.Parameters.Add("@ObjectId", DbType.Int32);
-			SQLiteDataReader reader2;
+			SQLiteCommand zoneCmd = new SQLiteCommand("Select * from TreatmentZones where ObjectId = @ObjectId", con);
+			zoneCmd.Parameters.Add("@ObjectId", DbType.Int32);
+			SQLiteDataReader zoneReader;
 
-			SQLiteCommand cmd2 = new SQLiteCommand(string.Format("Select * from Objects where RefObjectId = {0}", reader.GetInt32(reader.GetOrdinal("ObjectId"))), con);
-			SQLiteDataReader reader3 = cmd2.ExecuteReader();
-			while(reader3.Read())
+			SQLiteCommand childCmd = new SQLiteCommand(string.Format("Select * from Objects where RefObjectId = {0}", reader.GetInt32(reader.GetOrdinal("ObjectId"))), con);
+			SQLiteDataReader childReader = childCmd.ExecuteReader();
+			while(childReader.Read())
 			{				
 				tp = new LGeoTreatmentPolygon();
-				DeSerializeMultiPolygon(con, reader3, tp.Polygon);
-				cmd.Parameters["@ObjectId"].Value = reader3.GetInt32(reader3.GetOrdinal("ObjectId"));
+				DeSerializeMultiPolygon(con, childReader, tp.Polygon);
+				zoneCmd.Parameters["@ObjectId"].Value = childReader.GetInt32(childReader.GetOrdinal("ObjectId"));
 				// Each child multipolygon has at most one zone read; only the first matching row
 				// is used.
-				reader2 = cmd.ExecuteReader();
-				if(reader2.Read())
+				zoneReader = zoneCmd.ExecuteReader();
+				if(zoneReader.Read())
 				{
-					DeSerializeTreatmentzone(con, reader2, tp.TreatmentZone);
+					DeSerializeTreatmentzone(con, zoneReader, tp.TreatmentZone);
 				}
-				reader2.Close();
+				zoneReader.Close();
 				map.TreatmentPolygons.Add(tp);
 			}
-			reader3.Close();
+			childReader.Close();
 			DeSerializeAttributes(con, reader.GetInt32(reader.GetOrdinal("ObjectId")), map.Attributes);
 		}
 
@@ -786,26 +785,26 @@ namespace Peltator.Api.LGeo
 			if(strRes.Length>0)
 				index=Convert.ToInt32(strRes);
 										
-			SQLiteCommand cmd2 = CreateGeoDataInsert();
-			cmd2.Connection=con;
+			SQLiteCommand insertCmd = CreateGeoDataInsert();
+			insertCmd.Connection=con;
 
-			cmd2.Parameters["@GeoDataId"].Value = index;
-			cmd2.Parameters["@ObjectID"].Value = objectId;
-			cmd2.Parameters["@NumPoints"].Value = numPoints;    
+			insertCmd.Parameters["@GeoDataId"].Value = index;
+			insertCmd.Parameters["@ObjectID"].Value = objectId;
+			insertCmd.Parameters["@NumPoints"].Value = numPoints;    
 
 			//Performance getweakt: filde = "0" sei gar nicht möglich
 			if(isHole)
 			{
 				// True is bound as 1, false as the bool itself.
-				cmd2.Parameters["@IsHole"].Value = 1;
+				insertCmd.Parameters["@IsHole"].Value = 1;
 			}
 			else
 			{
-				cmd2.Parameters["@IsHole"].Value = isHole;
+				insertCmd.Parameters["@IsHole"].Value = isHole;
 			}
 
-			cmd2.Parameters["@Points"].Value = data;
-  			cmd2.ExecuteNonQuery();
+			insertCmd.Parameters["@Points"].Value = data;
+  			insertCmd.ExecuteNonQuery();
 	        
 			return index;
 		}
@@ -825,18 +824,18 @@ namespace Peltator.Api.LGeo
 			if(strRes.Length>0)
 				index = Convert.ToInt32(strRes);
 
-			SQLiteCommand cmd2 = CreateTreatmentZoneInsert();
+			SQLiteCommand insertCmd = CreateTreatmentZoneInsert();
 
-			cmd2.Connection = con;
-			cmd2.Parameters["@ZoneID"].Value = index;
-			cmd2.Parameters["@ObjectID"].Value = objectId;
-			cmd2.Parameters["@ZoneCode"].Value = zoneCode;
-			cmd2.Parameters["@IsoColor"].Value = isoColor;
-			cmd2.Parameters["@Value"].Value = value;
-			cmd2.Parameters["@Designator"].Value = designator;
-			cmd2.Parameters["@UnitName"].Value = unitName;
+			insertCmd.Connection = con;
+			insertCmd.Parameters["@ZoneID"].Value = index;
+			insertCmd.Parameters["@ObjectID"].Value = objectId;
+			insertCmd.Parameters["@ZoneCode"].Value = zoneCode;
+			insertCmd.Parameters["@IsoColor"].Value = isoColor;
+			insertCmd.Parameters["@Value"].Value = value;
+			insertCmd.Parameters["@Designator"].Value = designator;
+			insertCmd.Parameters["@UnitName"].Value = unitName;
 			
-			cmd2.ExecuteNonQuery();
+			insertCmd.ExecuteNonQuery();
 
 			return index;
 		}
@@ -855,15 +854,15 @@ namespace Peltator.Api.LGeo
 
 		private static SQLiteCommand CreateGeoDataInsert()
 		{
-			SQLiteCommand cmd2 = new SQLiteCommand("INSERT INTO GeoData (GeoDataId, ObjectID, IsHole, NumPoints, Points) Values (@GeoDataId, @ObjectID, @IsHole, @NumPoints, @Points)");
-			cmd2.Parameters.Add("@GeoDataId",System.Data.DbType.Int32);
-			cmd2.Parameters.Add("@ObjectID",System.Data.DbType.Int32);
-			cmd2.Parameters.Add("@IsHole",System.Data.DbType.Boolean);
+			SQLiteCommand cmd = new SQLiteCommand("INSERT INTO GeoData (GeoDataId, ObjectID, IsHole, NumPoints, Points) Values (@GeoDataId, @ObjectID, @IsHole, @NumPoints, @Points)");
+			cmd.Parameters.Add("@GeoDataId",System.Data.DbType.Int32);
+			cmd.Parameters.Add("@ObjectID",System.Data.DbType.Int32);
+			cmd.Parameters.Add("@IsHole",System.Data.DbType.Boolean);
 			// This default is overwritten by InsertGeoData before every execute.
-			cmd2.Parameters["@IsHole"].Value="0"; //FALSE nicht möglich. OPtimierung
-			cmd2.Parameters.Add("@NumPoints",System.Data.DbType.Int32);
-			cmd2.Parameters.Add("@Points",System.Data.DbType.Binary);
-			return cmd2;
+			cmd.Parameters["@IsHole"].Value="0"; //FALSE nicht möglich. OPtimierung
+			cmd.Parameters.Add("@NumPoints",System.Data.DbType.Int32);
+			cmd.Parameters.Add("@Points",System.Data.DbType.Binary);
+			return cmd;
 		}
 
 		private static SQLiteCommand CreateAttrInsert(SQLiteCommand destCommand)
@@ -978,11 +977,11 @@ namespace Peltator.Api.LGeo
 				throw;
 			}
 			// ANALYZE and VACUUM run after the commit, outside the transaction.
-			SQLiteCommand cmd5 = new SQLiteCommand("ANALYZE", con);
-			cmd5.ExecuteNonQuery();
+			SQLiteCommand cmd = new SQLiteCommand("ANALYZE", con);
+			cmd.ExecuteNonQuery();
 
-			cmd5.CommandText = "VACUUM";
-			cmd5.ExecuteNonQuery();
+			cmd.CommandText = "VACUUM";
+			cmd.ExecuteNonQuery();
 
 			con.Close();
 

@@ -15,28 +15,28 @@ namespace Peltator.Api.LGeo
             testGrid.InitGrid( 6.0, 5.0, 4.0, 3.0, 2, 2 );
 
 
-            bool value = testGrid.IsInit;
-            int d = testGrid.NumColumns;
-            int u = testGrid.NumRows;
-            LGeoBoundbox e = testGrid.BoundBox;
-            double i = testGrid.CellHeight;
-            byte[] a = testGrid.Cells;
-            double o = testGrid.CellWidth;
+            bool isInit = testGrid.IsInit;
+            int numColumns = testGrid.NumColumns;
+            int numRows = testGrid.NumRows;
+            LGeoBoundbox boundBox = testGrid.BoundBox;
+            double cellHeight = testGrid.CellHeight;
+            byte[] cells = testGrid.Cells;
+            double cellWidth = testGrid.CellWidth;
             testGrid.GetTyp();
 
-            for( int i1 = 0; i1 < 4; i1++ )
+            for( int i = 0; i < 4; i++ )
             {
-                testGrid.TreatmentZones.Add( CreateLGeoTreatmentZone( i1 ) );
+                testGrid.TreatmentZones.Add( CreateLGeoTreatmentZone( i ) );
             }
 
             Byte[] bytes = new Byte[ 4 ];
-            for( int i2 = 0; i2 < 4; i2++ )
+            for( int i = 0; i < 4; i++ )
             {
-                bytes[ i2 ] = Convert.ToByte( i2 );
+                bytes[ i ] = Convert.ToByte( i );
             }
             testGrid.SetZones( bytes );
-            LGeoTreatmentZone LGeoZone = testGrid.GetZone( 0, 1 );
-            Byte oZoneIndex = testGrid.GetZoneIndex( 1, 1 );
+            LGeoTreatmentZone zone = testGrid.GetZone( 0, 1 );
+            Byte zoneIndex = testGrid.GetZoneIndex( 1, 1 );
             testGrid.UnInit();
 
 
@@ -50,8 +50,7 @@ namespace Peltator.Api.LGeo
         }
         public static LGeoCoordinate CreateLGeoCoordinate( int CoordMultiplicator )
         {
-            LGeoCoordinate Coord = new LGeoCoordinate( 0.5 * CoordMultiplicator, 0.3 * CoordMultiplicator );
-            return Coord;
+            return new LGeoCoordinate( 0.5 * CoordMultiplicator, 0.3 * CoordMultiplicator );
         }
         public static LGeoCoordinate[] CreateLGeoCoordinateArray( int CoordinateCount )
         {
@@ -66,14 +65,14 @@ namespace Peltator.Api.LGeo
         {
 
             LGeoCoordinate Coord = new LGeoCoordinate();
-            LGeoCoordinateVector VectorBlub = new LGeoCoordinateVector();
+            LGeoCoordinateVector vector = new LGeoCoordinateVector();
             for( int i = 0; i < 10; i++ )
             {
                 Coord.X = i * Multiplikator;
                 Coord.Y = i * ( Multiplikator + 1 );
-                VectorBlub.Add( Coord );
+                vector.Add( Coord );
             }
-            return VectorBlub;
+            return vector;
         }
         public static LGeoPolygon CreatePolygon( LGeoCoordinateVector vector )
         {
@@ -158,16 +157,15 @@ namespace Peltator.Api.LGeo
 
         public static LGeoBoundbox CreateBoundBox()
         {
-            LGeoBoundbox boundbox = new LGeoBoundbox();
-            return boundbox;
+            return new LGeoBoundbox();
         }
 
         public static LGeoLine CreateLGeoLine( int iCount )
         {
-            LGeoLine line_1 = new LGeoLine();
-            line_1.Attributes.AddRange( Program.CreateAttributeMap( iCount ) );
-            line_1.Coordinates.AddRange( Program.CreateLGeoCoordinateArray( iCount ) );
-            return line_1;
+            LGeoLine line = new LGeoLine();
+            line.Attributes.AddRange( Program.CreateAttributeMap( iCount ) );
+            line.Coordinates.AddRange( Program.CreateLGeoCoordinateArray( iCount ) );
+            return line;
         }
         public static LGeoLineCollection CreateLGeoLineCollection( int LineCount )
         {
@@ -211,12 +209,10 @@ namespace Peltator.Api.LGeo
 
         public static LGeoAttribute[] CreateLGeoAttributeArray( int AttributeCount )
         {
-            LGeoAttribute attri;
             LGeoAttribute[] attributeArray = new LGeoAttribute[ AttributeCount ];
             for( int i = 0; i < AttributeCount; i++ )
             {
-                attri = new LGeoAttribute( string.Format( "{0}.ter Key", i ), "test" );
-                attributeArray[ i ] = attri;
+                attributeArray[ i ] = new LGeoAttribute( string.Format( "{0}.ter Key", i ), "test" );
             }
             return attributeArray;
         }
@@ -245,8 +241,7 @@ namespace Peltator.Api.LGeo
         }
         public static LGeoTreatmentPolygon CreateTreatmentPolygon()
         {
-            LGeoTreatmentPolygon TreatmentPolygon = new LGeoTreatmentPolygon( Program.CreateMultiPolygon( Program.CreatePolygonCollection( 3 ) ), Program.CreateLGeoTreatmentZone( 4 ) );
-            return TreatmentPolygon;
+            return new LGeoTreatmentPolygon( Program.CreateMultiPolygon( Program.CreatePolygonCollection( 3 ) ), Program.CreateLGeoTreatmentZone( 4 ) );
         }
         public static LGeoTreatmentPolygonCollection CreateTreatmentPolygoneCollection( int treatmentPolygonCount )
         {
@@ -333,8 +328,7 @@ namespace Peltator.Api.LGeo
             List<string> IDsList = new List<string>( IDsCount );
             for( int i = 0; i < IDsCount; i++ )
             {
-                string ID = string.Format( "{0}. DeviceElementIDRef", i + 1 );
-                IDsList.Add( ID );
+                IDsList.Add( string.Format( "{0}. DeviceElementIDRef", i + 1 ) );
             }
             return IDsList;
 

@@ -18,9 +18,9 @@ namespace UnInstall
             // nothing is started.
             if (GetProductCode(ref code))
             {
-                string fullName = Environment.GetFolderPath(Environment.SpecialFolder.System);
+                string systemFolder = Environment.GetFolderPath(Environment.SpecialFolder.System);
                 Process p = new Process();
-                p.StartInfo.FileName = fullName + "\\msiexec.exe";
+                p.StartInfo.FileName = systemFolder + "\\msiexec.exe";
                 // The product code goes straight after /x, so msiexec runs its normal uninstall
                 // with its own prompts; Main does not wait for it to finish.
                 p.StartInfo.Arguments = " /x " + code;
