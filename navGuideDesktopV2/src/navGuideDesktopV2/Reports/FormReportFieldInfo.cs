@@ -18,7 +18,7 @@ namespace navGuideDesktopV2.Reports
         private string ImageFile;
         private FieldInfo[] arrFieldInfo;
         private string FieldName = "no data";
-        private string VisibleColumn = "true";
+        private string HideColumn = "true";
         private AppMapInfo[] arrAppMapInfoLeft = null;
         private AppMapInfo[] arrAppMapInfoRight = null;
         private List<ReportParameter> paramList = new List<ReportParameter>();
@@ -73,14 +73,14 @@ namespace navGuideDesktopV2.Reports
         #region private methodes
         private void SetParam()
         {
-            string mnu = navGuideDesktopEx.Properties.Resources.MDI_Text;
-            mnu = mnu.Replace("-Desktop", String.Empty);
-            mnu = mnu.Replace("Desktop", String.Empty);
-            mnu = mnu.Trim();
-            string title = ml.ml_string(117, "Bericht") + StringUtil.Space() + mnu;
+            string productName = navGuideDesktopEx.Properties.Resources.MDI_Text;
+            productName = productName.Replace("-Desktop", String.Empty);
+            productName = productName.Replace("Desktop", String.Empty);
+            productName = productName.Trim();
+            string title = ml.ml_string(117, "Bericht") + StringUtil.Space() + productName;
             paramList.Add(new ReportParameter("Header", title, false));
             paramList.Add(new ReportParameter("ImageFile", FormatPath(ImageFile), false));
-            paramList.Add(new ReportParameter("HideColumn", VisibleColumn, false));
+            paramList.Add(new ReportParameter("HideColumn", HideColumn, false));
             paramList.Add(new ReportParameter("ImageLogo", navGuideDesktopEx.Properties.Resources.LOGO, false));
             // paramList[4] is this entry and paramList[6] is Comment; btnChange_Click rewrites
             // both by index, so keep the order of these Add calls.
@@ -146,9 +146,9 @@ namespace navGuideDesktopV2.Reports
                     // Chars 5 to 10 of the image key become the hex colour, so every key needs at
                     // least 11 chars or Substring throws. Any legend row also sets the HideColumn
                     // parameter to "false".
-                    string BackColor = "#" + li.ImageKey.Substring(5, 6);
-                    this.VisibleColumn = "false";
-                    arrAppMapInfo[arrAppMapInfo.Count() - 1] = new AppMapInfo(" " + li.Text, " " + li.SubItems[1].Text, BackColor);
+                    string backColor = "#" + li.ImageKey.Substring(5, 6);
+                    this.HideColumn = "false";
+                    arrAppMapInfo[arrAppMapInfo.Count() - 1] = new AppMapInfo(" " + li.Text, " " + li.SubItems[1].Text, backColor);
                 }
             }
             this.BuildAppMapInfoEx(arrAppMapInfo);
@@ -164,9 +164,9 @@ namespace navGuideDesktopV2.Reports
             {
                 arrAppMapInfoLeft = new AppMapInfo[10];
                 Array.Copy(arrAppMapInfo, arrAppMapInfoLeft, 10);
-                int redLen = arrAppMapInfo.Count() - 10;
-                this.arrAppMapInfoRight = new AppMapInfo[redLen];
-                Array.Copy(arrAppMapInfo, 10, arrAppMapInfoRight, 0, redLen);
+                int rightCount = arrAppMapInfo.Count() - 10;
+                this.arrAppMapInfoRight = new AppMapInfo[rightCount];
+                Array.Copy(arrAppMapInfo, 10, arrAppMapInfoRight, 0, rightCount);
             }
             else arrAppMapInfoLeft = arrAppMapInfo;
         }
