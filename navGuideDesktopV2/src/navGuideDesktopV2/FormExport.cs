@@ -307,12 +307,12 @@ namespace navGuideDesktopV2
         {
             // A shapefile is three files with the same base name. All three are removed so no
             // stale part is left beside the new export.
-            string[] _Ex = new string[] { ".dbf", ".shp", ".shx" };
+            string[] extensions = new string[] { ".dbf", ".shp", ".shx" };
             string _FileName = string.Empty;
 
-            for (int i = 0; i < _Ex.Length; i++)
+            for (int i = 0; i < extensions.Length; i++)
             {
-                _FileName = System.IO.Path.Combine(txtFolder.Text, fileName + _Ex[i]);
+                _FileName = System.IO.Path.Combine(txtFolder.Text, fileName + extensions[i]);
                 if (System.IO.File.Exists(_FileName))
                 {
                     try
@@ -347,12 +347,12 @@ namespace navGuideDesktopV2
 
         private bool TestFile(string fileName)
         {
-            string[] _Ex = new string[] { ".dbf", ".shp", ".shx" };
+            string[] extensions = new string[] { ".dbf", ".shp", ".shx" };
             string _FileName = string.Empty;
 
-            for (int i = 0; i < _Ex.Length; i++)
+            for (int i = 0; i < extensions.Length; i++)
             {
-                _FileName = System.IO.Path.Combine(txtFolder.Text, fileName + _Ex[i]);
+                _FileName = System.IO.Path.Combine(txtFolder.Text, fileName + extensions[i]);
                 if (System.IO.File.Exists(_FileName))
                     return true;
             }

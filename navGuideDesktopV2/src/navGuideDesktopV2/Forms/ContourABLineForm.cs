@@ -74,14 +74,14 @@ namespace navGuideDesktopV2.Forms
 			// already rewrote ',' or '.' to it.
 			string[] analysis = text.Split(new string[] { System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator }, StringSplitOptions.None);
 
-			int outnum;
+			int integerPart;
 			// A lone "-" or an empty text fails the parse and skips the range check, so partial
 			// entries are allowed.
-			if (int.TryParse(analysis[0], out outnum))
+			if (int.TryParse(analysis[0], out integerPart))
 			{
 				// An integer part outside the control's Minimum..Maximum reverts to the last
 				// accepted text; for example "95" in a latitude field (range -90..90) reverts.
-				if ((outnum < numericUpDown.Minimum) || (outnum > numericUpDown.Maximum))
+				if ((integerPart < numericUpDown.Minimum) || (integerPart > numericUpDown.Maximum))
 				{
 					numericUpDown.Text = (numericUpDown.Tag as string) ?? string.Empty;
 					numericUpDown.Select(0, 0);

@@ -47,14 +47,13 @@ namespace navGuideDesktopV2.HelpClasses
                     if (treatMap == null || treatMap.TreatmentPolygons == null || treatMap.TreatmentPolygons.Count == 0)
                         return false;
 
-                    Peltator.Api.UI.InternalThread.IndependentThread agr = new Peltator.Api.UI.InternalThread.IndependentThread(parent, Peltator.Api.UI.InternalThread.IndependentThread.DialogProperty.Kartenobjekt_holen);
-                    agr.Start(() =>
+                    Peltator.Api.UI.InternalThread.IndependentThread independentThread = new Peltator.Api.UI.InternalThread.IndependentThread(parent, Peltator.Api.UI.InternalThread.IndependentThread.DialogProperty.Kartenobjekt_holen);
+                    independentThread.Start(() =>
                     {
                         // Runs on another thread, so the user's culture is set here; it affects
                         // how numbers and dates turn into field names.
                         GlobalMethods.SetUserdefinedCulture();
-                        var columnIndex = frm.ColumnIndex;
-                        StartImport(treatMap, columnIndex, currentFieldList);
+                        StartImport(treatMap, frm.ColumnIndex, currentFieldList);
                     });
 
                     MessageBox.Show(MultiLang.ml.ml_string(100, "Import abgeschlossen."), Resources.MDI_Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -74,9 +73,9 @@ namespace navGuideDesktopV2.HelpClasses
         {
             // The names are copied into a separate list, so that names added during this run don't
             // touch the field list's own name collection.
-            string[] _fileArray = new string[currentFieldList.FieldNames.Count];
-            currentFieldList.FieldNames.CopyTo(_fileArray);
-            var _list = _fileArray.ToList();
+            string[] existingNames = new string[currentFieldList.FieldNames.Count];
+            currentFieldList.FieldNames.CopyTo(existingNames);
+            var usedNames = existingNames.ToList();
             foreach (Peltator.Api.LGeo.LGeoTreatmentPolygon tp in treatMap.TreatmentPolygons)
             {
                 try
@@ -100,10 +99,10 @@ namespace navGuideDesktopV2.HelpClasses
                     // The name is checked against the list of existing names plus those added
                     // during this run, so two polygons with the same attribute value still get
                     // distinct fields.
-                    CheckFieldName(_list, schlagName, 1, ref schlagName);
+                    CheckFieldName(usedNames, schlagName, 1, ref schlagName);
                     // Record the chosen name before importing, so later polygons see it even if
                     // this import fails.
-                    _list.Add(schlagName);
+                    usedNames.Add(schlagName);
                     currentFieldList.CreateNewField(schlagName);
 
                     // A failed import stops the remaining polygons; an exception, by contrast, is

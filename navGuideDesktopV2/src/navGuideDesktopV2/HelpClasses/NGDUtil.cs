@@ -95,13 +95,11 @@ namespace navGuideDesktopV2.HelpClasses
                     startInfo.UseShellExecute = false;
                     startInfo.Password = password;
                     startInfo.UserName = sUsername;
-                    Process process = Process.Start(startInfo);
-                    return process;
+                    return Process.Start(startInfo);
                 }
                 else // older Windows
                 {
-                    Process process = Process.Start(startInfo);
-                    return process;
+                    return Process.Start(startInfo);
                 }
             }
             catch (Exception ex)

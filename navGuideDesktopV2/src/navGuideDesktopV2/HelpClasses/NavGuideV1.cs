@@ -220,22 +220,22 @@ namespace navGuideDesktopV2.HelpClasses
                         // After the 1-byte flag at 40, the gap up to 48 is skipped. Four doubles
                         // then run from 48 to 80, two floats to 88, and one int to 92, where
                         // NavMode lands.
-                        tempBinStreamWriter.Write((double)headerStruct.SessionData.RefPunkt1x);
+                        tempBinStreamWriter.Write(headerStruct.SessionData.RefPunkt1x);
 
                         // Referenzpunkt 1 y
-                        tempBinStreamWriter.Write((double)headerStruct.SessionData.RefPunkt1y);
+                        tempBinStreamWriter.Write(headerStruct.SessionData.RefPunkt1y);
 
                         // Referenzpunkt 2 x
-                        tempBinStreamWriter.Write((double)headerStruct.SessionData.RefPunkt2x);
+                        tempBinStreamWriter.Write(headerStruct.SessionData.RefPunkt2x);
 
                         // Referenzpunkt 2 y
-                        tempBinStreamWriter.Write((double)headerStruct.SessionData.RefPunkt2y);
+                        tempBinStreamWriter.Write(headerStruct.SessionData.RefPunkt2y);
 
                         // A von B
                         tempBinStreamWriter.Write((float)0);
 
                         // Phi
-                        tempBinStreamWriter.Write((float)headerStruct.SessionData.Flaeche);
+                        tempBinStreamWriter.Write(headerStruct.SessionData.Flaeche);
 
                         // nicht genutzt
                         tempBinStreamWriter.Write(0);
@@ -561,7 +561,7 @@ namespace navGuideDesktopV2.HelpClasses
                             writer.Write((double)0); // RefPunkt2x
                             writer.Write((double)0); // RefPunkt2y
                             writer.Seek(92, SeekOrigin.Begin);
-                            writer.Write((int)0);
+                            writer.Write(0);
                         }
                         fileStream.Close();
                         fileStream.Dispose();
@@ -621,8 +621,8 @@ namespace navGuideDesktopV2.HelpClasses
                         // loaded.
                         writer.Write(2);
                         writer.Write(0);
-                        writer.Write((double)coordinate.X);
-                        writer.Write((double)coordinate.Y);
+                        writer.Write(coordinate.X);
+                        writer.Write(coordinate.Y);
                         writer.Write((double)0);
                         writer.Write((double)0);
                     }
@@ -642,7 +642,7 @@ namespace navGuideDesktopV2.HelpClasses
             ProjApi.Projection sourceProjection = new ProjApi.Projection(projektion.GetProjektionsParameter(taskSRID));
             ProjApi.Projection destinationProjection = new ProjApi.Projection(projektion.GetProjektionsParameter("4326"));
 
-            int Index = 0;
+            int partIndex = 0;
 
             string fileNameShape = file;
             using (ShapefileReader reader = new ShapefileReader())
@@ -692,7 +692,7 @@ namespace navGuideDesktopV2.HelpClasses
                             }
                             else
                             {
-                                int numPoints = reader.GetObjectPointsInPart(Index);
+                                int numPoints = reader.GetObjectPointsInPart(partIndex);
                                 if (numPoints < 2)
                                 {
                                     ArgumentOutOfRangeException x = new ArgumentOutOfRangeException(MultiLang.ml.ml_string(171, "Anzahl Punkte ist zu klein!"));
@@ -701,19 +701,19 @@ namespace navGuideDesktopV2.HelpClasses
                                 else
                                 {
                                     GeoPoint[] polyGeoPoint = new GeoPoint[numPoints];
-                                    reader.ReadPointsOfPart(Index, polyGeoPoint, numPoints);
+                                    reader.ReadPointsOfPart(partIndex, polyGeoPoint, numPoints);
 
                                     LGeoCoordinateVector lgeoCoordinteVector = new LGeoCoordinateVector();
                                     foreach (GeoPoint point in polyGeoPoint)
                                     {
                                         try
                                         {
-                                            Double[] dFrom = { point.X };
-                                            Double[] dFrom2 = { point.Y };
+                                            Double[] coordX = { point.X };
+                                            Double[] coordY = { point.Y };
                                             // Transform works on arrays in place, which is why
                                             // each coordinate is wrapped in a one-element array.
-                                            sourceProjection.Transform(destinationProjection, dFrom, dFrom2);
-                                            lgeoCoordinteVector.Add(new LGeoCoordinate(dFrom[0], dFrom2[0]));
+                                            sourceProjection.Transform(destinationProjection, coordX, coordY);
+                                            lgeoCoordinteVector.Add(new LGeoCoordinate(coordX[0], coordY[0]));
                                         }
                                         catch
                                         {
@@ -807,17 +807,17 @@ namespace navGuideDesktopV2.HelpClasses
                             writer.Write(hasRefPoint);
                             writer.Seek(48, SeekOrigin.Begin);
 
-                            writer.Write((double)geoPointA.X);
-                            writer.Write((double)geoPointA.Y);
-                            writer.Write((double)geoPointB.X);
-                            writer.Write((double)geoPointB.Y);
+                            writer.Write(geoPointA.X);
+                            writer.Write(geoPointA.Y);
+                            writer.Write(geoPointB.X);
+                            writer.Write(geoPointB.Y);
 
                             writer.Seek(92, SeekOrigin.Begin);
                             writer.Write(navMode);
                             if (!double.IsNaN(angle))
                             {
                                 writer.Seek(320, SeekOrigin.Begin);
-                                writer.Write((double)angle);
+                                writer.Write(angle);
                             }
                         }
                         fileStream.Close();
@@ -937,7 +937,7 @@ namespace navGuideDesktopV2.HelpClasses
                 {
                     // Reverses the 1e7 scaling before computing area. Zones with fewer than 3
                     // points enclose no area and are skipped.
-                    geoPoints.Add(new GeoPoint((double)point.GpsX / 1e7, (double)point.GpsY / 1e7));
+                    geoPoints.Add(new GeoPoint(point.GpsX / 1e7, point.GpsY / 1e7));
                 }
 
                 if (geoPoints.Count < 3)
@@ -1026,10 +1026,10 @@ namespace navGuideDesktopV2.HelpClasses
                 {
                     try
                     {
-                        Double[] dFrom = { points[j].X };
-                        Double[] dFrom2 = { points[j].Y };
-                        sourceProjection.Transform(destinationProjection, dFrom, dFrom2);
-                        lgeoPolygon.Coordinates.Add(dFrom[0], dFrom2[0]);
+                        Double[] coordX = { points[j].X };
+                        Double[] coordY = { points[j].Y };
+                        sourceProjection.Transform(destinationProjection, coordX, coordY);
+                        lgeoPolygon.Coordinates.Add(coordX[0], coordY[0]);
                     }
                     catch
                     {
@@ -1117,36 +1117,36 @@ namespace navGuideDesktopV2.HelpClasses
 
                         for (int j = 0; j < dbfReader.Fields.Count(); j++)
                         {
-                            string tempName = dbfReader.Fields[j].FieldName;
+                            string columnName = dbfReader.Fields[j].FieldName;
 
                             switch (dbfReader.Fields[j].DataType)
                             {
                                 case DBaseDataType.Numerical:
                                     if (dbfReader.Fields[j].Decimal == 0)
                                     {
-                                        int sInt = dbfReader.ReadFieldAsInt(j);
-                                        attributes.Add(tempName, sInt);
+                                        int intValue = dbfReader.ReadFieldAsInt(j);
+                                        attributes.Add(columnName, intValue);
                                     }
                                     else
                                     {
-                                        double sInt = dbfReader.ReadFieldAsDouble(j);
-                                        attributes.Add(tempName, sInt);
+                                        double doubleValue = dbfReader.ReadFieldAsDouble(j);
+                                        attributes.Add(columnName, doubleValue);
                                     }
                                     break;
 
                                 case DBaseDataType.Date:
                                     LGeoDateTime dateTime = TransformDateTime(dbfReader.ReadFieldAsDate(j));
-                                    attributes.Add(tempName, dateTime);
+                                    attributes.Add(columnName, dateTime);
                                     break;
                                 default:
-                                    string sString = dbfReader.ReadFieldAsString(j);
-                                    attributes.Add(tempName, sString);
+                                    string stringValue = dbfReader.ReadFieldAsString(j);
+                                    attributes.Add(columnName, stringValue);
                                     break;
                             }
 
                             // NO is parsed with en-US number format, so the decimal separator must
                             // be a point, regardless of the machine culture.
-                            if (string.Compare(tempName, "NO", true) == 0)
+                            if (string.Compare(columnName, "NO", true) == 0)
                                 treatZone.Value = Convert.ToDouble(dbfReader.ReadFieldAsString(j), (new CultureInfo("en-US")).NumberFormat);
                         }
 
@@ -1178,10 +1178,10 @@ namespace navGuideDesktopV2.HelpClasses
                                 {
                                     try
                                     {
-                                        Double[] dFrom = { polyGeoPoint[k].X };
-                                        Double[] dFrom2 = { polyGeoPoint[k].Y };
-                                        sourceProjection.Transform(destinationProjection, dFrom, dFrom2);
-                                        lgeoPolygon.Coordinates.Add(dFrom[0], dFrom2[0]);
+                                        Double[] coordX = { polyGeoPoint[k].X };
+                                        Double[] coordY = { polyGeoPoint[k].Y };
+                                        sourceProjection.Transform(destinationProjection, coordX, coordY);
+                                        lgeoPolygon.Coordinates.Add(coordX[0], coordY[0]);
                                     }
                                     catch
                                     {
@@ -1282,7 +1282,7 @@ namespace navGuideDesktopV2.HelpClasses
             foreach (LGeoTreatmentPolygon polygon in treatMap.TreatmentPolygons)
             {
                 nPoly++;
-                int l = 0;
+                int zonePointCount = 0;
                 PnrFileStruct[] pntPoints = new PnrFileStruct[0];
 
                 foreach (LGeoPolygon poly in polygon.Polygon)
@@ -1291,11 +1291,11 @@ namespace navGuideDesktopV2.HelpClasses
 
                     // The array is resized to nPoly, so a treatment polygon with several rings
                     // keeps one record; its points are appended to the same zone array, and the
-                    // record counts them all (the l points of the rings before and this ring's).
+                    // record counts them all (zonePointCount of the rings before plus this ring's).
                     Array.Resize(ref pnxRecordStruct, nPoly);
 
                     pnxRecordStruct[nPoly - 1] = new IndexRecordStruct();
-                    pnxRecordStruct[nPoly - 1].Anzahl = (uint)(l + poly.Coordinates.Count);
+                    pnxRecordStruct[nPoly - 1].Anzahl = (uint)(zonePointCount + poly.Coordinates.Count);
                     // Coordinates are stored as degrees times 1e7, truncated toward zero into an
                     // int. Example: 13.4050123 becomes 134050123. The int range of about ±214.7
                     // degrees covers every valid longitude and latitude.
@@ -1306,12 +1306,12 @@ namespace navGuideDesktopV2.HelpClasses
 
                     foreach (LGeoCoordinate point in poly.Coordinates)
                     {
-                        Array.Resize(ref pntPoints, l + 1);
-                        pntPoints[l] = new PnrFileStruct();
-                        pntPoints[l].GpsX = (int)(point.X * 1e7);
-                        pntPoints[l].GpsY = (int)(point.Y * 1e7);
-                        pntPoints[l].Label = new char[1];
-                        l++;
+                        Array.Resize(ref pntPoints, zonePointCount + 1);
+                        pntPoints[zonePointCount] = new PnrFileStruct();
+                        pntPoints[zonePointCount].GpsX = (int)(point.X * 1e7);
+                        pntPoints[zonePointCount].GpsY = (int)(point.Y * 1e7);
+                        pntPoints[zonePointCount].Label = new char[1];
+                        zonePointCount++;
                     }
                 }
                 pnxPoints.Add(pntPoints);
@@ -1387,7 +1387,7 @@ namespace navGuideDesktopV2.HelpClasses
                         reader.ReadObjectHeader();
                         // The point count of the object sets how often the read point is added. A
                         // normal point object yields one coordinate.
-                        int objectNumParts = reader.GetObjectNumPoints;
+                        int objectNumPoints = reader.GetObjectNumPoints;
 
                         GeoPoint geoPoint = new GeoPoint();
                         geoPoint = reader.ReadPoint();
@@ -1395,21 +1395,21 @@ namespace navGuideDesktopV2.HelpClasses
 
                         if (isWGS84)
                         {                               
-                            for (int j = 0; j < objectNumParts; j++)
+                            for (int j = 0; j < objectNumPoints; j++)
                             {
                                 lgeoPolygon.Coordinates.Add(geoPoint.X, geoPoint.Y);
                             }
                         }
                         else
                         {
-                            for (int j = 0; j < objectNumParts; j++)
+                            for (int j = 0; j < objectNumPoints; j++)
                             {   
                                 try
                                 {
-                                    Double[] dFrom = { geoPoint.X };
-                                    Double[] dFrom2 = { geoPoint.Y };
-                                    sourceProjection.Transform(destinationProjection, dFrom, dFrom2);
-                                    lgeoPolygon.Coordinates.Add(dFrom[0], dFrom2[0]);
+                                    Double[] coordX = { geoPoint.X };
+                                    Double[] coordY = { geoPoint.Y };
+                                    sourceProjection.Transform(destinationProjection, coordX, coordY);
+                                    lgeoPolygon.Coordinates.Add(coordX[0], coordY[0]);
                                 }
                                 catch
                                 {
@@ -1616,46 +1616,46 @@ namespace navGuideDesktopV2.HelpClasses
 
                         for (int j = 0; j < dbfReader.Fields.Count(); j++)
                         {
-                            string tempName = dbfReader.Fields[j].FieldName;
+                            string columnName = dbfReader.Fields[j].FieldName;
 
                             switch (dbfReader.Fields[j].DataType)
                             {
                                 case DBaseDataType.Numerical:
                                     if (dbfReader.Fields[j].Decimal == 0)
                                     {
-                                        int sInt = dbfReader.ReadFieldAsInt(j);
-                                        attributes.Add(tempName, sInt);
+                                        int intValue = dbfReader.ReadFieldAsInt(j);
+                                        attributes.Add(columnName, intValue);
                                     }
                                     else
                                     {
-                                        double sInt = dbfReader.ReadFieldAsDouble(j);
-                                        attributes.Add(tempName, sInt);
+                                        double doubleValue = dbfReader.ReadFieldAsDouble(j);
+                                        attributes.Add(columnName, doubleValue);
                                     }
                                     break;
 
                                 case DBaseDataType.Date:
                                     LGeoDateTime dateTime = TransformDateTime(dbfReader.ReadFieldAsDate(j));
-                                    attributes.Add(tempName, dateTime);
+                                    attributes.Add(columnName, dateTime);
                                     break;
                                 default:
-                                    string sString = dbfReader.ReadFieldAsString(j);
-                                    attributes.Add(tempName, sString);
+                                    string stringValue = dbfReader.ReadFieldAsString(j);
+                                    attributes.Add(columnName, stringValue);
                                     break;
                             }
 
                             if (appMapType == ApplicationMapType.Farmstar)
                             {
-                                if (string.Compare(tempName, "NO", true) == 0)
+                                if (string.Compare(columnName, "NO", true) == 0)
                                     treatZone.Value = Convert.ToDouble(dbfReader.ReadFieldAsString(j),(new CultureInfo("en-US")).NumberFormat);
                             }
                             else if (appMapType == ApplicationMapType.AgroNet)
                             {
-                                if (string.Compare(tempName, "WERT", true) == 0)
+                                if (string.Compare(columnName, "WERT", true) == 0)
                                     treatZone.Value = Convert.ToDouble(dbfReader.ReadFieldAsString(j), (new CultureInfo("en-US")).NumberFormat);
                             }
                             else
                             {
-                                if (string.Compare(tempName, "WERT", true) == 0)
+                                if (string.Compare(columnName, "WERT", true) == 0)
                                     treatZone.Value = Convert.ToDouble(dbfReader.ReadFieldAsString(j), (new CultureInfo("en-US")).NumberFormat);
                             }
                         }
@@ -1688,10 +1688,10 @@ namespace navGuideDesktopV2.HelpClasses
                                 {
                                     try
                                     {
-                                        Double[] dFrom = { polyGeoPoint[k].X };
-                                        Double[] dFrom2 = { polyGeoPoint[k].Y };
-                                        sourceProjection.Transform(destinationProjection, dFrom, dFrom2);
-                                        lgeoPolygon.Coordinates.Add(dFrom[0], dFrom2[0]);
+                                        Double[] coordX = { polyGeoPoint[k].X };
+                                        Double[] coordY = { polyGeoPoint[k].Y };
+                                        sourceProjection.Transform(destinationProjection, coordX, coordY);
+                                        lgeoPolygon.Coordinates.Add(coordX[0], coordY[0]);
                                     }
                                     catch
                                     {
@@ -1777,7 +1777,7 @@ namespace navGuideDesktopV2.HelpClasses
         /// </summary>
         private static LGeoDateTime TransformDateTime(DateTime dateTime)
         {
-            LGeoDateTime lgeoDateTime = new LGeoDateTime()
+            return new LGeoDateTime()
             {
                 day = (short)dateTime.Day,
                 month = (short)dateTime.Month,
@@ -1786,8 +1786,6 @@ namespace navGuideDesktopV2.HelpClasses
                 minute = (short)dateTime.Minute,
                 second = (short)dateTime.Second
             };
-
-            return lgeoDateTime;
         }
 
         internal static FieldInfo _GetFieldInfo(string fsifFile, string fieldName)
@@ -1939,7 +1937,7 @@ namespace navGuideDesktopV2.HelpClasses
             }
         }
 
-        private static void ReadApplicationMap(string fsifFile, string fieldName,ref FieldInfo fieldInfo)
+        private static void ReadApplicationMap(string fsifFile, string file,ref FieldInfo fieldInfo)
         {
             // The database is copied out to a temp file, deserialized and deleted again, and a
             // previous leftover is removed first.
@@ -1950,7 +1948,7 @@ namespace navGuideDesktopV2.HelpClasses
                 File.Delete(fileName);
             }
 
-            if (navGuideDesktopFSIFReader.CopyFileFromFSIF(fieldName, fileName, fsifFile))
+            if (navGuideDesktopFSIFReader.CopyFileFromFSIF(file, fileName, fsifFile))
             {
                 SQLiteConnectionStringBuilder sqliteDB = new SQLiteConnectionStringBuilder("Data Source = " + fileName + "; New = true; Compress = True; Version = 3");
                 LGeoObjectCollection objList = new LGeoObjectCollection();
@@ -1980,17 +1978,16 @@ namespace navGuideDesktopV2.HelpClasses
             {
                 foreach (LGeoTreatmentPolygon poly in map.TreatmentPolygons)
                 {
-                    foreach (LGeoPolygon multiPoly in poly.Polygon.Polygons)
+                    foreach (LGeoPolygon polygonPart in poly.Polygon.Polygons)
                     {
                         NavGuideGeometryObject drawObj = new NavGuideGeometryObject();
                         List<Point> points = new List<Point>();
-                        foreach (LGeoCoordinate coord in multiPoly.Coordinates)
+                        foreach (LGeoCoordinate coord in polygonPart.Coordinates)
                         {
                             points.Add(new Point(coord.X, coord.Y));
                         }
                         LinearRing linearRing = new LinearRing(points);
-                        Polygon polygon = new Polygon(linearRing);
-                        drawObj.FieldGeometry = polygon;
+                        drawObj.FieldGeometry = new Polygon(linearRing);
 
                         drawObj.Attributes = new Attribute();
                         drawObj.Attributes.Add("Code", poly.TreatmentZone.Code);
@@ -2194,8 +2191,7 @@ namespace navGuideDesktopV2.HelpClasses
                     List<Point> points = GetSpatialPointList(reader, i);
                     if (navGuideObjectTypes == NavGuideObjectTypes.Obstacle)
                     {
-                        Point p = new Point(points[0].X, points[0].Y);
-                        spatialPoint.Points.Add(p);
+                        spatialPoint.Points.Add(new Point(points[0].X, points[0].Y));
                     }
                 }
                 return spatialPoint;
@@ -2208,8 +2204,7 @@ namespace navGuideDesktopV2.HelpClasses
                 {
                     List<Point> points = GetSpatialPointList(reader, i);
                     LinearRing ring = new LinearRing(points);
-                    Polygon polygon = new Polygon(ring);
-                    spatialPolygon.Polygons.Add(polygon);
+                    spatialPolygon.Polygons.Add(new Polygon(ring));
                 }
                 return spatialPolygon;              
             }
@@ -2218,21 +2213,21 @@ namespace navGuideDesktopV2.HelpClasses
         private static List<Point> GetSpatialPointList(PNxFileReader reader, int index)
         {
             int i = 0;
-            int num = reader.PNxPoints[index].GetLength(0);
-            List<Point> sPList = new List<Point>();
-            GeoPoint[] gPArray = new GeoPoint[num];
+            int pointCount = reader.PNxPoints[index].GetLength(0);
+            List<Point> points = new List<Point>();
+            GeoPoint[] geoPoints = new GeoPoint[pointCount];
 
             foreach (PnrFileStruct item in reader.PNxPoints[index])
             {
-                gPArray[i].X = item.GpsX / 1e7;
-                gPArray[i].Y = item.GpsY / 1e7;
-                Point sP = new Point();
-                sP.X = gPArray[i].X;
-                sP.Y = gPArray[i].Y;
-                sPList.Add(sP);
+                geoPoints[i].X = item.GpsX / 1e7;
+                geoPoints[i].Y = item.GpsY / 1e7;
+                Point point = new Point();
+                point.X = geoPoints[i].X;
+                point.Y = geoPoints[i].Y;
+                points.Add(point);
                 i++;
             }
-            return sPList;
+            return points;
         }
 
         /// <summary>
@@ -2557,7 +2552,7 @@ namespace navGuideDesktopV2.HelpClasses
             List<IAsyncResult> listAsyncResult = new List<IAsyncResult>();
             List<GpcWrapper.Polygon> tmpPolygonList = new List<GpcWrapper.Polygon>();
 
-            int count = (int)Math.Ceiling((double)(polygonList.Count) / (double)numOfThreads);
+            int count = (int)Math.Ceiling((double)(polygonList.Count) / numOfThreads);
 
             for (int i = 0; i < numOfThreads; i++)
             {

@@ -233,14 +233,13 @@ namespace navGuideDesktopV2.HelpClasses {
             // Percentages outside 0..100 are replaced by 50 rather than rejected.
             if (percent < 0 || percent > 100)
                 percent = 50;
-            Color color1 = Color.FromArgb(255, 255, 255);
+            Color white = Color.FromArgb(255, 255, 255);
             // Integer division truncates each part separately. Example: a red of 255 mixed with 12
             // % white gives 30 + 224 = 254, not 255.
-            int r = color1.R * percent / 100 + color.R * (100 - percent) / 100;
-            int g = color1.G * percent / 100 + color.G * (100 - percent) / 100;
-            int b = color1.B * percent / 100 + color.B * (100 - percent) / 100;
-            Color mixedColor = Color.FromArgb(r, g, b);
-            return mixedColor.ToArgb();
+            int r = white.R * percent / 100 + color.R * (100 - percent) / 100;
+            int g = white.G * percent / 100 + color.G * (100 - percent) / 100;
+            int b = white.B * percent / 100 + color.B * (100 - percent) / 100;
+            return Color.FromArgb(r, g, b).ToArgb();
         }
 
         private static int GetColorPlanB(double value, ref Dictionary<double, int> colorIndex) {
@@ -403,8 +402,7 @@ namespace navGuideDesktopV2.HelpClasses {
                 if (points.First().X != points.Last().X || points.First().Y != points.Last().Y)
                     points.Add(points.First());
 
-                LinearRing linearRing = new LinearRing(points);
-                linearRings.Add(linearRing);
+                linearRings.Add(new LinearRing(points));
             }
 
             //polygons bilden
@@ -1151,8 +1149,7 @@ namespace navGuideDesktopV2.HelpClasses {
             // The device id filters both work areas and application maps. Other devices' entries
             // are not shown.
             int deviceID = GetDeviceID(connection);
-            string version = GetVersion(connection);
-            fieldInfo.Version = version;
+            fieldInfo.Version = GetVersion(connection);
 
             //Betriebsflächen
             GetWorkArea(connection, deviceID, ref fieldInfo);
@@ -1229,9 +1226,7 @@ namespace navGuideDesktopV2.HelpClasses {
             byte[] b = BitConverter.GetBytes(rgba);
             // The bytes are reversed and alpha is forced to 255; this undoes ARGB2RGBA. Example:
             // stored 0x00332211 gives b = {11,22,33,00}, so the result is 0xFF112233.
-            int argb = BitConverter.ToInt32(new byte[] { b[2], b[1], b[0], 255 }, 0);
-
-            return argb;
+            return BitConverter.ToInt32(new byte[] { b[2], b[1], b[0], 255 }, 0);
         }
 
         private static int ARGB2RGBA(int argb) {
@@ -1242,9 +1237,7 @@ namespace navGuideDesktopV2.HelpClasses {
             rgbaBytes[0] = b[2];
             rgbaBytes[1] = b[1];
             rgbaBytes[2] = b[0];
-            int rgba = BitConverter.ToInt32(rgbaBytes, 0);
-
-            return rgba;
+            return BitConverter.ToInt32(rgbaBytes, 0);
         }
 
         private static void GetContour(SQLiteConnection connection, ref navGuideDesktopV2.Struct.FieldInfo fieldInfo) {
@@ -1303,23 +1296,22 @@ namespace navGuideDesktopV2.HelpClasses {
                     if (teachLine.Vertices.Count == 2)
                         return teachLine;
                     else {
-                        List<Point> pntA0 = new List<Point>();
-                        pntA0.Add(new Point(teachLine.Vertices.FirstOrDefault().X, teachLine.Vertices.FirstOrDefault().Y));
-                        pntA0.Add(new Point(teachLine.Vertices.LastOrDefault().X, teachLine.Vertices.LastOrDefault().Y));
-                        return new LineString(pntA0);
+                        List<Point> linePoints = new List<Point>();
+                        linePoints.Add(new Point(teachLine.Vertices.FirstOrDefault().X, teachLine.Vertices.FirstOrDefault().Y));
+                        linePoints.Add(new Point(teachLine.Vertices.LastOrDefault().X, teachLine.Vertices.LastOrDefault().Y));
+                        return new LineString(linePoints);
                     }
                 }
                 else if (navGuideContour == navGuideDesktopV2.Enums.NavGuideContour.AplusAngle) {
                     GeoPoint geoPointA = new GeoPoint(aplusPoint.X, aplusPoint.Y);
-                    double angleGrad = aplusHeading;
                     // Point B is derived 20.0 from A along the negated stored heading, using
                     // GeoBerechnungen's offset units. This gives a direction for StretchLine to
                     // extend.
-                    GeoPoint geoPointB = GeoBerechnungen.GradKoordinatePlusOffset(geoPointA, angleGrad * (-1), 20.0);
-                    List<Point> pntA0 = new List<Point>();
-                    pntA0.Add(new Point(geoPointA.X, geoPointA.Y));
-                    pntA0.Add(new Point(geoPointB.X, geoPointB.Y));
-                    return new LineString(pntA0);
+                    GeoPoint geoPointB = GeoBerechnungen.GradKoordinatePlusOffset(geoPointA, aplusHeading * (-1), 20.0);
+                    List<Point> linePoints = new List<Point>();
+                    linePoints.Add(new Point(geoPointA.X, geoPointA.Y));
+                    linePoints.Add(new Point(geoPointB.X, geoPointB.Y));
+                    return new LineString(linePoints);
                 }
                 else if (navGuideContour == navGuideDesktopV2.Enums.NavGuideContour.SmoothedContour || navGuideContour == navGuideDesktopV2.Enums.NavGuideContour.IdenticalContour) {
                     return teachLine;
@@ -1716,14 +1708,14 @@ namespace navGuideDesktopV2.HelpClasses {
         }
 
         private static int GetNGVersion(string ngstoreFile) {
-            byte[] contend = new byte[0];
-            if (navGuideDesktopFSIFReader.GetFileContent(ngstoreFile, "~info.txt", out contend)) {
+            byte[] content = new byte[0];
+            if (navGuideDesktopFSIFReader.GetFileContent(ngstoreFile, "~info.txt", out content)) {
                 // An info file of 20 bytes or less, a file with no StoreVersion entry, or an
                 // unreadable number all count as version 1.
-                if (contend.Length > 20) {
+                if (content.Length > 20) {
                     // Only the first StoreVersion=<digits> entry is used, matched without regard
                     // to case.
-                    Match storeVersion = Regex.Match(Encoding.ASCII.GetString(contend), @"StoreVersion=\d+", RegexOptions.IgnoreCase);
+                    Match storeVersion = Regex.Match(Encoding.ASCII.GetString(content), @"StoreVersion=\d+", RegexOptions.IgnoreCase);
                     if (storeVersion.Success) {
                         string strVersion = Regex.Match(storeVersion.Value, @"\d+", RegexOptions.IgnoreCase).Value;
                         int version = 0;
@@ -1793,14 +1785,14 @@ namespace navGuideDesktopV2.HelpClasses {
         /// The DB version written here is read back by GetVersion as "2.0".
         /// </summary>
         private static int AddDefaultRowDBInfo(SQLiteCommand command) {
-            string[] verions = Application.ProductVersion.Split(new[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+            string[] versionParts = Application.ProductVersion.Split(new[] { "." }, StringSplitOptions.RemoveEmptyEntries);
             command.Parameters.Clear();
             command.CommandText = "INSERT INTO DBInfo (DBVersionMajor, DBVersionMinor, SWName, SWVersionMajor, SWVersionMinor) VALUES (@DBVersionMajor, @DBVersionMinor, @SWName, @SWVersionMajor, @SWVersionMinor)";
             command.Parameters.Add("@DBVersionMajor", System.Data.DbType.Int32).Value = 1;
             command.Parameters.Add("@DBVersionMinor", System.Data.DbType.Int32).Value = 0;
             command.Parameters.Add("@SWName", System.Data.DbType.String).Value = "NavGuideDesktop";
-            command.Parameters.Add("@SWVersionMajor", System.Data.DbType.Int32).Value = Convert.ToInt32(verions[0]);
-            command.Parameters.Add("@SWVersionMinor", System.Data.DbType.Int32).Value = (Convert.ToInt32(verions[1]) * 10000) + Convert.ToInt32(verions[2]);
+            command.Parameters.Add("@SWVersionMajor", System.Data.DbType.Int32).Value = Convert.ToInt32(versionParts[0]);
+            command.Parameters.Add("@SWVersionMinor", System.Data.DbType.Int32).Value = (Convert.ToInt32(versionParts[1]) * 10000) + Convert.ToInt32(versionParts[2]);
             return command.ExecuteNonQuery();
         }
 

@@ -106,7 +106,7 @@ namespace navGuideDesktopV2.HelpClasses
             ImageCodecInfo ici = GetEncoderInfo(mimeType.GetStringValue());
             // set the quality of the image
             EncoderParameters ep = new EncoderParameters(5);
-            ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)lQuality);
+            ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, lQuality);
             ep.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.ColorDepth, (long)32);
             ep.Param[2] = new EncoderParameter(System.Drawing.Imaging.Encoder.Compression, (long)EncoderValue.CompressionNone);
             ep.Param[3] = new EncoderParameter(System.Drawing.Imaging.Encoder.ScanMethod, (long)EncoderValue.ScanMethodNonInterlaced);

@@ -130,15 +130,15 @@ namespace navGuideDesktopV2.HelpClasses
 
             // ... erst alle Treffer auf den Wechseldatenträgern einsammeln
             // ... ausser Laufwerk A!!!
-            foreach (var driveLetter in driveInfo)
+            foreach (var drive in driveInfo)
             {
                 foreach (string name in namesWOpath)
                 {
                     // Drive A: is skipped so a floppy drive is not probed.
                     // Mono meldet keinen Wechseldatenträger: die unter /media bzw. /run/media eingehängten Laufwerke zählen als solche
-                    if ((driveLetter.DriveType == DriveType.Removable || driveLetter.Name.StartsWith("/media/") || driveLetter.Name.StartsWith("/run/media/")) && driveLetter.Name.CompareTo("A:\\") != 0)
+                    if ((drive.DriveType == DriveType.Removable || drive.Name.StartsWith("/media/") || drive.Name.StartsWith("/run/media/")) && drive.Name.CompareTo("A:\\") != 0)
                     {
-                        string fullPathFileName = Path.Combine(driveLetter.RootDirectory.ToString(), name);
+                        string fullPathFileName = Path.Combine(drive.RootDirectory.ToString(), name);
                         if (File.Exists(fullPathFileName))
                         {
                             struFile.files.Add(new FileInfo(fullPathFileName));

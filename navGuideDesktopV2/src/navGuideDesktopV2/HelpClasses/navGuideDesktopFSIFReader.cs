@@ -415,8 +415,8 @@ namespace navGuideDesktopV2.HelpClasses
 
             // The temporary folder name is built from the tick count in upper-case hex, so that
             // two runs started at different times do not share a folder.
-            string tmprFSIF = Path.Combine(Path.GetTempPath(), "TMPFSIF" + String.Format("{0:x}", Environment.TickCount).ToUpper());
-            string tmpPathFSIF = Path.Combine(tmprFSIF, @"fsif");
+            string tmpFolder = Path.Combine(Path.GetTempPath(), "TMPFSIF" + String.Format("{0:x}", Environment.TickCount).ToUpper());
+            string tmpPathFSIF = Path.Combine(tmpFolder, @"fsif");
             string fsifPath = Directory.GetParent(iioPathFile).FullName;
             // Only the file name without its extension is kept. It is the base name shared by the
             // container's .iio, .data and .stat files on disk.
@@ -434,7 +434,7 @@ namespace navGuideDesktopV2.HelpClasses
             // the first step fails, the original stays untouched.
             if (!CreateTemporaryFolderAndFsif(fsifPath, tmpPathFSIF, fsifFile)) 
             {
-                DeleteTemporaryFolder(tmprFSIF);
+                DeleteTemporaryFolder(tmpFolder);
                 return false;
             }
             // If deleting succeeds but copying back fails, the original container files are
@@ -444,7 +444,7 @@ namespace navGuideDesktopV2.HelpClasses
                 m_Logger.Error("DefragFSIF: " + tmpPathFSIF);
                 return false;
             }
-            DeleteTemporaryFolder(tmprFSIF);
+            DeleteTemporaryFolder(tmpFolder);
             return true;            
         }
 
@@ -763,8 +763,8 @@ namespace navGuideDesktopV2.HelpClasses
                 {
                     // The export runs in a worker thread with a progress bar. The completion
                     // message below is shown once Start returns.
-                    IndependentThread indipend = new IndependentThread(parent, IndependentThread.DialogProperty.Bar);
-                    indipend.Start(() =>
+                    IndependentThread independentThread = new IndependentThread(parent, IndependentThread.DialogProperty.Bar);
+                    independentThread.Start(() =>
                     {
                         // The worker thread does not take over the UI thread's culture, so the
                         // user-defined culture is set again before number formatting takes place.
@@ -847,13 +847,13 @@ namespace navGuideDesktopV2.HelpClasses
         {
             // The source is read completely before the target is opened. The target is opened with
             // create and write-only flags, and it may live in the same container as the source.
-            byte[] retVal;
+            byte[] content;
             //Read data from old file
             using (FSIFFileStream fileStream = new FSIFFileStream(filesystem, oldFile, FSIFFileStream.OpenFlags.O_RDONLY))
             {
                 using (BinaryReader reader = new BinaryReader(fileStream, Encoding.GetEncoding("UTF-8")))
                 {
-                    retVal = reader.ReadBytes((int)reader.BaseStream.Length);
+                    content = reader.ReadBytes((int)reader.BaseStream.Length);
                 }
                 fileStream.Close();
                 fileStream.Dispose();
@@ -863,7 +863,7 @@ namespace navGuideDesktopV2.HelpClasses
             {
                 using (BinaryWriter writer = new BinaryWriter(fileStream, Encoding.GetEncoding("UTF-8")))
                 {
-                    writer.Write(retVal);
+                    writer.Write(content);
                 }
                 fileStream.Close();
                 fileStream.Dispose();
