@@ -20,11 +20,11 @@ namespace ApplicationClassHelper
             // copy already holds it.
             if (m_Mutex.WaitOne(0, true))
             {
-                bool noOwner;
+                bool createdNew;
                 // Second named mutex created already owned; createdNew false means it existed
                 // before, which is reported as another running copy.
-                Mutex releaseAppmutex = new Mutex(true, Application.ProductName, out noOwner);
-                return !noOwner;
+                Mutex productMutex = new Mutex(true, Application.ProductName, out createdNew);
+                return !createdNew;
             }
             else
                 return true;

@@ -30,18 +30,18 @@ namespace LanguageHelpClasses
         {
             // This cast expects the setting to be a string or null. A null value matches no
             // supported culture and leads to the fallback path.
-            var CurrentCulture = (string)Properties.Settings.Default["Language"];
+            var savedLanguage = (string)Properties.Settings.Default["Language"];
 
-            if ((CurrentCulture == cultureDE) ||
-                (CurrentCulture == cultureEN) ||
-                (CurrentCulture == cultureFR) ||
-                (CurrentCulture == cultureRU) ||
-                (CurrentCulture == cultureBG) ||
-                (CurrentCulture == cultureES) ||
-                (CurrentCulture == cultureHU) ||
-                (CurrentCulture == cultureIT))
+            if ((savedLanguage == cultureDE) ||
+                (savedLanguage == cultureEN) ||
+                (savedLanguage == cultureFR) ||
+                (savedLanguage == cultureRU) ||
+                (savedLanguage == cultureBG) ||
+                (savedLanguage == cultureES) ||
+                (savedLanguage == cultureHU) ||
+                (savedLanguage == cultureIT))
             {
-                SetCulturInfo(new CultureInfo(CurrentCulture));
+                SetCulturInfo(new CultureInfo(savedLanguage));
             }
             else
             {

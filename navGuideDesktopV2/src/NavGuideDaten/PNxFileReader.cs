@@ -46,7 +46,7 @@ namespace NavGuideDaten
         /// Backs WrongVersion. It is true when the version tag was not recognised, and in that case
         /// both PNxHeader and PNxPoints are null.
         /// </summary>
-        private bool fg;
+        private bool m_WrongVersion;
 
         #endregion Variablen
 
@@ -72,8 +72,8 @@ namespace NavGuideDaten
 
         protected internal bool WrongVersion
         {
-            get { return fg; }
-            set { fg = value; }
+            get { return m_WrongVersion; }
+            set { m_WrongVersion = value; }
         }
 
         #endregion PROPERTIES
@@ -485,7 +485,7 @@ namespace NavGuideDaten
                 foreach (IndexRecordStruct record in PNxHeader.RecordStruct)
                 {
                     //Offset exist
-                    long remainingPointBytes = Math.Max(0L, m_PointsStream.Length - (long)record.file_offset);
+                    long remainingPointBytes = Math.Max(0L, m_PointsStream.Length - record.file_offset);
                     // Checks before allocating that the record's points can fit between
                     // file_offset and the end of the stream. This keeps a bad Anzahl from
                     // allocating huge arrays. A record that cannot fit throws
@@ -554,15 +554,15 @@ namespace NavGuideDaten
         /// </summary>
         private void SwitchPoints(ref PnrFileStruct[] points)
         {
-            PnrFileStruct[] tmpStruct = new PnrFileStruct[points.Count()];
-            int LoopCounter = 0;
+            PnrFileStruct[] reversed = new PnrFileStruct[points.Count()];
+            int sourceIndex = 0;
 
             for (int x = 0; x < points.Count(); x++)
             {
-                LoopCounter = (points.Count() - (x + 1));
-                tmpStruct[x] = points[LoopCounter];
+                sourceIndex = (points.Count() - (x + 1));
+                reversed[x] = points[sourceIndex];
             }
-            points = tmpStruct;
+            points = reversed;
         }
 
         /// <summary>
@@ -583,14 +583,14 @@ namespace NavGuideDaten
             PnrFileStruct[] All2OnePolygon = new PnrFileStruct[totalPoints];
 
             // Zusammenlegen aller IndexRecords als auch den Polygons
-            int CountID = 0;
+            int targetIndex = 0;
             for (int x = 0; x < PNxHeader.RecordStruct.GetLength(0); x++)
             {
                 PnrFileStruct[] pnrFileStructs = PNxPoints[x];
                 foreach (PnrFileStruct pnrFileStruct in pnrFileStructs)
                 {
-                    All2OnePolygon[CountID] = pnrFileStruct;
-                    CountID++;
+                    All2OnePolygon[targetIndex] = pnrFileStruct;
+                    targetIndex++;
                 }
             }
 

@@ -322,21 +322,21 @@ namespace Calromex.FSIF
 			}
 		}
 
-		public void CopyToHost(string fsifFilename, string sourceFilename)
+		public void CopyToHost(string fsifFilename, string hostFilename)
 		{
-			CopyToHost(fsifFilename, sourceFilename, null);
+			CopyToHost(fsifFilename, hostFilename, null);
 		}
-		public void CopyToHost(string fsifFilename, string sourceFilename, ProgressDelegate progressFunc)
+		public void CopyToHost(string fsifFilename, string hostFilename, ProgressDelegate progressFunc)
 		{
 			try
 			{
 				switch (CurrentFSIF)
 				{
 					case SupportedFSIF.FSIF3:
-						((V3.FSIF.FSIFFilesystem)m_FSIF).CopyToHost(fsifFilename, sourceFilename, progressFunc);
+						((V3.FSIF.FSIFFilesystem)m_FSIF).CopyToHost(fsifFilename, hostFilename, progressFunc);
 						break;
 					case SupportedFSIF.FSIF5:
-						((V5.FSIF.FSIFFilesystem)m_FSIF).CopyToHost(fsifFilename, sourceFilename, progressFunc);
+						((V5.FSIF.FSIFFilesystem)m_FSIF).CopyToHost(fsifFilename, hostFilename, progressFunc);
 						break;
 					default:
 						throw new BadImageFormatException("Unknown FSIF file version.");

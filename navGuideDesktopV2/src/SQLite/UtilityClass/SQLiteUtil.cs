@@ -140,14 +140,12 @@ namespace SQLite.UtilityClass
         #region Vacuum/Analyze
         public void AnalyzeDatabase()
         {
-            SQLiteCommand lSQLiteCommand = this.SQLiteCommandEx("ANALYZE", m_Connection);
-            lSQLiteCommand.ExecuteNonQuery();
+            this.SQLiteCommandEx("ANALYZE", m_Connection).ExecuteNonQuery();
         }
 
         public void VacuumDatabase()
         {
-            SQLiteCommand lSQLiteCommand = this.SQLiteCommandEx("VACUUM", m_Connection);
-            lSQLiteCommand.ExecuteNonQuery();
+            this.SQLiteCommandEx("VACUUM", m_Connection).ExecuteNonQuery();
         }
         #endregion
 
@@ -390,8 +388,7 @@ namespace SQLite.UtilityClass
             if (this.ExistTable(tableName, databaseName))
             {
                 string sqlRemoveTable = string.Format("DROP TABLE IF EXISTS {0}.{1};", databaseName, tableName);
-                SQLiteCommand myCommand = this.SQLiteCommandEx(sqlRemoveTable, m_Connection);
-                myCommand.ExecuteNonQuery();
+                this.SQLiteCommandEx(sqlRemoveTable, m_Connection).ExecuteNonQuery();
             }
         }
 
@@ -406,8 +403,7 @@ namespace SQLite.UtilityClass
 
         public SQLiteDataReader ReadData(string commandText)
         {
-            SQLiteCommand lSQLiteCommand = this.SQLiteCommandEx(commandText, m_Connection);
-            return lSQLiteCommand.ExecuteReader();
+            return this.SQLiteCommandEx(commandText, m_Connection).ExecuteReader();
         }
 
         public SQLiteDataReader ReadData(string commandText, List<ParameterInfo> paramterInfos)
@@ -420,8 +416,7 @@ namespace SQLite.UtilityClass
 
         public object GetScalar(string commandText)
         {
-            SQLiteCommand lSQLiteCommand = this.SQLiteCommandEx(commandText, m_Connection);
-            return lSQLiteCommand.ExecuteScalar();
+            return this.SQLiteCommandEx(commandText, m_Connection).ExecuteScalar();
         }
 
         public object GetScalar(string commandText, List<ParameterInfo> paramterInfos)
@@ -434,8 +429,7 @@ namespace SQLite.UtilityClass
 
         public int ExecuteData(string commandText)
         {
-            SQLiteCommand lSQLiteCommand = this.SQLiteCommandEx(commandText, m_Connection);
-            return lSQLiteCommand.ExecuteNonQuery();
+            return this.SQLiteCommandEx(commandText, m_Connection).ExecuteNonQuery();
         }
 
         public int ExecuteData(string commandText, List<ParameterInfo> paramterInfos)
@@ -469,7 +463,7 @@ namespace SQLite.UtilityClass
 
             // This count decides the key form. 0 means no key, 1 means an inline PRIMARY KEY, and
             // 2 or more means a table constraint.
-            int lFlagCount = this.TestOnPrimaryKey(tableInformation);
+            int lPrimaryKeyCount = this.CountPrimaryKeys(tableInformation);
 
             lTextSqlStatement.AppendFormat("CREATE TABLE [{0}] (", tableInformation.TableName);
             // The generated ID column always comes before the listed fields.
@@ -479,7 +473,7 @@ namespace SQLite.UtilityClass
             {
                 // A single primary field is declared inline. With zero primary fields no key is
                 // written at all.
-                if (lFlagCount == 1 && lFieldInfo.FieldPrimary)
+                if (lPrimaryKeyCount == 1 && lFieldInfo.FieldPrimary)
                     lTextSqlStatement.AppendFormat("{0} PRIMARY KEY, ", this.Build_CreateFieldParam(lFieldInfo));
                 else
                     lTextSqlStatement.AppendFormat("{0}, ", this.Build_CreateFieldParam(lFieldInfo));
@@ -491,7 +485,7 @@ namespace SQLite.UtilityClass
             // With two or more primary fields the closing ")" is taken off again, a table
             // constraint is appended, and the list is closed once more. The result is "... [B]
             // FLOAT NULL, CONSTRAINT [PK_ON_T] PRIMARY KEY ([A], [B]));".
-            if(lFlagCount > 1)
+            if(lPrimaryKeyCount > 1)
             {
                 lTextSqlStatement.Remove(lTextSqlStatement.Length - 1, 1);
                 lTextSqlStatement.Append(", ");
@@ -516,7 +510,7 @@ namespace SQLite.UtilityClass
             sqlStatement.Remove(sqlStatement.Length - 2, 2).Append(")");
         }
 
-        private int TestOnPrimaryKey(TableInformation tableInformation)
+        private int CountPrimaryKeys(TableInformation tableInformation)
         {
             int lCount = 0;
             foreach (TableInformation.FieldInformation lFieldInfo in tableInformation.FieldList.Values)

@@ -29,8 +29,7 @@ namespace Peltator.Api.LGeo
 
         static private DateTime ConvertLGeoDateTimeToDateTime(LGeoDateTime datetime)
         {
-            DateTime dt = new DateTime((int)datetime.year, (int)datetime.month, (int)datetime.day, (int)datetime.hour, (int)datetime.minute, (int)datetime.second);
-            return dt;
+            return new DateTime(datetime.year, datetime.month, datetime.day, datetime.hour, datetime.minute, datetime.second);
         }
 
         /// <summary>
@@ -298,7 +297,7 @@ namespace Peltator.Api.LGeo
         {
             return SerializeMultiPolygon(con, polygons, 0, 0);
         }
-        static private long SerializeAttributes(SQLiteConnection con, int nobjectId, LGeoAttributeMap attributes)
+        static private long SerializeAttributes(SQLiteConnection con, int objectId, LGeoAttributeMap attributes)
         {
             int newAttrId = 1;
 			
@@ -309,8 +308,8 @@ namespace Peltator.Api.LGeo
             // A single MAX(AttrID) + 1 is fetched per call and then incremented locally for each
             // attribute. This relies on nothing else inserting attributes in between, which holds
             // because all inserts run sequentially on one connection.
-            var cmd1 = new SQLiteCommand("Select Max(AttrID)+1 from Attributes", con);
-            var resultString = Convert.ToString(cmd1.ExecuteScalar());
+            var maxIdCommand = new SQLiteCommand("Select Max(AttrID)+1 from Attributes", con);
+            var resultString = Convert.ToString(maxIdCommand.ExecuteScalar());
             if (resultString.Length > 0)
                 newAttrId = Convert.ToInt32(resultString);
 
@@ -320,7 +319,7 @@ namespace Peltator.Api.LGeo
             foreach (LGeoAttribute attr in attributes)
             {
                 cmd.Parameters["@AttrId"].Value = newAttrId;
-                cmd.Parameters["@ObjectId"].Value = nobjectId;
+                cmd.Parameters["@ObjectId"].Value = objectId;
                 cmd.Parameters["@Key"].Value = attr.Key;
                 cmd.Parameters["@DataType"].Value = attr.DataType;
                 cmd.Parameters["@Length"].Value = attr.Length;
@@ -435,12 +434,12 @@ namespace Peltator.Api.LGeo
             // starting id at 1.
             int newZoneId = 1;
             if (zones.Count == 0) return;
-            var cmd1 = new SQLiteCommand("Select Max(ZoneID)+1 from TreatmentZones", con);
-            var resultString = cmd1.ExecuteScalar();
+            var maxIdCommand = new SQLiteCommand("Select Max(ZoneID)+1 from TreatmentZones", con);
+            var maxId = maxIdCommand.ExecuteScalar();
             // Unlike the other id queries, this one tests for DBNull directly instead of using an
             // empty string.
-            if(resultString != DBNull.Value)
-                newZoneId = Convert.ToInt32(resultString);
+            if(maxId != DBNull.Value)
+                newZoneId = Convert.ToInt32(maxId);
             SQLiteCommand cmd = CreateTreatmentZoneInsert();
             cmd.Connection = con;
             foreach(LGeoTreatmentZone zone in zones)
@@ -537,8 +536,8 @@ namespace Peltator.Api.LGeo
         static private int InsertTreatmentZone(SQLiteConnection con, int objectId, int zoneCode, int isoColor, double value, string unitName, string designator)
         {
             int newId =1;
-            var cmd1 = new SQLiteCommand("Select Max(ZoneId)+1 from TreatmentZones", con);
-            string resultString = Convert.ToString(cmd1.ExecuteScalar());
+            var maxIdCommand = new SQLiteCommand("Select Max(ZoneId)+1 from TreatmentZones", con);
+            string resultString = Convert.ToString(maxIdCommand.ExecuteScalar());
             if(resultString.Length > 0)
                 newId = Convert.ToInt32(resultString);
             var cmd = new SQLiteCommand(); 
@@ -805,9 +804,9 @@ namespace Peltator.Api.LGeo
             if (!GeoDataRead.Read()) return -1;
             // This variable holds a byte count, not a point count. Four points give 4 * 2 * 8 = 64
             // bytes.
-            int numPoints = GeoDataRead.GetInt32(GeoDataRead.GetOrdinal("NumPoints")) * 2 * 8;//NumPoints * 2 * size(double)
-            var pointBytes = new byte[numPoints];
-            GeoDataRead.GetBytes(GeoDataRead.GetOrdinal("Points"), 0L, pointBytes, 0, numPoints);
+            int byteCount = GeoDataRead.GetInt32(GeoDataRead.GetOrdinal("NumPoints")) * 2 * 8;//NumPoints * 2 * size(double)
+            var pointBytes = new byte[byteCount];
+            GeoDataRead.GetBytes(GeoDataRead.GetOrdinal("Points"), 0L, pointBytes, 0, byteCount);
             LGeoCoordinateVector vector = DeSerializeBLOB(pointBytes);
             polygon.Coordinates.AddRange(vector);
             // The cast needs a non-null IsHole. A NULL column becomes null and then fails the cast
@@ -830,9 +829,9 @@ namespace Peltator.Api.LGeo
             {
                 var polygon = new LGeoPolygon();
                 // This is a byte count again. NumPoints 10 gives 160 bytes to copy out of Points.
-                var numPoints = geoDataReader.GetInt32(geoDataReader.GetOrdinal("NumPoints"))*2*8;// NumPoints * 2 * size(double)
-                var bytes = new byte[numPoints];
-                geoDataReader.GetBytes(geoDataReader.GetOrdinal("Points"), 0, bytes, 0, numPoints);
+                var byteCount = geoDataReader.GetInt32(geoDataReader.GetOrdinal("NumPoints"))*2*8;// NumPoints * 2 * size(double)
+                var bytes = new byte[byteCount];
+                geoDataReader.GetBytes(geoDataReader.GetOrdinal("Points"), 0, bytes, 0, byteCount);
                 var vector = DeSerializeBLOB(bytes);
                 polygon.Coordinates.AddRange(vector);
                 polygon.IsHole = Convert.ToBoolean(CheckForDBNull(geoDataReader.GetValue(geoDataReader.GetOrdinal("IsHole"))));
@@ -912,8 +911,8 @@ namespace Peltator.Api.LGeo
                 {
                     case (int)LGeoDatatypeEnum.TypeString:
                         {
-                            var key = Convert.ToString(reader.GetValue(reader.GetOrdinal("ValueString")));
-                            destCollection.Add(reader.GetString(reader.GetOrdinal("Key")), key);
+                            var value = Convert.ToString(reader.GetValue(reader.GetOrdinal("ValueString")));
+                            destCollection.Add(reader.GetString(reader.GetOrdinal("Key")), value);
                             break;
                         }
                     case (int)LGeoDatatypeEnum.TypeDouble:

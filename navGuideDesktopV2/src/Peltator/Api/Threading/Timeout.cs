@@ -33,8 +33,8 @@ namespace Peltator.Api.Threading
 
 				TimeSpan startTime = new TimeSpan(DateTime.Now.Ticks);
 
-				int Elapsed_timeoutMilliseconds = 0;
-				int remainingTime = timeoutMilliseconds - Elapsed_timeoutMilliseconds;
+				int elapsedMilliseconds = 0;
+				int remainingTime = timeoutMilliseconds - elapsedMilliseconds;
 
 				int attempt = 0;
 				// Each attempt runs on a fresh thread bounded by the remaining time; a run that
@@ -48,7 +48,7 @@ namespace Peltator.Api.Threading
 					if (maxAttempts != Infinite && attempt >= maxAttempts)
 						break;
 
-					if (TimeoutExceeded(startTime, timeoutMilliseconds, out Elapsed_timeoutMilliseconds, out remainingTime))
+					if (TimeoutExceeded(startTime, timeoutMilliseconds, out elapsedMilliseconds, out remainingTime))
 						break;
 
 					// The pause never overshoots the deadline: with 100 ms left and a 500 ms wait,
@@ -59,7 +59,7 @@ namespace Peltator.Api.Threading
 
 					// Checked again after the pause so no new attempt starts once the deadline has
 					// passed.
-					if (TimeoutExceeded(startTime, timeoutMilliseconds, out Elapsed_timeoutMilliseconds, out remainingTime))
+					if (TimeoutExceeded(startTime, timeoutMilliseconds, out elapsedMilliseconds, out remainingTime))
 						break;
 				}
 			}
@@ -72,8 +72,7 @@ namespace Peltator.Api.Threading
 		private static bool TimeoutExceeded(TimeSpan start, int timeoutMilliseconds, out int elapsed, out int remainingTime)
 		{
 			double dElapsed;
-			DateTime NowTT = DateTime.Now;
-			TimeSpan duration = new TimeSpan(NowTT.Ticks);
+			TimeSpan duration = new TimeSpan(DateTime.Now.Ticks);
 			duration = duration.Subtract(start);
 			dElapsed = duration.TotalMilliseconds;
 

@@ -307,8 +307,8 @@ namespace System.Data.SpatiaLite
             int buflen = 9; // Byteorder + Geometry type + Count
             // Each ring adds a 4-byte count plus 16 bytes per point. This sum must match what
             // LinearRingToBuffer writes, or the later copy overruns the buffer.
-            foreach (LGeoPolygon I in poly)
-                buflen += I.Coordinates.Count * 16 + 4;
+            foreach (LGeoPolygon ring in poly)
+                buflen += ring.Coordinates.Count * 16 + 4;
 
             // Buffer erstellen Buffergröße ist
             byte[] wkb = new byte[buflen];
@@ -327,10 +327,10 @@ namespace System.Data.SpatiaLite
             Array.Copy(BitConverter.GetBytes((UInt32)poly.Count), 0, wkb, index, 4);
             index += 4;
 
-            foreach (LGeoPolygon Extract in poly)
+            foreach (LGeoPolygon ring in poly)
             {
-                Array.Copy(LinearRingToBuffer(Extract.Coordinates), 0, wkb, index, Extract.Coordinates.Count * 16 + 4);
-                index += Extract.Coordinates.Count * 16 + 4;
+                Array.Copy(LinearRingToBuffer(ring.Coordinates), 0, wkb, index, ring.Coordinates.Count * 16 + 4);
+                index += ring.Coordinates.Count * 16 + 4;
             }
 
 
@@ -349,8 +349,8 @@ namespace System.Data.SpatiaLite
             int buflen = 9; // Byteorder + Geometry type + Count
             // In this overload the LGeoMultiPolygon is treated as one polygon, and every
             // LGeoPolygon it holds is written as a ring.
-            foreach (LGeoPolygon I in poly)
-                buflen += I.Coordinates.Count * 16 + 4;
+            foreach (LGeoPolygon ring in poly)
+                buflen += ring.Coordinates.Count * 16 + 4;
 
             // Buffer erstellen Buffergröße ist
             byte[] wkb = new byte[buflen];
@@ -369,10 +369,10 @@ namespace System.Data.SpatiaLite
             Array.Copy(BitConverter.GetBytes((UInt32)poly.Polygons.Count), 0, wkb, index, 4);
             index += 4;
 
-            foreach (LGeoPolygon Extract in poly)
+            foreach (LGeoPolygon ring in poly)
             {
-                Array.Copy(LinearRingToBuffer(Extract.Coordinates), 0, wkb, index, Extract.Coordinates.Count * 16 + 4);
-                index += Extract.Coordinates.Count * 16 + 4;
+                Array.Copy(LinearRingToBuffer(ring.Coordinates), 0, wkb, index, ring.Coordinates.Count * 16 + 4);
+                index += ring.Coordinates.Count * 16 + 4;
             }
 
 
@@ -388,12 +388,12 @@ namespace System.Data.SpatiaLite
             int datalen = 9; // Byteorder + Type + Count
 
             // Länge des Buffer bestimmen
-            foreach (LGeoMultiPolygon I in multiPoly)
+            foreach (LGeoMultiPolygon polygon in multiPoly)
             {
                 datalen += 9; // Byteorder + type + count
-                foreach (LGeoPolygon J in I)
+                foreach (LGeoPolygon ring in polygon)
                 {
-                    datalen += 4 + J.Coordinates.Count * 16; // count + Koordinaten
+                    datalen += 4 + ring.Coordinates.Count * 16; // count + Koordinaten
                 }
             }
 
@@ -412,17 +412,17 @@ namespace System.Data.SpatiaLite
             Array.Copy(BitConverter.GetBytes((UInt32)multiPoly.Count), 0, wkb, index, 4);
             index += 4;
 
-            foreach (LGeoMultiPolygon I in multiPoly)
+            foreach (LGeoMultiPolygon polygon in multiPoly)
             {
                 // The nested length is recomputed here so the copy takes exactly the bytes that
                 // PolygonToWKB produced for this entry.
                 int len = 9;
-                foreach (LGeoPolygon J in I)
+                foreach (LGeoPolygon ring in polygon)
                 {
-                    len += 4 + J.Coordinates.Count * 16;
+                    len += 4 + ring.Coordinates.Count * 16;
                 }
 
-                Array.Copy(PolygonToWKB(I), 0, wkb, index, len);
+                Array.Copy(PolygonToWKB(polygon), 0, wkb, index, len);
                 index += len;
             }
 
@@ -439,9 +439,9 @@ namespace System.Data.SpatiaLite
         {
             int datalen = 9; // Byteorder + Type + Count
             datalen += 9; // Byteorder + type + count
-            foreach (LGeoPolygon J in multiPoly)
+            foreach (LGeoPolygon ring in multiPoly)
             {
-                datalen += 4 + J.Coordinates.Count * 16; // count + Koordinaten
+                datalen += 4 + ring.Coordinates.Count * 16; // count + Koordinaten
             }
 
             byte[] wkb = new byte[datalen];
@@ -477,10 +477,10 @@ namespace System.Data.SpatiaLite
             int buflen = 9; // Byteorder + Geometry type
             int noOfExterior = 0;
             int noOfInterior = 0;
-            foreach (LGeoPolygon P in polygon)
+            foreach (LGeoPolygon ring in polygon)
             {
-                buflen += 4 + P.Coordinates.Count * 16;
-                if (P.IsHole)
+                buflen += 4 + ring.Coordinates.Count * 16;
+                if (ring.IsHole)
                     noOfInterior++;
                 else
                     noOfExterior++;
@@ -499,7 +499,7 @@ namespace System.Data.SpatiaLite
             index += 1;
 
             // Typ
-            Array.Copy(BitConverter.GetBytes(3), 0, wkb, index, 4);
+            Array.Copy(BitConverter.GetBytes((int)GeometryType.Polygon), 0, wkb, index, 4);
             index += 4;
 
             // Anzahl der Linearringe
@@ -507,13 +507,13 @@ namespace System.Data.SpatiaLite
             index += 4;
 
             // Jetzt den Linirrings
-            foreach (LGeoPolygon P in polygon)
+            foreach (LGeoPolygon ring in polygon)
             {
-                int count = P.Coordinates.Count;
+                int count = ring.Coordinates.Count;
                 Array.Copy(BitConverter.GetBytes(count), 0, wkb, index, 4);
                 index += 4;
 
-                foreach (LGeoCoordinate c in P.Coordinates)
+                foreach (LGeoCoordinate c in ring.Coordinates)
                 {
                     // X
                     Array.Copy(BitConverter.GetBytes(c.X), 0, wkb, index, 8);
@@ -541,9 +541,9 @@ namespace System.Data.SpatiaLite
             // trailing comma was appended.
             wkt.Append("MULTIPOLYGON(");
             // Iteration über alle polygone
-            foreach (LGeoMultiPolygon P in multiPolyList)
+            foreach (LGeoMultiPolygon polygon in multiPolyList)
             {
-                wkt.Append(BuildPolygonWKT(P));
+                wkt.Append(BuildPolygonWKT(polygon));
                 wkt.Append(",");
             }
             // Letztes Komma löschen
@@ -562,9 +562,9 @@ namespace System.Data.SpatiaLite
             StringBuilder wkt = new StringBuilder();
             wkt.Append("POLYGON(");
 
-            foreach (LGeoPolygon P in multiPoly.Polygons)
+            foreach (LGeoPolygon ring in multiPoly.Polygons)
             {
-                wkt.Append(BuildLinearRingToWKT(P));
+                wkt.Append(BuildLinearRingToWKT(ring));
                 wkt.Append(",");
             }
 
@@ -579,9 +579,9 @@ namespace System.Data.SpatiaLite
             // Beginn des Polygon
             wkt.Append("(");
             // Iteration über alle LinearRings
-            foreach (LGeoPolygon P in multiPoly.Polygons)
+            foreach (LGeoPolygon ring in multiPoly.Polygons)
             {
-                wkt.Append(BuildLinearRingToWKT(P));
+                wkt.Append(BuildLinearRingToWKT(ring));
                 wkt.Append(",");
             }
             // Letztes Komma löschen
@@ -849,9 +849,9 @@ namespace System.Data.SpatiaLite
                 // 4-byte count plus 16 bytes per point, to reach the next polygon.
                 index += 9;
                 // Alle Eizelpunkte + Länge zum Index dazu rechnen für pers. Polygon
-                foreach (LGeoPolygon P in poly)
+                foreach (LGeoPolygon ring in poly)
                 {
-                    index += (uint)(P.Coordinates.Count * 16 + 4);
+                    index += (uint)(ring.Coordinates.Count * 16 + 4);
                 }
                 multi.Add(poly);
             }
