@@ -39,6 +39,7 @@ namespace navGuide.Tests
 
         private static int Run(string file, string arguments)
         {
+            TestStore.BeforeStart();
             using (Process process = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false }))
             {
                 process.WaitForExit();

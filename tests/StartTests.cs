@@ -106,7 +106,11 @@ namespace navGuide.Tests
             string ran = TestStore.Script(help);
             try
             {
-                InMainForm(frm => TestStore.Get<ToolStripMenuItem>(frm, "peltatorHilfeToolStripMenuItem").PerformClick());
+                InMainForm(frm =>
+                {
+                    TestStore.BeforeStart();
+                    TestStore.Get<ToolStripMenuItem>(frm, "peltatorHilfeToolStripMenuItem").PerformClick();
+                });
                 Assert.Equal(string.Empty, TestStore.Ran(ran));
             }
             finally
@@ -135,6 +139,7 @@ namespace navGuide.Tests
                     byte[] keys = (byte[])typeof(Form).Assembly.GetType("System.Windows.Forms.X11Keyboard").GetField("key_state_table", BindingFlags.NonPublic | BindingFlags.Instance)
                         .GetValue(typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("Keyboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
                     keys[(int)Keys.ControlKey] = 0x80;
+                    TestStore.BeforeStart();
                     typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(TestStore.Get<PictureBox>(frm, "picLogoUpperPart"), new object[] { EventArgs.Empty });
                     keys[(int)Keys.ControlKey] = 0;
                 });

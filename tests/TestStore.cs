@@ -165,8 +165,19 @@ namespace navGuide.Tests
         internal static string Script(string file)
         {
             File.WriteAllText(file, "#!/bin/sh\necho \"$@\" > '" + file + ".ran'\n");
+            BeforeStart();
             System.Diagnostics.Process.Start("chmod", "+x '" + file + "'").WaitForExit();
             return file + ".ran";
+        }
+
+        /// <summary>
+        /// Called right before a process is started: pending finalizers have finished, so that none holds a
+        /// lock (SQLite's, closing a connection) that the forked child then waits for in PROJ's fork handler.
+        /// </summary>
+        internal static void BeforeStart()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         /// <summary>

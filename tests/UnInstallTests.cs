@@ -32,6 +32,7 @@ namespace navGuide.Tests
         private string UnInstall(params string[] products)
         {
             File.WriteAllLines(m_Products, products);
+            TestStore.BeforeStart();
             Process.Start(new ProcessStartInfo("mono", "\"" + Assembly.Load("UnInstall").Location + "\"") { UseShellExecute = false }).WaitForExit();
             return TestStore.Ran(m_Ran);
         }
