@@ -31,6 +31,7 @@ namespace navGuide.Tests
 
         public void Dispose()
         {
+            navGuideDesktopV2.Properties.Settings.Default.CoordinateSystem = string.Empty;
             Directory.Delete(m_Dir, true);
         }
 
@@ -50,6 +51,8 @@ namespace navGuide.Tests
             Assert.Equal(NavGuideContour.IncreaseLine, line[1].Attributes["Type"]);
             Assert.Equal(4, ((LineString)line[1].FieldGeometry).Vertices.Count);
 
+            // a line in degrees stays as it is while the chosen system is projected (Extras -> Optionen)
+            navGuideDesktopV2.Properties.Settings.Default.CoordinateSystem = "32632";
             double[] points = { 13.1, 52.2, 13.15, 52.25, 13.2, 52.2 };
             string shp = TestStore.Shapefile(Path.Combine(m_Dir, "kontur"), ShapeType.PolyLine, null, null, new[] { new[] { new GeoPoint(13.1, 52.2), new GeoPoint(13.15, 52.25), new GeoPoint(13.2, 52.2) } });
             Assert.True(navGuideDesktopFSIFReader.ImportContour(m_Iio, NavGuideVersion.Version1, "Acker", shp, NavGuideContour.SmoothedContour));

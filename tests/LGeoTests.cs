@@ -94,6 +94,16 @@ namespace navGuide.Tests
             Assert.Equal(10.001, buffer.Polygons.BoundBox.MaxX, 6);
         }
 
+        [Fact]
+        public void PolygonCollectionBoxCoversPolygonsAddedAsCoordinateArrays()
+        {
+            LGeoPolygonCollection polygons = new LGeoPolygonCollection();
+            polygons.Add(new[] { new LGeoCoordinate(10, 50), new LGeoCoordinate(11, 50), new LGeoCoordinate(11, 51) });
+            polygons.Add(new[] { new LGeoCoordinate(12, 52), new LGeoCoordinate(13, 52), new LGeoCoordinate(13, 53) }, true);
+
+            Assert.Equal(new[] { 10.0, 50.0, 13.0, 53.0 }, new[] { polygons.BoundBox.MinX, polygons.BoundBox.MinY, polygons.BoundBox.MaxX, polygons.BoundBox.MaxY });
+        }
+
         private static LGeoCoordinateVector Square(double x, double y, double size)
         {
             LGeoCoordinateVector square = new LGeoCoordinateVector();

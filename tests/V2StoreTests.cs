@@ -287,5 +287,21 @@ namespace navGuide.Tests
                 fieldList.Close();
             }
         }
+
+        [Fact]
+        public void AFailedCommitIsReportedAndNothingIsKept()
+        {
+            using (SQLite.UtilityClass.SQLiteUtil db = new SQLite.UtilityClass.SQLiteUtil(Path.Combine(m_Dir, "util.s3db")))
+            {
+                db.ExecuteData("PRAGMA foreign_keys = ON");
+                db.ExecuteData("CREATE TABLE Fields (Id INTEGER PRIMARY KEY)");
+                db.ExecuteData("CREATE TABLE Sections (FieldId INTEGER REFERENCES Fields(Id) DEFERRABLE INITIALLY DEFERRED)");
+                db.TransactionBeginn();
+                // a section of a field that is not there: the check comes at the commit
+                db.ExecuteData("INSERT INTO Sections VALUES (1)");
+                Assert.Throws<System.Data.SQLite.SQLiteException>(() => db.TransactionCommit());
+                Assert.Equal(0L, db.GetScalar("SELECT COUNT(*) FROM Sections"));
+            }
+        }
     }
 }

@@ -60,19 +60,16 @@ public class LGeoPolygonCollection : IEnumerable
         Add(p);
     }
 
-    /// <summary>
-    /// These array overloads skip the bounding box update even when updating is on.
-    /// </summary>
     public void Add(LGeoCoordinate[] coordinates, Boolean isHole)
     {
         LGeoPolygon p = new LGeoPolygon(coordinates, isHole);
-        m_Polygons.Add(p);
+        Add(p);
     }
 
     public void Add(LGeoCoordinate[] coordinates)
     {
         LGeoPolygon p = new LGeoPolygon(coordinates, false);
-        m_Polygons.Add(p);
+        Add(p);
     }
 
     /// <summary>

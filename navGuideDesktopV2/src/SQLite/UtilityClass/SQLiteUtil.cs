@@ -219,8 +219,8 @@ namespace SQLite.UtilityClass
         /// </summary>
         public void TransactionCommit()
         {
-            // A failed commit is not passed to the caller. The changes are rolled back and the
-            // transaction is cleared instead.
+            // A failed commit rolls the changes back, clears the transaction and is passed to the
+            // caller.
             if (m_Transaction != null)
             {
                 try
@@ -232,6 +232,7 @@ namespace SQLite.UtilityClass
                 catch (Exception)
                 {
                     this.TransactionRollback();
+                    throw;
                 }
             }
         }

@@ -712,7 +712,8 @@ namespace navGuideDesktopV2.HelpClasses
                                             Double[] coordY = { point.Y };
                                             // Transform works on arrays in place, which is why
                                             // each coordinate is wrapped in a one-element array.
-                                            sourceProjection.Transform(destinationProjection, coordX, coordY);
+                                            if (!isWGS84)
+                                                sourceProjection.Transform(destinationProjection, coordX, coordY);
                                             lgeoCoordinteVector.Add(new LGeoCoordinate(coordX[0], coordY[0]));
                                         }
                                         catch

@@ -43,7 +43,7 @@ namespace Peltator.Geo.GeoImport
                         string thisElementCoordinatesString = GetElementCoordinatesString(pElement);
                         // The bool result is ignored, so a placemark with no usable geometry is
                         // silently skipped.
-                        GetFeatures(thisElementCoordinatesString, geoTypFlag, treatmentZoneCode, ref geoObjects);
+                        GetFeatures(thisElementCoordinatesString, geoTypFlag, ref treatmentZoneCode, ref geoObjects);
                     }
 
                 }
@@ -60,7 +60,7 @@ namespace Peltator.Geo.GeoImport
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static bool GetFeatures(string innerText, ShapeTypeEnum shapeType, int treatmentZoneCode, ref LGeoObjectCollection LGeoObjectCollection4AIO)
+        private static bool GetFeatures(string innerText, ShapeTypeEnum shapeType, ref int treatmentZoneCode, ref LGeoObjectCollection LGeoObjectCollection4AIO)
         {
             string strName = "";
             string strDescription = "";

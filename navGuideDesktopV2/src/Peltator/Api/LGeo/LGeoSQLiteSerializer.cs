@@ -857,8 +857,19 @@ namespace Peltator.Api.LGeo
             {
                 return -1;
             }
+            grid.SetZones((byte[])gridreader["Cells"]);
             gridreader.Close();
-            SerializeTreatmentZones(con, reader.GetInt32(reader.GetOrdinal("ObjectId")), grid.TreatmentZones);
+            var zoneCmd = new SQLiteCommand("Select * from TreatmentZones where ObjectId = @ObjectId order by ZoneID", con);
+            zoneCmd.Parameters.Add("@ObjectId", DbType.Int32);
+            zoneCmd.Parameters["@ObjectId"].Value = reader.GetInt32(reader.GetOrdinal("ObjectId"));
+            var zoneReader = zoneCmd.ExecuteReader();
+            while (zoneReader.Read())
+            {
+                var zone = new LGeoTreatmentZone();
+                DeSerializeTreatmentzone(con, zoneReader, zone);
+                grid.TreatmentZones.Add(zone);
+            }
+            zoneReader.Close();
             DeSerializeAttributes(con, reader.GetInt32(reader.GetOrdinal("ObjectId")), grid.Attributes);
             return 0;
            

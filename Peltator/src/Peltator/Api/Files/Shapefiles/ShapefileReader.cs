@@ -704,9 +704,8 @@ namespace Peltator.Api.Files.Shapefiles
 				throw new InvalidOperationException("Read object header first.");
 			}
 
-			// The parts array is read from the current stream position. It is only right after the
-			// 40-byte box-and-counts header until a point read seeks elsewhere, so the parts must
-			// be loaded before any ReadPoint or ReadPoints call on a PolyLine or Polygon.
+			// The parts array follows the record header (8), shape type (4), box (32) and the
+			// part and point counts (4 each).
 			switch (this.objectST)
 			{
 				case ShapeType.NullShape:
@@ -721,6 +720,7 @@ namespace Peltator.Api.Files.Shapefiles
 					{
 						// initialize parts
 						this.objectParts = new int[this.objectNumParts];
+						this.Seek(this.objectStart + 8 + 4 + 32 + 4 + 4);
 						int left = this.objectNumParts;
 						int progress = 0;
 						int toRead;
@@ -1061,9 +1061,7 @@ namespace Peltator.Api.Files.Shapefiles
 					{
 						throw new ArgumentOutOfRangeException("Part index has to be less than object's number of parts.");
 					}
-					// Besides the count, this call loads the parts array. It has to come before
-					// ReadPoints seeks to the points, since the parts are read from the current
-					// stream position.
+					// Besides the count, this call loads the parts array.
 					int pointsInPart = this.GetObjectPointsInPart(partIndex);
 					// The same limit applies within the part. Example: a part of 3 points allows
 					// offset 1 with 2 points.
@@ -1105,10 +1103,9 @@ namespace Peltator.Api.Files.Shapefiles
 				throw new EndOfStreamException();
 			}
 
-			// streamPosition counts 16-bit words to match fileLength, and only bytes passed
-			// through ReadFull move it; Seek leaves it unchanged. After the 100-byte header it is
-			// 50.
-			this.streamPosition += bytes/2;
+			// streamPosition is the stream position after the last read, in 16-bit words to match
+			// fileLength; Seek alone leaves it unchanged. After the 100-byte header it is 50.
+			this.streamPosition = this.fStream.Position/2;
 		}
 
 		/// <summary>
